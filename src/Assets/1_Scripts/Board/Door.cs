@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Door
+{
+
+    public MapPos pos;
+    public Direction doorDirection;
+}

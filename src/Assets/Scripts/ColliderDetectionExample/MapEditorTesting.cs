@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MapEditorTesting : MonoBehaviour
+{
+    private void Awake()
+    {
+        SemiSingleton<ObjectPoolManager>.Instance.LoadPool();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Spell_GodsVision : Spell
+{
+    public override void CastSpell()
+    {
+        SemiSingleton<MiniMapManager>.Instance.ShowAllMinimap();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ForceStatStart : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NestedPrefab : MonoBehaviour
+{
+    public NestedType type;
+    public int[] stage;
+    public int[] variant;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Gold : Collectable
+{
+    /// <summary>
+    /// Hereda de este y se asigna un oro predeterminado a cada clase.
+    /// </summary>
+}

@@ -128,7 +128,7 @@ public class EnemyManager : Activable {
         this.gameObject.SetActive(false);
         SemiSingleton<PopUpEffectManager>.Instance.PopUpParticleSystem(PopUpEffectManager.PS_SMOKE,
                                                                        transform.position,
-                                                                       isEnemy: false
+                                                                       random: false
                                                                        );
         OnDie();
     }

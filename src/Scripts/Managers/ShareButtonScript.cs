@@ -48,8 +48,8 @@ public class ShareButtonScript : MonoBehaviour
                     go.SetActive(false);
                 }
                 objectToShow.SetActive(true);
-                RoyalTittleData royalTitlesData = transform.parent.GetComponent<CampUI>().data;
-                int royalTitleIndex = transform.parent.GetComponent<CampUI>().GetIndexFromLvl(Singleton<SaveManager>.Instance.saveData.statsPermanents.level);
+                RoyalTittleData royalTitlesData = transform.parent.GetComponent<MyHeroUI>().data;
+                int royalTitleIndex = transform.parent.GetComponent<MyHeroUI>().GetIndexFromLvl(Singleton<SaveManager>.Instance.saveData.statsPermanents.level);
                 Color32 c = (Color32)royalTitlesData.color[royalTitleIndex];
                 string col = c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
 

@@ -236,7 +236,7 @@ public class UIMenuManager : SemiSingleton<UIMenuManager>
         if (menuState == MenuState.Store)
             value = false;
 
-        cnvCamp.GetComponent<CampUI>().SetOpenedFrom(value);
+        cnvCamp.GetComponent<MyHeroUI>().SetOpenedFrom(value);
 
         menuState = MenuState.MyHero;
 

@@ -1,0 +1,26 @@
+using UnityStandIn;
+
+// The project's scenes (as the build settings list them) and its layers.
+public static class Scenes
+{
+    public const int Player = 8, Pared = 9, ParedAtravesable = 10, Enemigos = 11;
+
+    public static void RegisterAll()
+    {
+        Engine.DefineLayer(Player, "Player");
+        Engine.DefineLayer(Pared, "Pared");
+        Engine.DefineLayer(ParedAtravesable, "ParedAtravesable");
+        Engine.DefineLayer(Enemigos, "Enemigos");
+        // Enemies walk through each other; they do meet the player (StaticEnemy's OnCollisionEnter2D)
+        Engine.IgnoreLayerCollision(Enemigos, Enemigos);
+
+        Engine.RegisterScene("01_MainMenu", MainMenuScene.Build);
+        Engine.RegisterScene("04_LoadingScene", LoadingSceneBuilder.Build);
+        foreach (var (scene, builder) in new[] { ("02_Game", "GameScene"), ("03_Tutorial", "TutorialScene") })
+        {
+            var type = typeof(Scenes).Assembly.GetType(builder);
+            if (type != null)
+                Engine.RegisterScene(scene, type.GetMethod("Build").CreateDelegate<System.Action>());
+        }
+    }
+}

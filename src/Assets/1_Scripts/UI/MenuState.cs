@@ -1,0 +1,12 @@
+public enum MenuState
+{
+    Main,
+    Options,
+    Credits,
+    Controls,
+    Upgrades,
+    Store,
+    MyHero,
+    InfoUpgrade,
+    HeroName
+}

@@ -1,0 +1,8 @@
+// Top-level state of the final boss
+public enum BossState
+{
+    Laughing,
+    Attacking,
+    Waiting,
+    ChangingPhase
+}

@@ -1,0 +1,6 @@
+public enum LevelMedal
+{
+    None,
+    Medal,
+    Dead
+}

@@ -1,0 +1,30 @@
+// Kind of a power (Power.type): one per spell and per talent
+public enum PowerType
+{
+    Fireball,
+    FireballArc,
+    GodsVision,
+    Healing,
+    LuckyShot,
+    ManaTransfusion,
+    MidasGreed,
+    WarriorStrength,
+    WizardsIntelligence,
+    AdvancedMedicine,
+    ArcaneRecovery,
+    ArcaneSacrifice,
+    AsLightAsAFeather,
+    Bloodsucker,
+    BullyWizard,
+    DarkSacrifice,
+    DivineBlessing,
+    ForcedAmbition,
+    GrailsPower,
+    LightSword,
+    PatiencesVirtue,
+    Sangreal,
+    Soulsucker,
+    TheRunner,
+    TwoHandedSword,
+    Vampirism
+}

@@ -1,0 +1,5 @@
+public enum MissionPanelLocation
+{
+    Menu,
+    Game
+}

@@ -1,0 +1,7 @@
+public enum PauseTab
+{
+    Spells,
+    Talents,
+    Stats,
+    Map
+}

@@ -1,0 +1,8 @@
+public enum TutorialType
+{
+    Intro,
+    Camp,
+    InGame,
+    SelectPower,
+    SecondSpell
+}

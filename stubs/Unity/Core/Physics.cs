@@ -1,0 +1,140 @@
+// Stands in for the Unity engine's 2D physics (Rigidbody2D, Collider2D, BoxCollider2D, EdgeCollider2D, Collision2D, Physics2D, LayerMask).
+using System;
+using System.Collections.Generic;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public bool simulated = true;
+        internal float _gravityScale;
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        internal bool _oneWay;
+        internal int _boundsEpoch;
+        internal Vector2 _min, _max;
+
+        internal Rigidbody2D attachedBody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t._parent)
+                {
+                    Rigidbody2D body = t._go.GetComponent<Rigidbody2D>();
+                    if (body != null) return body;
+                }
+                return null;
+            }
+        }
+
+        // World bounds: min and max corners.
+        internal virtual void Bounds(out Vector2 min, out Vector2 max)
+        {
+            Vector2 p = transform.position;
+            min = max = p;
+        }
+
+        public int GetContacts(Collider2D[] colliders)
+        {
+            int n = 0;
+            foreach (KeyValuePair<long, Engine.Contact> pair in Engine._contacts)
+            {
+                if (n >= colliders.Length) break;
+                Collider2D other = pair.Value.a == this ? pair.Value.b : pair.Value.b == this ? pair.Value.a : null;
+                if (!IsNull(other)) colliders[n++] = other;
+            }
+            return n;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        internal override void Bounds(out Vector2 min, out Vector2 max)
+        {
+            Vector3 s = transform.lossyScale;
+            Vector2 c = transform.position, e = new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2);
+            min = c - e;
+            max = c + e;
+        }
+    }
+
+    public class EdgeCollider2D : Collider2D
+    {
+        public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
+
+        internal override void Bounds(out Vector2 min, out Vector2 max)
+        {
+            min = new Vector2(float.MaxValue, float.MaxValue);
+            max = new Vector2(float.MinValue, float.MinValue);
+            foreach (Vector2 local in points)
+            {
+                Vector2 p = transform.TransformPoint(local);
+                min = new Vector2(Math.Min(min.x, p.x), Math.Min(min.y, p.y));
+                max = new Vector2(Math.Max(max.x, p.x), Math.Max(max.y, p.y));
+            }
+            if (points.Length == 0) base.Bounds(out min, out max);
+        }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point;
+    }
+
+    public class Collision2D
+    {
+        internal Collider2D _collider;
+        internal ContactPoint2D[] _contacts;
+
+        public GameObject gameObject => _collider.attachedBody != null ? _collider.attachedBody.gameObject : _collider.gameObject;
+        public Transform transform => gameObject.transform;
+        public ContactPoint2D[] contacts => _contacts;
+        public ContactPoint2D GetContact(int index) => _contacts[index];
+    }
+
+    public struct LayerMask
+    {
+        private int _mask;
+        public int value { get => _mask; set => _mask = value; }
+        public static implicit operator int(LayerMask mask) => mask._mask;
+        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
+
+        public static int NameToLayer(string layerName)
+        {
+            for (int i = 0; i < 32; i++)
+                if (Engine._layers[i] == layerName) return i;
+            return -1;
+        }
+    }
+
+    public static class Physics2D
+    {
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
+        {
+            foreach (Collider2D c in Engine.LiveColliders())
+            {
+                if ((layerMask & (1 << c._go.layer)) == 0) continue;
+                Engine.CachedBounds(c, out Vector2 min, out Vector2 max);
+                float dx = Math.Max(min.x - point.x, Math.Max(0, point.x - max.x));
+                float dy = Math.Max(min.y - point.y, Math.Max(0, point.y - max.y));
+                if (dx * dx + dy * dy <= radius * radius) return c;
+            }
+            return null;
+        }
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => IgnoreCollision(collider1, collider2, true);
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
+        {
+            if (ignore) Engine._ignored.Add(Engine.PairKey(collider1, collider2));
+            else Engine._ignored.Remove(Engine.PairKey(collider1, collider2));
+        }
+    }
+}

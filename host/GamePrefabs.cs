@@ -75,8 +75,9 @@ public class GamePrefabs
         damageText = PopUpText("Damage Text");
         healText = PopUpText("Heal Text");
         critText = PopUpText("Critical Text");
-        particles = new[] { "PS Small Hit", "PS Destroy Hit", "PS Smoke", "PS Ball Explosion", "PS Ghost Explosion", "PS Arrow Hit",
-            "PS Gold", "PS Mana Potion", "PS Health Potion" }.ToArrayOf(Particles);
+        string[] effects = { "PS Small Hit", "PS Destroy Hit", "PS Smoke", "PS Ball Explosion", "PS Ghost Explosion", "PS Arrow Hit",
+            "PS Gold", "PS Mana Potion", "PS Health Potion" };
+        particles = Many(effects.Length, i => Particles(effects[i]));
 
         entities["KNIGHT"] = Prefab("Knight", go => Knight(go, "KNIGHT"));
         entities["RETARD_KNIGHT"] = Prefab("Retard Knight", go => RetardKnight(go));
@@ -341,10 +342,9 @@ public class GamePrefabs
         hidden.openingSound = EnumAudios.A_SpikeHidden_Opening;
         hidden.spritesAnimation = Many(4, i => Blank<Sprite>("spike_hidden_" + i));
         var spikes = Child(go, "Spikes", Vector3.zero);
-        Sprite(spikes);
         Spike(spikes);
+        spikes.GetComponent<Collider2D>().enabled = false;
         spikes.SetActive(false);
-        go.transform.SetSiblingIndexOfChild(spikes);
     }
 
     // A few coins lying in a room (from the COIN prefab's parts, without the throw)
@@ -359,18 +359,4 @@ public class GamePrefabs
         coin.audioPickUp = EnumAudios.A_Coin_PickUp;
         coin.throwMin = coin.throwMax = Vector2.zero;
     }
-}
-
-static class PrefabExtensions
-{
-    public static GameObject[] ToArrayOf(this string[] names, System.Func<string, GameObject> make)
-    {
-        var items = new GameObject[names.Length];
-        for (int i = 0; i < names.Length; i++)
-            items[i] = make(names[i]);
-        return items;
-    }
-
-    // Children are made in order; nothing to move
-    public static void SetSiblingIndexOfChild(this Transform parent, GameObject child) { }
 }

@@ -85,7 +85,7 @@ public static class MainMenuScene
         ui.cnvGenericWindow_type1 = Root("Quit Window", true, false);
         Modal(ui.cnvGenericWindow_type1, "Quit", "Stay", "LEAVING ALREADY?", "Your progress is saved.");
         ui.cnvGenericWindow_type2 = Root("Enter Window", true, false);
-        Modal(ui.cnvGenericWindow_type2, "Yes", "No", "ENTER THE DUNGEON?", "The upgrades are locked during the run.");
+        Modal(ui.cnvGenericWindow_type2, "Yes", "No", "ENTER THE DUNGEON?", "");
         ui.cnvTutorialCamp = Root("Camp Tutorial Screen", true, false);
         CampTutorial(ui.cnvTutorialCamp);
 
@@ -97,7 +97,8 @@ public static class MainMenuScene
         ActivateRoots();
     }
 
-    static void Managers()
+    // The DontDestroyOnLoad managers, as the first scene holds them
+    public static void Managers()
     {
         Root<SaveManager>("SaveManager");
 
@@ -277,7 +278,7 @@ public static class MainMenuScene
         var reward = ui.cnvRewardStore.AddComponent<RewardStoreUI>();
         reward.imgIcon = Image("Reward Icon", t);
         reward.txtTitle = Text("Reward Title", t);
-        reward.txtStatus = Text("Reward Status", t, "THANK YOU!");
+        reward.txtStatus = Text("Reward Status", t);
         Button("Close Reward", t, reward.CloseInfo).onClick.AddListener(ui.OpenStores);
         return reward;
     }

@@ -13,14 +13,17 @@ public static class Program
 {
     static readonly Stopwatch Clock = Stopwatch.StartNew();
     static readonly List<(KeyCode key, double until)> HeldKeys = new List<(KeyCode, double)>();
+    static readonly HashSet<KeyCode> Released = new HashSet<KeyCode>();
     static double _waitUntil;
     static bool _quit;
 
     // the screen; the game's own log goes to the error stream, as a phone's log is not on its screen
-    static readonly System.IO.TextWriter Screen = Console.Out;
+    static System.IO.TextWriter Screen;
 
-    public static void Main()
+    public static void Main(string[] args)
     {
+        if (args.Length == 1 && args[0] == "room-editor") { RoomEditorExample.Run(); return; }
+        Screen = Console.Out;
         Console.SetOut(Console.Error);
         Scenes.RegisterAll();
         var timeServer = new TimeServer();
@@ -38,21 +41,26 @@ public static class Program
         SceneManager.LoadScene("01_MainMenu");
         double next = Now;
         Engine.Frame();
+        string command = null;
         while (!_quit && !Engine.QuitRequested)
         {
-            // one command a frame, as a player's taps come between frames
-            string command;
-            if (Now >= _waitUntil && commands.TryTake(out command))
-                Run(command.Trim());
-            if (_quit || (commands.IsCompleted && commands.Count == 0 && Now >= _waitUntil))
+            // one command a frame, as a player's taps come between frames; a key let go stays up one frame
+            if (command == null && Now >= _waitUntil && commands.TryTake(out command))
+                command = command.Trim();
+            if (command != null && !(command.StartsWith("key ") && ParseKey(command.Substring(4), out KeyCode key, out _) && Released.Contains(key)))
+            {
+                Run(command);
+                command = null;
+            }
+            if (_quit || (command == null && commands.IsCompleted && commands.Count == 0 && Now >= _waitUntil))
                 break;
             Engine.Frame();
-            for (int i = HeldKeys.Count - 1; i >= 0; i--)
+            Released.Clear();
+            foreach (var held in HeldKeys.FindAll(h => Now >= h.until))
             {
-                if (Now < HeldKeys[i].until)
-                    continue;
-                Engine.SetKey(HeldKeys[i].key, false);
-                HeldKeys.RemoveAt(i);
+                Engine.SetKey(held.key, false);
+                HeldKeys.Remove(held);
+                Released.Add(held.key);
             }
             next += Engine.FrameTime;
             if (next > Now)
@@ -96,8 +104,7 @@ public static class Program
                     Screen.WriteLine("swipe up or swipe down");
                 return;
             case "wait":
-                double seconds;
-                if (double.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                if (double.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds))
                     _waitUntil = Now + seconds;
                 else
                     Screen.WriteLine("wait SECONDS");
@@ -111,17 +118,23 @@ public static class Program
 
     static void Key(string arg)
     {
-        string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        KeyCode key;
-        double seconds = 0;
-        if (parts.Length == 0 || !Enum.TryParse(parts[0], true, out key) || !Enum.IsDefined(key)
-            || (parts.Length > 1 && !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
+        if (!ParseKey(arg, out KeyCode key, out double seconds))
         {
             Screen.WriteLine("key KEY [seconds]: no key " + arg);
             return;
         }
         Engine.SetKey(key, true);
+        HeldKeys.RemoveAll(h => h.key == key);
         HeldKeys.Add((key, Now + seconds));
+    }
+
+    static bool ParseKey(string arg, out KeyCode key, out double seconds)
+    {
+        string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        seconds = 0;
+        key = KeyCode.None;
+        return parts.Length > 0 && parts.Length < 3 && Enum.TryParse(parts[0], true, out key) && Enum.IsDefined(key)
+            && (parts.Length == 1 || double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds));
     }
 
     static void Found(bool found, string message, string name)

@@ -15,12 +15,8 @@ public static class Scenes
         Engine.IgnoreLayerCollision(Enemigos, Enemigos);
 
         Engine.RegisterScene("01_MainMenu", MainMenuScene.Build);
+        Engine.RegisterScene("02_Game", GameScene.Build);
+        Engine.RegisterScene("03_Tutorial", TutorialScene.Build);
         Engine.RegisterScene("04_LoadingScene", LoadingSceneBuilder.Build);
-        foreach (var (scene, builder) in new[] { ("02_Game", "GameScene"), ("03_Tutorial", "TutorialScene") })
-        {
-            var type = typeof(Scenes).Assembly.GetType(builder);
-            if (type != null)
-                Engine.RegisterScene(scene, type.GetMethod("Build").CreateDelegate<System.Action>());
-        }
     }
 }

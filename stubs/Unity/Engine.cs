@@ -1,9 +1,4 @@
 // Stands in for the Unity player that loads scenes and runs frames: the host-facing control of the engine stand-in.
-// For the other stand-in files: each frame calls LeanTween.Tick() (internal, global namespace) after Invoke timers and
-// before LateUpdate; Reset() calls LeanTween.Reset() and the partial method ResetComponents() (write it in EngineUI.cs
-// to drop the Resources and PlayerPrefs caches). Internal hooks: Engine._objects (every GameObject, prefabs included: check
-// GameObject.IsLive), SetTouches(...) (held touches: Began/Moved turn Stationary and Ended/Canceled go after each frame),
-// SendMessageTo(GameObject, string), Send(Component, string, args), QuitRequested (internal set), YieldHook (WWW derives from it).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,6 +8,11 @@ namespace UnityStandIn
 {
     public static partial class Engine
     {
+        // For the other stand-in files: each frame calls LeanTween.Tick() (internal) after the Invoke timers and before LateUpdate;
+        // Reset() calls LeanTween.Reset() and the partial method ResetComponents() (EngineUI.cs). Internal hooks: _objects (every
+        // GameObject, prefabs too: see GameObject.IsLive), SetTouches(...) (held touches turn Stationary after a frame, Ended ones
+        // go), Send(Component, message, args), SendMessageTo(GameObject, method), LogException, QuitRequested (internal set),
+        // YieldHook (a coroutine waits while KeepWaiting). In scene builders Awake/OnEnable wait until the builder returns.
         public const float FrameTime = 1f / 30f;
 
         static readonly Dictionary<string, Action> _sceneBuilders = new Dictionary<string, Action>();
@@ -96,18 +96,18 @@ namespace UnityStandIn
                 _boundsEpoch++;
                 try
                 {
-                    Broadcast("FixedUpdate");
+                    Broadcast(0);
                     PhysicsStep(Time.fixedDeltaTime);
                 }
                 finally { Time._inFixedStep = false; }
             }
 
-            Broadcast("Update");
+            Broadcast(1);
             RunCoroutines(false);
             RunInvokes();
             LeanTween.Tick();
-            Broadcast("LateUpdate");
-            Broadcast("OnGUI");
+            Broadcast(2);
+            Broadcast(3);
             RunCoroutines(true);
             FlushDestroys();
             LoadPendingScenes();
@@ -125,8 +125,15 @@ namespace UnityStandIn
         public static void Reset()
         {
             _pendingDestroys.Clear();
-            foreach (GameObject g in _objects.ToArray())
-                if (!g._destroyed && g._transform._parent == null) DestroyNow(g);
+            // OnDisable/OnDestroy may make new objects (a singleton asked for): those go in the next pass.
+            for (int pass = 0; pass < 4; pass++)
+                foreach (GameObject g in _objects.ToArray())
+                    if (!g._destroyed && g._transform._parent == null) DestroyNow(g);
+            foreach (GameObject g in _objects)
+            {
+                foreach (Component c in g._components) Kill(c);
+                g._destroyed = true;
+            }
             _objects.Clear();
             _components.Clear();
             _colliders.Clear();
@@ -138,6 +145,7 @@ namespace UnityStandIn
             _loadedScenes.Clear();
             _contacts.Clear();
             _ignored.Clear();
+            _boundsEpoch++;
             _activeScene = null;
             _deferDepth = 0;
             _fixedTime = 0;

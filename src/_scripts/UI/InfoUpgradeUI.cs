@@ -24,7 +24,7 @@ public class InfoUpgradeUI : MonoBehaviour
     {
         if (statData.GetActualLevel() == statData.maxLevels)
         {
-            GetComponentInChildren<RewardAnimation>().SetShowParticles(true);
+            GetComponentInChildren<RewardAnimation>(true).SetShowParticles(true);
             txtLevel.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue("max");
 
             imgFrame.color = new Color(246f/255f, 208f/255f, 86f/255f, 255f/255f);
@@ -36,7 +36,7 @@ public class InfoUpgradeUI : MonoBehaviour
         }
         else
         {
-            GetComponentInChildren<RewardAnimation>().SetShowParticles(false);
+            GetComponentInChildren<RewardAnimation>(true).SetShowParticles(false);
             imgFrame.color = new Color(1, 1, 1, 1);
             imgIcon.color = new Color(1, 1, 1, 1);
             imgIcon.overrideSprite = statData.iconColor;

@@ -63,10 +63,19 @@ namespace UnityStandIn
 
         internal static void LogException(Exception e) => Debug.LogError(e.ToString());
 
-        static void Broadcast(string message)
+        // The per-frame messages of each type, looked up once.
+        internal static readonly string[] FrameMessages = { "FixedUpdate", "Update", "LateUpdate", "OnGUI" };
+        static readonly Dictionary<Type, MethodInfo[]> _frameMethods = new Dictionary<Type, MethodInfo[]>();
+
+        static void Broadcast(int message)
         {
             foreach (Component c in _components.ToArray())
-                if (c._onEnabled && c._started && !c._destroyed && FindMethod(c.GetType(), message, 0) != null) Send(c, message);
+            {
+                if (!c._onEnabled || !c._started || c._destroyed) continue;
+                if (c._frameMethods == null && !_frameMethods.TryGetValue(c.GetType(), out c._frameMethods))
+                    _frameMethods[c.GetType()] = c._frameMethods = Array.ConvertAll(FrameMessages, m => FindMethod(c.GetType(), m, 0));
+                if (c._frameMethods[message] != null) Send(c, FrameMessages[message]);
+            }
         }
 
         static void StartNew()

@@ -65,7 +65,6 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal Transform _transform;
         internal bool _active = true, _prefab, _dontDestroy;
-        internal string _scene;
         private string _tag = "Untagged";
 
         public int layer;
@@ -81,7 +80,6 @@ namespace UnityEngine
         internal GameObject(string name, bool withTransform)
         {
             this.name = name;
-            _scene = Engine._activeScene;
             Engine._objects.Add(this);
             if (withTransform) Attach(new Transform());
         }
@@ -184,6 +182,7 @@ namespace UnityEngine
     {
         internal GameObject _go;
         internal bool _awoken, _onEnabled, _started;
+        internal System.Reflection.MethodInfo[] _frameMethods;
 
         public GameObject gameObject => _go;
         public Transform transform => _go._transform;

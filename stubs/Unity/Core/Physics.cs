@@ -16,8 +16,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         internal bool _oneWay;
-        internal int _boundsEpoch;
-        internal Vector2 _min, _max;
 
         internal Rigidbody2D attachedBody
         {
@@ -101,10 +99,10 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        private int _mask;
-        public int value { get => _mask; set => _mask = value; }
-        public static implicit operator int(LayerMask mask) => mask._mask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
+        [SerializeField] private int m_Bits;
+        public int value { get => m_Bits; set => m_Bits = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Bits;
+        public static implicit operator LayerMask(int mask) => new LayerMask { m_Bits = mask };
 
         public static int NameToLayer(string layerName)
         {
@@ -116,18 +114,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
-        {
-            foreach (Collider2D c in Engine.LiveColliders())
-            {
-                if ((layerMask & (1 << c._go.layer)) == 0) continue;
-                Engine.CachedBounds(c, out Vector2 min, out Vector2 max);
-                float dx = Math.Max(min.x - point.x, Math.Max(0, point.x - max.x));
-                float dy = Math.Max(min.y - point.y, Math.Max(0, point.y - max.y));
-                if (dx * dx + dy * dy <= radius * radius) return c;
-            }
-            return null;
-        }
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) => Engine.OverlapCircle(point, radius, layerMask);
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => IgnoreCollision(collider1, collider2, true);
 

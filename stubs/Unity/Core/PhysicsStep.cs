@@ -9,8 +9,6 @@ namespace UnityStandIn
     {
         internal struct Contact { public Collider2D a, b; public bool trigger; public Vector2 point; }
 
-        class Shape { public Collider2D c; public Rigidbody2D body; public Vector2 min, max; }
-
         const float Gravity = -9.81f, Skin = 0.01f, Overlap = 1e-4f;
 
         internal static readonly List<Collider2D> _colliders = new List<Collider2D>();
@@ -22,26 +20,71 @@ namespace UnityStandIn
 
         internal static long PairKey(Collider2D a, Collider2D b) => ((long)Math.Min(a._id, b._id) << 32) | (uint)Math.Max(a._id, b._id);
 
-        internal static List<Collider2D> LiveColliders()
+        class Shape { public Collider2D c; public Rigidbody2D body; public Vector2 min, max; public int stamp; }
+
+        const float Cell = 2;
+        internal static int _boundsEpoch;
+        static int _worldEpoch = -1, _stamp;
+        static List<Shape> _world = new List<Shape>();
+        static readonly List<Shape> _big = new List<Shape>();
+        static readonly Dictionary<long, List<Shape>> _cells = new Dictionary<long, List<Shape>>();
+
+        static int CellOf(float v) => (int)Math.Floor(v / Cell);
+
+        // The live colliders with their bodies and bounds, taken once per physics epoch (a new one starts before
+        // FixedUpdate and before each step) and put in a grid of cells.
+        static List<Shape> World()
         {
-            List<Collider2D> list = new List<Collider2D>();
+            if (_worldEpoch == _boundsEpoch) return _world;
+            _worldEpoch = _boundsEpoch;
+            _world = new List<Shape>();
+            _cells.Clear();
+            _big.Clear();
             foreach (Collider2D c in _colliders)
-                if (c._onEnabled && !c._destroyed) list.Add(c);
+            {
+                if (!c._onEnabled || c._destroyed) continue;
+                Rigidbody2D body = c.attachedBody;
+                if (body != null && (!body.simulated || !body._go.activeInHierarchy)) body = null;
+                Shape s = new Shape { c = c, body = body };
+                c.Bounds(out s.min, out s.max);
+                _world.Add(s);
+                int x0 = CellOf(s.min.x), x1 = CellOf(s.max.x), y0 = CellOf(s.min.y), y1 = CellOf(s.max.y);
+                if ((long)(x1 - x0 + 1) * (y1 - y0 + 1) > 64) { _big.Add(s); continue; }
+                for (int x = x0; x <= x1; x++)
+                    for (int y = y0; y <= y1; y++)
+                    {
+                        long key = ((long)x << 32) | (uint)y;
+                        if (!_cells.TryGetValue(key, out List<Shape> cell)) _cells[key] = cell = new List<Shape>();
+                        cell.Add(s);
+                    }
+            }
+            return _world;
+        }
+
+        // The shapes whose cells lie within a cell of that box.
+        static List<Shape> Near(Vector2 min, Vector2 max)
+        {
+            World();
+            _stamp++;
+            List<Shape> list = new List<Shape>(_big);
+            for (int x = CellOf(min.x) - 1; x <= CellOf(max.x) + 1; x++)
+                for (int y = CellOf(min.y) - 1; y <= CellOf(max.y) + 1; y++)
+                    if (_cells.TryGetValue(((long)x << 32) | (uint)y, out List<Shape> cell))
+                        foreach (Shape s in cell)
+                            if (s.stamp != _stamp) { s.stamp = _stamp; list.Add(s); }
             return list;
         }
 
-        internal static int _boundsEpoch;
-
-        // World bounds, computed once per physics epoch (a new one starts before FixedUpdate and before each step).
-        internal static void CachedBounds(Collider2D c, out Vector2 min, out Vector2 max)
+        internal static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
-            if (c._boundsEpoch != _boundsEpoch)
+            foreach (Shape s in Near(point - Vector2.one * radius, point + Vector2.one * radius))
             {
-                c.Bounds(out c._min, out c._max);
-                c._boundsEpoch = _boundsEpoch;
+                if ((layerMask & (1 << s.c._go.layer)) == 0) continue;
+                float dx = Math.Max(s.min.x - point.x, Math.Max(0, point.x - s.max.x));
+                float dy = Math.Max(s.min.y - point.y, Math.Max(0, point.y - s.max.y));
+                if (dx * dx + dy * dy <= radius * radius) return s.c;
             }
-            min = c._min;
-            max = c._max;
+            return null;
         }
 
         static bool Ignored(Collider2D a, Collider2D b) => _layerIgnored[a._go.layer & 31, b._go.layer & 31] || _ignored.Contains(PairKey(a, b));
@@ -49,42 +92,51 @@ namespace UnityStandIn
         static void PhysicsStep(float dt)
         {
             _boundsEpoch++;
-            List<Shape> shapes = new List<Shape>();
-            foreach (Collider2D c in LiveColliders())
-            {
-                Rigidbody2D body = c.attachedBody;
-                if (body != null && (!body.simulated || !body._go.activeInHierarchy)) body = null;
-                Shape s = new Shape { c = c, body = body };
-                CachedBounds(c, out s.min, out s.max);
-                shapes.Add(s);
-            }
+            Dictionary<object, List<Shape>> byBody = new Dictionary<object, List<Shape>>(ReferenceEqualityComparer.Instance);
+            foreach (Shape s in World())
+                if (s.body != null)
+                {
+                    if (!byBody.TryGetValue(s.body, out List<Shape> own)) byBody[s.body] = own = new List<Shape>();
+                    own.Add(s);
+                }
 
             foreach (Rigidbody2D body in _bodies.ToArray())
             {
                 if (body._destroyed || !body.simulated || !body._go.IsLive || !body._go.activeInHierarchy) continue;
                 body.velocity.y += Gravity * body._gravityScale * dt;
-                List<Shape> own = shapes.FindAll(s => s.body == body);
-                MoveAxis(body, own, shapes, body.velocity.x * dt, 0);
-                MoveAxis(body, own, shapes, body.velocity.y * dt, 1);
+                Vector2 d = body.velocity * dt;
+                if (!byBody.TryGetValue(body, out List<Shape> own))
+                {
+                    body.transform.position += (Vector3)d;
+                    continue;
+                }
+                Vector2 min = own[0].min, max = own[0].max;
+                foreach (Shape s in own)
+                {
+                    min = new Vector2(Math.Min(min.x, s.min.x), Math.Min(min.y, s.min.y));
+                    max = new Vector2(Math.Max(max.x, s.max.x), Math.Max(max.y, s.max.y));
+                }
+                Vector2 reach = new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+                List<Shape> near = Near(min - reach, max + reach);
+                MoveAxis(body, own, near, d.x, 0);
+                MoveAxis(body, own, near, d.y, 1);
             }
 
             Dictionary<long, Contact> now = new Dictionary<long, Contact>();
-            foreach (Shape s in shapes)
-            {
-                if (s.body == null) continue;
-                foreach (Shape o in shapes)
-                {
-                    if (o.body == s.body) continue;
-                    long key = PairKey(s.c, o.c);
-                    if (now.ContainsKey(key) || Ignored(s.c, o.c)) continue;
-                    bool trigger = s.c.isTrigger || o.c.isTrigger;
-                    float skin = trigger ? -Overlap : Skin;
-                    if (s.min.x > o.max.x + skin || s.max.x < o.min.x - skin || s.min.y > o.max.y + skin || s.max.y < o.min.y - skin) continue;
-                    if (!trigger && (o.c._oneWay && s.min.y < o.max.y - Skin || s.c._oneWay && o.min.y < s.max.y - Skin)) continue;
-                    Vector2 point = new Vector2((Math.Max(s.min.x, o.min.x) + Math.Min(s.max.x, o.max.x)) / 2, (Math.Max(s.min.y, o.min.y) + Math.Min(s.max.y, o.max.y)) / 2);
-                    now[key] = new Contact { a = s.c, b = o.c, trigger = trigger, point = point };
-                }
-            }
+            foreach (List<Shape> own in byBody.Values)
+                foreach (Shape s in own)
+                    foreach (Shape o in Near(s.min, s.max))
+                    {
+                        bool trigger = s.c.isTrigger || o.c.isTrigger;
+                        float skin = trigger ? -Overlap : Skin;
+                        if (s.min.x > o.max.x + skin || s.max.x < o.min.x - skin || s.min.y > o.max.y + skin || s.max.y < o.min.y - skin) continue;
+                        if (ReferenceEquals(o.body, s.body)) continue;
+                        long key = PairKey(s.c, o.c);
+                        if (now.ContainsKey(key) || Ignored(s.c, o.c)) continue;
+                        if (!trigger && (o.c._oneWay && s.min.y < o.max.y - Skin || s.c._oneWay && o.min.y < s.max.y - Skin)) continue;
+                        Vector2 point = new Vector2((Math.Max(s.min.x, o.min.x) + Math.Min(s.max.x, o.max.x)) / 2, (Math.Max(s.min.y, o.min.y) + Math.Min(s.max.y, o.max.y)) / 2);
+                        now[key] = new Contact { a = s.c, b = o.c, trigger = trigger, point = point };
+                    }
 
             Dictionary<long, Contact> before = _contacts;
             _contacts = now;
@@ -108,7 +160,7 @@ namespace UnityStandIn
                 if (s.c.isTrigger) continue;
                 foreach (Shape o in shapes)
                 {
-                    if (o.body == body || o.c.isTrigger || Ignored(s.c, o.c)) continue;
+                    if (o.c.isTrigger || ReferenceEquals(o.body, body)) continue;
                     // swept along the axis: it was outside before the move and is inside after it
                     float depth;
                     if (axis == 0)
@@ -121,7 +173,7 @@ namespace UnityStandIn
                         if (s.min.x >= o.max.x - Overlap || s.max.x <= o.min.x + Overlap || o.c._oneWay && d > 0) continue;
                         depth = d > 0 ? (s.max.y - d <= o.min.y + Skin ? s.max.y - o.min.y : 0) : (s.min.y - d >= o.max.y - Skin ? o.max.y - s.min.y : 0);
                     }
-                    if (depth > Overlap) push = Math.Max(push, depth);
+                    if (depth > Overlap && !Ignored(s.c, o.c)) push = Math.Max(push, depth);
                 }
             }
             if (push == 0) return;
@@ -130,11 +182,6 @@ namespace UnityStandIn
             t.position = p;
             foreach (Shape s in own)
                 if (axis == 0) { s.min.x += back; s.max.x += back; } else { s.min.y += back; s.max.y += back; }
-            foreach (Shape s in own)
-            {
-                s.c._min = s.min;
-                s.c._max = s.max;
-            }
         }
 
         static void Report(Contact contact, string phase)

@@ -183,6 +183,12 @@ public class TutorialManager : MonoBehaviour
     {
         switch (type)
         {
+            case TutorialType.Intro:
+                Singleton<SaveManager>.Instance.saveData.HasPlayTutorial = true;
+                Singleton<SaveManager>.Instance.SaveLocal();
+                    this.gameObject.SetActive(false);
+                break;
+
             case TutorialType.Camp:
                 Singleton<SaveManager>.Instance.saveData.TutorialCamp = true;
                 Singleton<SaveManager>.Instance.SaveLocal();

@@ -100,7 +100,8 @@ public static class MainMenuScene
     // The DontDestroyOnLoad managers, as the first scene holds them
     public static void Managers()
     {
-        Root<SaveManager>("SaveManager");
+        // the inspector holds a SaveData of the class's defaults, as Unity fills a serializable field
+        Root<SaveManager>("SaveManager").saveData = new SaveData();
 
         var alpha = Engine.Prefab("Alpha Warning");
         alpha.AddComponent<RectTransform>();
@@ -345,6 +346,7 @@ public static class MainMenuScene
         var input = Ui("Name Input", t);
         input.AddComponent<Image>();
         heroName.input = input.AddComponent<InputField>();
+        Engine.WhenTyped(heroName.input, heroName.OnValueChange);
         heroName.imgSir = Button("Sir", t, () => heroName.SetSirSelected(true)).GetComponent<Image>();
         heroName.imgLady = Button("Lady", t, () => heroName.SetSirSelected(false)).GetComponent<Image>();
         heroName.lightSir = Image("Sir Light", t).gameObject;

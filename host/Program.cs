@@ -27,7 +27,9 @@ public static class Program
         Console.SetOut(Console.Error);
         Scenes.RegisterAll();
         var timeServer = new TimeServer();
-        Environment.SetEnvironmentVariable("UNITY_HOSTS", "time-service.example=127.0.0.1:" + timeServer.Start());
+        // a UNITY_HOSTS given at the start is kept, and the time server is not started
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_HOSTS")))
+            Environment.SetEnvironmentVariable("UNITY_HOSTS", "time-service.example=127.0.0.1:" + timeServer.Start());
 
         var commands = new BlockingCollection<string>();
         new Thread(() =>
@@ -94,6 +96,9 @@ public static class Program
             case "release":
                 Found(Engine.Release(arg), "no active control named", arg);
                 return;
+            case "type":
+                Found(TypeText(arg), "no active input field named", arg);
+                return;
             case "key":
                 Key(arg);
                 return;
@@ -114,6 +119,17 @@ public static class Program
                 return;
         }
         Screen.WriteLine("unknown command: " + command);
+    }
+
+    // type NAME TEXT: the longest leading words that name an active input field, the rest is its new text (may be empty)
+    static bool TypeText(string arg)
+    {
+        for (int end = arg.Length; end > 0; end = arg.LastIndexOf(' ', end - 1))
+        {
+            if (Engine.TypeText(arg.Substring(0, end), end < arg.Length ? arg.Substring(end + 1) : ""))
+                return true;
+        }
+        return false;
     }
 
     static void Key(string arg)

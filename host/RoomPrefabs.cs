@@ -214,21 +214,21 @@ public class RoomPrefabs
         return _current;
     }
 
-    // Room content in variants (VariantsData keeps one variant of each layer): enemies, things to break, hazards and gold
+    // Room content in variants, between the side doors and the gap of the top and bottom doors (the cell's middle 4 units) (VariantsData keeps one variant of each layer): enemies, things to break, hazards and gold
     Room Content(Room room)
     {
         for (int cell = 0; cell < room.width; cell++)
         {
-            Nested(Place(room, "Knight", cell, 3, p => p.Knight(Current, "KNIGHT")), NestedType.Enemies, 0);
-            Nested(Place(room, "Archer", cell, 3, p => p.Archer(Current)), NestedType.Enemies, 1);
-            Nested(Place(room, "Retard Knight", cell, 3, p => p.RetardKnight(Current)), NestedType.Enemies, 2);
-            Nested(Place(room, "Chest", cell, -3, p => p.Chest(Current), 0.8f), NestedType.Destructibles, 0);
-            Nested(Place(room, "Barrel", cell, -3, p => p.Destructible(Current, "BARREL", "Barrel"), 0.8f), NestedType.Destructibles, 1);
-            Nested(Place(room, "Statue", cell, -3, p => p.Statue(Current, StatueType.Valquiria), 1.6f), NestedType.Destructibles, 2);
-            Nested(Place(room, "Spike", cell, -1, p => p.Spike(Current), 0.5f), NestedType.Miscellanea, 0);
-            Nested(Place(room, "Hidden Spike", cell, -1, p => p.SpikeHidden(Current), 0.6f), NestedType.Miscellanea, 1);
+            Nested(Place(room, "Knight", cell, 2.6f, p => p.Knight(Current, "KNIGHT")), NestedType.Enemies, 0);
+            Nested(Place(room, "Archer", cell, 2.6f, p => p.Archer(Current)), NestedType.Enemies, 1);
+            Nested(Place(room, "Retard Knight", cell, 2.6f, p => p.RetardKnight(Current)), NestedType.Enemies, 2);
+            Nested(Place(room, "Chest", cell, -4.2f, p => p.Chest(Current), 0.8f), NestedType.Destructibles, 0);
+            Nested(Place(room, "Barrel", cell, -4.2f, p => p.Destructible(Current, "BARREL", "Barrel"), 0.8f), NestedType.Destructibles, 1);
+            Nested(Place(room, "Statue", cell, -4.2f, p => p.Statue(Current, StatueType.Valquiria), 1.6f), NestedType.Destructibles, 2);
+            Nested(Place(room, "Spike", cell, -2.8f, p => p.Spike(Current), 0.5f), NestedType.Miscellanea, 0);
+            Nested(Place(room, "Hidden Spike", cell, -2.8f, p => p.SpikeHidden(Current), 0.6f), NestedType.Miscellanea, 1);
             for (int c = 0; c < 3; c++)
-                Nested(Place(room, "Coin", cell, -1 + c * 0.6f, p => p.Coin(Current), 0.4f), NestedType.Miscellanea, 2);
+                Nested(Place(room, "Coin", cell, -3.4f + c * 0.6f, p => p.Coin(Current), 0.4f), NestedType.Miscellanea, 2);
         }
         return room;
     }

@@ -1,6 +1,4 @@
-using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityStandIn;
 using static GamePrefabs;
@@ -191,9 +189,7 @@ public static class TutorialScene
         var input = Ui("Name Input", t);
         input.AddComponent<Image>();
         heroName.input = input.AddComponent<InputField>();
-        var keyboard = input.AddComponent<ScreenKeyboard>();
-        keyboard.input = heroName.input;
-        keyboard.onValueChanged.AddListener(heroName.OnValueChange);
+        Engine.WhenTyped(heroName.input, heroName.OnValueChange);
         heroName.imgSir = Button("Sir", t, () => heroName.SetSirSelected(true)).GetComponent<Image>();
         heroName.imgLady = Button("Lady", t, () => heroName.SetSirSelected(false)).GetComponent<Image>();
         heroName.lightSir = Image("Sir Light", t).gameObject;
@@ -203,24 +199,5 @@ public static class TutorialScene
         done.onClick.AddListener(tutorial.OnHeroDone);
         heroName.btDone = done.gameObject;
         return canvas;
-    }
-}
-
-// The phone's on-screen keyboard over the name field: the letter keys type into it, as the field's onValueChanged tells
-public class ScreenKeyboard : MonoBehaviour
-{
-    public InputField input;
-    public UnityEvent onValueChanged = new UnityEvent();
-
-    void Update()
-    {
-        for (var key = KeyCode.A; key <= KeyCode.Z; key++)
-        {
-            if (Input.GetKeyDown(key))
-            {
-                input.text += (char)('A' + (key - KeyCode.A));
-                onValueChanged.Invoke();
-            }
-        }
     }
 }

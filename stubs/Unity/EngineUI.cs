@@ -98,6 +98,30 @@ namespace UnityStandIn
             return SendPointer<IPointerUpHandler>(press.target, h => h.OnPointerUp(press.data));
         }
 
+        // The scene's wiring of an input field's On Value Changed: TypeText calls it when the text changes.
+        public static void WhenTyped(InputField field, System.Action call) => field._onTyped += call;
+
+        // The player types into the active input field of that name: its whole text becomes the given one.
+        public static bool TypeText(string name, string text)
+        {
+            GameObject g = FindActive(name);
+            InputField field = g == null ? null : g.GetComponent<InputField>();
+            if (field == null || !field.enabled || !field.interactable)
+                return false;
+            if (field.text == text)
+                return true;
+            field.text = text;
+            try
+            {
+                field._onTyped?.Invoke();
+            }
+            catch (System.Exception e)
+            {
+                LogException(e);
+            }
+            return true;
+        }
+
         public static void UseController(Animator animator, string resourcePath)
         {
             string path = resourcePath.EndsWith(".json") ? resourcePath.Substring(0, resourcePath.Length - 5) : resourcePath;

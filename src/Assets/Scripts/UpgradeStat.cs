@@ -16,6 +16,7 @@ public class UpgradeStat : MonoBehaviour
 
     private void Awake()
     {
+        // the menu loads the saved stats; outside the tutorial the run reads them as loaded here
         statData.Start();
         _upgradesUI = GetComponentInParent<UpgradesUI>();
         GetComponent<Button>().onClick.AddListener(ShowInfo);
@@ -29,7 +30,7 @@ public class UpgradeStat : MonoBehaviour
     private void BuyWithCoins()
     {
         SaveData data = SaveManager.Instance.saveData;
-        if (!CanUpgrade() || data.Gold < statData.GetActualCost())
+        if (data.Gold < statData.GetActualCost())
             return;
 
         data.Gold -= statData.GetActualCost();
@@ -39,16 +40,11 @@ public class UpgradeStat : MonoBehaviour
     private void BuyWithGems()
     {
         SaveData data = SaveManager.Instance.saveData;
-        if (!CanUpgrade() || data.Gems < statData.GetActualGemsCost())
+        if (data.Gems < statData.GetActualGemsCost())
             return;
 
         data.Gems -= statData.GetActualGemsCost();
         Upgrade();
-    }
-
-    private bool CanUpgrade()
-    {
-        return statData.GetUnlocked() && statData.GetActualLevel() < statData.maxLevels;
     }
 
     private void Upgrade()
@@ -58,6 +54,5 @@ public class UpgradeStat : MonoBehaviour
         _upgradesUI.FillUpgradePanelInfo(statData, BuyWithCoins, BuyWithGems, true);
 
         SemiSingleton<UIMenuManager>.Instance.UpdatePlayerDataText();
-        _upgradesUI.txtPlayerData.text = SemiSingleton<UIMenuManager>.Instance.txtPlayerData.text;
     }
 }

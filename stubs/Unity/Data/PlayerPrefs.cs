@@ -118,9 +118,15 @@ namespace UnityEngine
             Console.WriteLine("OpenURL: " + url);
         }
 
+        // As the player quitting: the live scripts get OnApplicationQuit once, then the host's loop ends.
         public static void Quit()
         {
+            if (UnityStandIn.Engine.QuitRequested)
+                return;
             UnityStandIn.Engine.QuitRequested = true;
+            foreach (MonoBehaviour script in UnityStandIn.Engine.FindAll<MonoBehaviour>())
+                if (script.gameObject.activeInHierarchy)
+                    UnityStandIn.Engine.Send(script, "OnApplicationQuit");
         }
     }
 

@@ -130,6 +130,7 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [SerializeField] private string _text = "";
+        internal System.Action _onTyped;
 
         public string text
         {

@@ -127,6 +127,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
         {
             usedNodes[i].color = Color.black;
             usedNodes[i].used = false;
+            usedNodes[i].distance = -1;
 
             for (int j = 0; j < 4; j++)
             {
@@ -313,7 +314,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                         int oppositeDir2 = (n == 0 || n == 2) ? n + 1 : n - 1;
 
-                        if (usedNodes[nodeToSetId].neighbours[n] != null)
+                        if (usedNodes[nodeToSetId].neighbours[n] != null && usedNodes[nodeToSetId].neighbours[n].used)
                         {
                             if (usedNodes[nodeToSetId].neighbours[n].doors[oppositeDir2] == DoorStates.CanHaveDoor || usedNodes[nodeToSetId].neighbours[n].doors[oppositeDir2] == DoorStates.GeneralDoor)
                             {
@@ -855,7 +856,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         }
                         else
                         {
-                            if (map[minX + startX][minY + startY].neighbours[(int)doorEndRoom] != null)
+                            if (map[minX + startX][minY + startY].neighbours[(int)doorEndRoom] != null && map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].used)
                             {
                                 if (map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].doors[(int)doorOtherRoom] == DoorStates.CanHaveDoor)
                                 {
@@ -953,9 +954,9 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         }
 
 
-                        map[minX + startX][minY + startY].doors[(int)doorEndRoom] = DoorStates.MustHaveDoor;
+                        map[minX + startX][minY + startY].doors[(int)doorEndRoom] = DoorStates.CanHaveDoor;
 
-                        if (map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].doors[(int)doorOtherRoom] == DoorStates.CanHaveDoor || map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].doors[(int)doorOtherRoom] == DoorStates.GeneralDoor)
+                        if (map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].used)
                         {
                             map[minX + startX][minY + startY].doors[(int)doorEndRoom] = DoorStates.UsedDoor;
                             map[minX + startX][minY + startY].neighbours[(int)doorEndRoom].doors[(int)doorOtherRoom] = DoorStates.UsedDoor;

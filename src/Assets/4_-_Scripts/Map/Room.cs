@@ -20,5 +20,10 @@ public class Room : MonoBehaviour
         {
             doors[i].active = act[i];
         }
+
+        // a room laid out as a GeneralRoom (the first room too) closes the wall of each slot left without a door
+        GeneralRoom general = GetComponent<GeneralRoom>();
+        if (general != null)
+            general.ActivateWalls();
     }
 }

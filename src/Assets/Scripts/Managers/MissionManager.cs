@@ -100,11 +100,11 @@ public class MissionManager : Singleton<MissionManager>
                 float cur = (float)missionData[i].currentValue;
                 float obj = (float)mission[i].objective;
                 
-                if (cur - 1 < obj && cur >= obj) {
+                if (cur - value < obj && cur >= obj) {
                     OnMissionCompleted();
                     if(onHalfMissionCallback != null)
                         onHalfMissionCallback(i);
-                } else if(cur - 1 < obj/2 && cur >= obj/2) {
+                } else if(cur - value < obj/2 && cur >= obj/2) {
                     if (onHalfMissionCallback != null)
                         onHalfMissionCallback(i);
                 }

@@ -122,7 +122,7 @@ public class MissionPanel : MonoBehaviour
                 min = int.Parse(hours[4]);
                 second = float.Parse(hours[5]);
 
-                string d = string.Empty + day + month + year;
+                string d = day.ToString("00") + month.ToString("00") + year;
 
                 if (!d.Equals(SaveManager.Instance.saveData.missionsDay))
                 {

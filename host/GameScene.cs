@@ -34,11 +34,11 @@ public static class GameScene
         camera.GetComponent<CameraController>().player = player.transform;
         camera.GetComponent<CameraZoom>().target = player.gameObject;
 
-        var minimap = Minimap(camera);
-        var map = Generator(rooms, minimap);
+        var minimap = Minimap();
+        Generator(rooms);
         Pools(prefabs, player);
 
-        var enterDungeon = EnterDungeon(assets, camera, minimap);
+        var enterDungeon = EnterDungeon(assets, camera);
         var ui = GameHud.Build(assets, camera.GetComponent<Camera>(), camera.GetComponent<CameraZoom>(), minimap.GetComponent<MiniMapManager>(),
             enterDungeon, bossRoom, player.GetComponent<InventoryManager>());
         enterDungeon.cnvMiniMap = ui.cnvMinimap;
@@ -168,7 +168,7 @@ public static class GameScene
     }
 
     // The minimap: its rooms (children of Minimap Rooms, copied from the prefabs below) seen by the minimap camera
-    static GameObject Minimap(GameObject mainCamera)
+    static GameObject Minimap()
     {
         var manager = Root<MiniMapManager>("MiniMapManager");
         manager.littleRenderMap = Blank<RenderTexture>("Little Minimap Texture");
@@ -184,7 +184,7 @@ public static class GameScene
         return manager.gameObject;
     }
 
-    static MapGenerator Generator(RoomPrefabs rooms, GameObject minimapManager)
+    static MapGenerator Generator(RoomPrefabs rooms)
     {
         var minimapRooms = Root("Minimap Rooms", false);
 
@@ -268,7 +268,7 @@ public static class GameScene
     }
 
     // The way into the dungeon: a fake hero walks through the entrance, left of the first room, and the door closes
-    static EnterDungeonAnim EnterDungeon(GameAssets assets, GameObject camera, GameObject minimap)
+    static EnterDungeonAnim EnterDungeon(GameAssets assets, GameObject camera)
     {
         var go = Root("Enter Dungeon", false);
         var enter = go.AddComponent<EnterDungeonAnim>();

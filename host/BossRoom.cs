@@ -11,7 +11,9 @@ public static class BossRoom
 {
     public static GameObject Build(GamePrefabs prefabs)
     {
+        // the prefab stands where LoadingMap puts it, so that what the hands note in Awake is in place
         var go = Engine.Prefab("Boss Room");
+        go.transform.position = new Vector3(132, 186, 0);
         Sprite(go);
         var room = go.AddComponent<Room>();
         room.width = 3;
@@ -85,7 +87,7 @@ public static class BossRoom
 
         boss.mouth = Child(head, "Boss Mouth", new Vector3(0, -1.5f, 0));
         Sprite(boss.mouth);
-        boss.mouth.AddComponent<Animator>();
+        Engine.UseController(boss.mouth.AddComponent<Animator>(), "Animators/BossMouth");
         var mouth = boss.mouth.AddComponent<MouthSpawner>();
         mouth.finalBoss = boss;
         mouth.spawnPoint = Child(boss.mouth, "Mouth Fire Ball", Vector3.zero).transform;
@@ -135,12 +137,12 @@ public static class BossRoom
         Sprite(Child(go, name + " Glow", Vector3.zero));
         Sprite(go);
         Box(go, 2.5f, 2, true);
-        go.AddComponent<Animator>();
+        Engine.UseController(go.AddComponent<Animator>(), "Animators/BossHand");
         go.AddComponent<ShaderHitController>();
         var touch = Child(go, name + " Touch", Vector3.zero, Scenes.Enemigos);
         Box(touch, 2.5f, 2, true);
         touch.AddComponent<EnemyTouchTrigger>().levelValues = prefabs.assets.enemyLevels;
-        touch.GetComponent<EnemyTouchTrigger>().touchDamage = 15;
+        touch.GetComponent<EnemyTouchTrigger>().touchDamage = 10;
 
         var hand = go.AddComponent<HandManager>();
         hand.handSide = side;
@@ -166,7 +168,7 @@ public static class BossRoom
         Box(bigFire, 1.5f, 1.5f, true);
         var projectile = bigFire.AddComponent<FireProjectile>();
         projectile.type = TypeProjectile.Fireball;
-        projectile.timeToDestroy = 4;
+        projectile.timeToDestroy = 6;
         projectile.explosionAudio = EnumAudios.A_FireProjectile_Explosion;
         bigFire.SetActive(false);
         hand.bigFire = bigFire.transform;

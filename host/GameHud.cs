@@ -292,10 +292,11 @@ public static class GameHud
         pause.entryEaseType = LeanTweenType.easeOutBack;
         pause.pnlPausa = Grouped(Ui("Pause Panel", canvas.transform));
         Transform p = pause.pnlPausa.transform;
-        pause.btSpells = Tab("Spells Tab", p, () => pause.OpenSpells(), "SPELLS");
-        pause.btStats = Tab("Stats Tab", p, () => pause.OpenStats(), "STATS");
-        pause.btTalents = Tab("Talents Tab", p, () => pause.OpenTalents(), "TALENTS");
-        pause.btMap = Tab("Map Tab", p, () => pause.OpenMap(), "MAP");
+        // the tabs beside the panel: PauseUI.OnEnable colours their labels while the panel is still closed
+        pause.btSpells = Tab("Spells Tab", canvas.transform, () => pause.OpenSpells(), "SPELLS");
+        pause.btStats = Tab("Stats Tab", canvas.transform, () => pause.OpenStats(), "STATS");
+        pause.btTalents = Tab("Talents Tab", canvas.transform, () => pause.OpenTalents(), "TALENTS");
+        pause.btMap = Tab("Map Tab", canvas.transform, () => pause.OpenMap(), "MAP");
         Labelled("Resume", p, ui.ClosePause, "RESUME");
         Labelled("Quit Run", p, ui.SureToGoMenu, "QUIT");
 
@@ -317,10 +318,10 @@ public static class GameHud
         spells.txtInfo = Text("No Spells Text", t, "").gameObject;
         spells.pnlScroll = Ui("Spells Scroll", t);
         spells.pnlGrid = Ui("Spells Grid", spells.pnlScroll.transform).transform;
-        spells.dynamicScroll = spells.pnlScroll.AddComponent<DynamicScrollFitter>();
+        spells.dynamicScroll = Fitter(spells.pnlScroll, spells.pnlGrid);
         spells.btFireball = Button("Fireball Spell", spells.pnlGrid);
         SceneKit.Image("Fireball Spell Icon", spells.btFireball.transform);
-        Text("Fireball Spell Name", spells.btFireball.transform);
+        Text("Fireball Spell Name", spells.btFireball.transform).gameObject.AddComponent<LocalizedTextMeshProUGUI>().key = "power_fireball_name";
         spells.prefabButtonSpell = PowerButton("Spell Button");
         spells.pnlSelected = Ui("Selected Spell Frame", spells.pnlScroll.transform).transform;
         spells.pnlRight = Ui("Spell Details", t);
@@ -332,6 +333,16 @@ public static class GameHud
         spells.btCancel = Labelled("Cancel Change", t, spells.EndChangeSpell, "CANCEL", false).gameObject;
         spells.backgroundLeft = SceneKit.Image("Spells Background", t).gameObject;
         return panel;
+    }
+
+    // The grid of a power list, four buttons (294 x 355, as SpellsUI.EquipSpell places its frame) a row
+    static DynamicScrollFitter Fitter(GameObject scroll, Transform grid)
+    {
+        var fitter = scroll.AddComponent<DynamicScrollFitter>();
+        fitter.content = (RectTransform)grid;
+        fitter.columns = 4;
+        fitter.cellHeight = 355;
+        return fitter;
     }
 
     // A button of a power list: icon (child 0) and name (child 1)
@@ -355,7 +366,7 @@ public static class GameHud
         talents.txtInfo = Text("No Talents Text", t, "No talents yet").gameObject;
         talents.pnlScroll = Ui("Talents Scroll", t);
         talents.pnlGrid = Ui("Talents Grid", talents.pnlScroll.transform).transform;
-        talents.dynamicScroll = talents.pnlScroll.AddComponent<DynamicScrollFitter>();
+        talents.dynamicScroll = Fitter(talents.pnlScroll, talents.pnlGrid);
         talents.prefabButtonTalent = PowerButton("Talent Button");
         return panel;
     }

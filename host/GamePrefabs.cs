@@ -149,11 +149,11 @@ public class GamePrefabs
         return go;
     }
 
-    // Enemy shots fly on the enemies' layer: they pass the enemies and meet the player and the walls
+    // Enemy shots fly on their own layer: they pass the enemies and meet the player and the walls
     static GameObject Projectile(string name, TypeProjectile type, float time)
     {
         var go = Engine.Prefab(name);
-        go.layer = Scenes.Enemigos;
+        go.layer = Scenes.Projectiles;
         Sprite(go);
         Engine.SetGravity(go.AddComponent<Rigidbody2D>(), 0);
         Box(go, 0.4f, 0.2f, true);
@@ -285,7 +285,9 @@ public class GamePrefabs
         canon.speed = 5;
         var touch = Child(go, "Touch Trigger", Vector3.zero, Scenes.Enemigos);
         canon.touchTrigger = Box(touch, 0.8f, 0.8f, true);
-        touch.AddComponent<EnemyTouchTrigger>().levelValues = assets.enemyLevels;
+        var touchDamage = touch.AddComponent<EnemyTouchTrigger>();
+        touchDamage.levelValues = assets.enemyLevels;
+        touchDamage.touchDamage = canon.touchDamage;
     }
 
     public void Chest(GameObject go)
@@ -345,6 +347,31 @@ public class GamePrefabs
         Spike(spikes);
         spikes.GetComponent<Collider2D>().enabled = false;
         spikes.SetActive(false);
+    }
+
+    // A spiked ball rolling to and fro between two marks beside it (what the room editor's info vector sets)
+    public void Bolardo(GameObject go)
+    {
+        var start = Child(go, "Bolardo Start", new Vector3(-3.5f, 0, 0));
+        var end = Child(go, "Bolardo End", new Vector3(3.5f, 0, 0));
+        var ball = Child(go, "Bolardo Ball", start.transform.localPosition);
+        Sprite(ball);
+        var bolardo = ball.AddComponent<BolardoMovement>();
+        bolardo.speed = 2;
+        bolardo.rotateSpeed = 180;
+        bolardo.init = start.transform;
+        bolardo.end = end.transform;
+        bolardo.spikes = Child(ball, "Spikes", Vector3.zero).transform;
+        Spike(bolardo.spikes.gameObject);
+        bolardo.spikes.GetComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);
+    }
+
+    // Decoration: a jail whose prisoner's eyes (child 0) glow and fade
+    public void Jail(GameObject go)
+    {
+        Sprite(go);
+        Sprite(Child(go, "Jail Eyes", new Vector3(0, 0.3f, 0)));
+        go.AddComponent<AnimatedJail>();
     }
 
     // A few coins lying in a room (from the COIN prefab's parts, without the throw)

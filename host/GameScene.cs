@@ -104,8 +104,8 @@ public static class GameScene
         push.forceY = 8;
         go.AddComponent<InvulnerableAnimation>().timeOneFlash = 0.15f;
 
-        // the sword's reach, on the hero's layer: what an enemy hits there hits the hero
-        var swordObject = Child(go, "Sword", new Vector3(0.9f, 0, 0), Scenes.Player);
+        // the sword's reach, on the default layer: enemies' triggers count only the hero's body (Player layer) as the hero
+        var swordObject = Child(go, "Sword", new Vector3(0.9f, 0, 0));
         Box(swordObject, 1.6f, 1.6f, true);
         var sword = swordObject.AddComponent<Sword>();
         sword.audioSwing = EnumAudios.A_Sword_Swing;
@@ -113,6 +113,13 @@ public static class GameScene
         sword.attackSpeedStat = GameAssets.Load<Stat>("Stats/AttackSpeed");
         sword.attackSpeedMin = 0.35f;
         sword.attackSpeedMax = 0.7f;
+
+        // the inventory starts with the scene, before PlayerManager.Start puts the hero away until the level starts
+        // (a resumed run sets its powers then: InventoryManager.Start must not apply its talents a second time)
+        var inventory = go.AddComponent<InventoryManager>();
+        inventory.equippedSpell = assets.fireball;
+        inventory.acquiredSpells = new[] { assets.fireball };
+        inventory.acquiredTalents = new Talent[0];
 
         var hero = go.AddComponent<PlayerManager>();
         hero.movementSpeedMin = 5;
@@ -133,8 +140,9 @@ public static class GameScene
         hero.resistanceStat = GameAssets.Load<Stat>("Stats/Resistance");
         hero.movementSpeedStat = GameAssets.Load<Stat>("Stats/MovementSpeed");
         hero.groundedMask = (1 << Scenes.Pared) | (1 << Scenes.ParedAtravesable);
-        hero.groundCheckLeft = new Vector3(-0.3f, -0.75f, 0);
-        hero.groundCheckRight = new Vector3(0.3f, -0.75f, 0);
+        // under the feet, inside the body's sides: a wall that the hero leans on is not ground
+        hero.groundCheckLeft = new Vector3(-0.25f, -0.75f, 0);
+        hero.groundCheckRight = new Vector3(0.25f, -0.75f, 0);
         hero.groundCheckRadius = 0.1f;
         hero.maskWithPlayer = ~0;
         hero.maskWithoutPlayer = ~(1 << Scenes.Player);
@@ -159,11 +167,6 @@ public static class GameScene
         spells.castFireballAudio = EnumAudios.A_Spell_CastFireball;
         spells.castSpellAudio = EnumAudios.A_Spell_Cast;
         spells.ps_magic = Particle(go, "PS Magic");
-
-        var inventory = go.AddComponent<InventoryManager>();
-        inventory.equippedSpell = assets.fireball;
-        inventory.acquiredSpells = new[] { assets.fireball };
-        inventory.acquiredTalents = new Talent[0];
         return hero;
     }
 

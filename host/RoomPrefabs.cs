@@ -222,6 +222,9 @@ public class RoomPrefabs
             Nested(Place(room, "Knight", cell, 2.6f, p => p.Knight(Current, "KNIGHT")), NestedType.Enemies, 0);
             Nested(Place(room, "Archer", cell, 2.6f, p => p.Archer(Current)), NestedType.Enemies, 1);
             Nested(Place(room, "Retard Knight", cell, 2.6f, p => p.RetardKnight(Current)), NestedType.Enemies, 2);
+            Nested(Place(room, "Zombie", cell, 2.6f, p => p.Zombie(Current)), NestedType.Enemies, 3);
+            Nested(Place(room, "Canon", cell, 2.6f, p => p.Canon(Current, ShootType.FIRE), 0.8f), NestedType.Enemies, 4);
+            Nested(Place(room, "Ghost Canon", cell, 2.6f, p => p.Canon(Current, ShootType.GHOST), 0.8f), NestedType.Enemies, 5);
             Nested(Place(room, "Chest", cell, -4.2f, p => p.Chest(Current), 0.8f), NestedType.Destructibles, 0);
             Nested(Place(room, "Barrel", cell, -4.2f, p => p.Destructible(Current, "BARREL", "Barrel"), 0.8f), NestedType.Destructibles, 1);
             Nested(Place(room, "Statue", cell, -4.2f, p => p.Statue(Current, StatueType.Valquiria), 1.6f), NestedType.Destructibles, 2);
@@ -229,6 +232,8 @@ public class RoomPrefabs
             Nested(Place(room, "Hidden Spike", cell, -2.8f, p => p.SpikeHidden(Current), 0.6f), NestedType.Miscellanea, 1);
             for (int c = 0; c < 3; c++)
                 Nested(Place(room, "Coin", cell, -3.4f + c * 0.6f, p => p.Coin(Current), 0.4f), NestedType.Miscellanea, 2);
+            Nested(Place(room, "Bolardo", cell, 0, p => p.Bolardo(Current)), NestedType.Miscellanea, 3);
+            Nested(Place(room, "Jail", cell, 0, p => p.Jail(Current), 2), NestedType.MiscellaneaBackground, 0);
         }
         return room;
     }

@@ -33,6 +33,7 @@ public class DoorTrigger : MonoBehaviour {
         }
 
         Room nextRoom = room.doors[doorPosition].room;
+        Singleton<RoomStatistics>.Instance.currentRoom = nextRoom;
 
         Camera.main.GetComponent<CameraController>().SetActualRoom(nextRoom);
 

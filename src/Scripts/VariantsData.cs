@@ -33,6 +33,24 @@ public class VariantsData : MonoBehaviour
         }
     }
 
+    // The first time the player is in the room, what it shows is found: the level's medals count kills and breaks against it
+    private void Start()
+    {
+        StatsManager stats = SemiSingleton<StatsManager>.Instance;
+        foreach (EnemyManager enemy in GetComponentsInChildren<EnemyManager>())
+        {
+            if (enemy is Zombie) stats.AddZombieFound();
+            else if (enemy is StaticEnemy) stats.AddCanonFound();
+            else if (enemy is RetardArcher) stats.AddArcherFound();
+            else if (enemy is RetardKnight || enemy.itemData.objID.Contains("RETARD")) stats.AddRetardKnightFound();
+            else if (enemy.itemData.objID.Contains("SPEARMAN")) stats.AddSpearmanFound();
+            else stats.AddKnightFound();
+        }
+        stats.AddDestructibleFound(GetComponentsInChildren<Destructible>().Length);
+        foreach (Chest chest in GetComponentsInChildren<Chest>())
+            stats.AddChestsFound();
+    }
+
     // No list means every stage / variant
     private bool Contains(int[] values, int value)
     {

@@ -150,6 +150,7 @@ namespace UnityStandIn
             _deferDepth = 0;
             _fixedTime = 0;
             QuitRequested = false;
+            ErrorCount = 0;
             SceneManager.ClearHandlers();
             Time.Clear();
             Input._held.Clear();

@@ -27,6 +27,7 @@ namespace UnityStandIn
         {
             Resources.ResetCache();
             PlayerPrefs.ResetPrefs();
+            JsonUtility.ResetWritten();
             _presses.Clear();
             _nextPointerId = 0;
         }
@@ -151,7 +152,9 @@ namespace UnityStandIn
             foreach (GameObject g in world)
             {
                 Vector3 p = g.transform.position;
-                screen.Append(string.Format(CultureInfo.InvariantCulture, "[world] {0} ({1:0.0}, {2:0.0})\n", g.name, p.x, p.y));
+                TMP_Text text = g.GetComponent<TMP_Text>();
+                string shown = text != null && text.enabled && text.text.Length > 0 && text.color.a > 0.01f ? ": " + Quote(text.text) : "";
+                screen.Append(string.Format(CultureInfo.InvariantCulture, "[world] {0} ({1:0.0}, {2:0.0}){3}\n", g.name, p.x, p.y, shown));
             }
             return screen.ToString();
         }
@@ -214,11 +217,24 @@ namespace UnityStandIn
                     parts.Add(toggle.isOn ? "toggle on" : "toggle off");
                 else if (c is Slider slider)
                     parts.Add(string.Format(CultureInfo.InvariantCulture, "slider {0:0.00}", slider.value));
-                else if (c is Image image && image.fillAmount < 1)
-                    parts.Add(string.Format(CultureInfo.InvariantCulture, "fill {0:0.00}", image.fillAmount));
+                else if (c is Image image && DescribeImage(image).Length > 0)
+                    parts.Add(DescribeImage(image));
                 else if (c is InputField input)
                     parts.Add("input " + Quote(input.text));
             }
+            return string.Join(", ", parts);
+        }
+
+        // what a player tells apart on an image: how full it is, a colour other than white, a sprite the code put over its own
+        private static string DescribeImage(Image image)
+        {
+            List<string> parts = new List<string>();
+            if (image.fillAmount < 1)
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "fill {0:0.00}", image.fillAmount));
+            if (image.color.r + image.color.g + image.color.b < 3)
+                parts.Add(string.Format("tint #{0:X2}{1:X2}{2:X2}", (int)(image.color.r * 255), (int)(image.color.g * 255), (int)(image.color.b * 255)));
+            if (image.overrideSprite != image.sprite && image.overrideSprite != null)
+                parts.Add("sprite " + image.overrideSprite.name);
             return string.Join(", ", parts);
         }
 
@@ -251,7 +267,9 @@ namespace UnityStandIn
         {
             SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
             Collider2D collider = g.GetComponent<Collider2D>();
-            if ((sprite == null || !sprite.enabled) && (collider == null || !collider.enabled))
+            TMP_Text text = g.GetComponent<TMP_Text>();
+            // sprites, colliders and world texts (damage numbers) are what shows in the world
+            if ((sprite == null || !sprite.enabled) && (collider == null || !collider.enabled) && (text == null || text.text.Length == 0))
                 return false;
             Camera camera = Camera.main;
             if (camera == null)

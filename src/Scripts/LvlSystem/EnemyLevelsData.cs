@@ -21,7 +21,7 @@ public class EnemyLevelsData : ScriptableObject {
         int level = SemiSingleton<GamePlayManager>.Instance.GetLvl();
         int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
 
-        int state = level + 3 * (stage - 1);
+        int state = Mathf.Min(level + 3 * (stage - 1), 9);
         float damageFloat = damage;
         switch (state) {
             case 1:

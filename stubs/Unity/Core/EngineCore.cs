@@ -172,7 +172,13 @@ namespace UnityStandIn
                 co._wait = y;
                 co._frame = Time._frameCount;
                 co._atEndOfFrame = _inEndOfFrame;
-                if (y is WaitForSeconds w) co._until = Time._time + w._seconds;
+                if (y is WaitForSeconds w)
+                {
+                    // as Unity's delayed calls: waits that end in the same frame resume in the order they began
+                    co._until = Time._time + w._seconds;
+                    _coroutines.Remove(co);
+                    _coroutines.Add(co);
+                }
                 else if (y is WaitForSecondsRealtime r) co._until = Time._realtime + r._seconds;
                 return;
             }

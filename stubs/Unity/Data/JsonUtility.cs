@@ -19,6 +19,13 @@ namespace UnityEngine
         // Objects written as {"instanceID":n}, so that reading them back in this run finds them again.
         private static readonly Dictionary<int, WeakReference<Object>> _written = new Dictionary<int, WeakReference<Object>>();
 
+        // Called by Engine.Reset: as after a restart, ids written before are not found again.
+        internal static void ResetWritten()
+        {
+            lock (_written)
+                _written.Clear();
+        }
+
         public static string ToJson(object obj)
         {
             return ToJson(obj, false);

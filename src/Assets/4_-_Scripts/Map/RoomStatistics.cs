@@ -3,10 +3,19 @@ using System.Collections.Generic;
 // Bookkeeping of the generated rooms: how many rooms of each size and door layout the generator asked for
 public class RoomStatistics : Singleton<RoomStatistics>
 {
-    // A room whose door triggers do nothing while it is set (none during a run)
+    // The room just entered through a door (DoorTrigger): the door triggers that the player stands in on arrival do nothing
     public Room currentRoom;
 
+    private Room _arrivedRoom;
     private Dictionary<string, int> _rooms = new Dictionary<string, int>();
+
+    // Those triggers report the player in the physics step after the door's: the room is let go before the next one
+    private void FixedUpdate()
+    {
+        if (currentRoom == _arrivedRoom)
+            currentRoom = null;
+        _arrivedRoom = currentRoom;
+    }
 
     public void Add(int width, int height, bool[] doorsActive)
     {

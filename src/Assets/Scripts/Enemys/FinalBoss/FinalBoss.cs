@@ -158,6 +158,7 @@ public class FinalBoss : EnemyManager {
         _rightHandManager.speedHorizontal = _phaseData.speedHorizontal;
         _rightHandManager.minTimeMovingHorizontal = _phaseData.minTimeMovingHorizontal;
         _rightHandManager.maxTimeMovingHorizontal = _phaseData.maxTimeMovingHorizontal;
+        _rightHandManager.repetitions = _phaseData.repetitions;
         // smash attack
         _rightHandManager.timeBeforeCrushing = _phaseData.timeBeforeCrushing;
         _rightHandManager.distanceGoingUp = _phaseData.distanceGoingUp;
@@ -177,6 +178,8 @@ public class FinalBoss : EnemyManager {
         _rightHandManager.timeGoingToSide = _phaseData.timeGoingToSide;
         _rightHandManager.timeFollowingPlayer = _phaseData.timeFollowingPlayer;
         _rightHandManager.speedFollowingPlayer = _phaseData.speedFollowingPlayer;
+        _rightHandManager.damageCanons = _phaseData.damageCanons;
+        _rightHandManager.speedBulletCanons = _phaseData.speedBulletCanon;
         // bro fist
         _rightHandManager.timeWaitingBroFist = _phaseData.timeWaitingBroFist;
         _rightHandManager.speedBroFist = _phaseData.speedBroFist;

@@ -25,7 +25,8 @@ public class FireBall : MonoBehaviour
     public void InitWithDirection(float speed, int damage, Vector3 offsetFromPlayer, float angle)
     {
         PlayerManager player = SemiSingleton<PlayerManager>.Instance;
-        _direction = player.GetDirection();
+        // 0 until the hero first moves: it faces right then
+        _direction = player.GetDirection() == -1 ? -1 : 1;
         _damage = damage;
 
         transform.position = player.transform.position + new Vector3(offsetFromPlayer.x * _direction, offsetFromPlayer.y, offsetFromPlayer.z);

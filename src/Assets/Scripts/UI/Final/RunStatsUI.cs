@@ -135,6 +135,7 @@ public class RunStatsUI : MonoBehaviour
 
         txtEnemiesValue.text = "" + _stats.GetEnemiesKilled() + "/" + _stats.GetEnemiesFound();
         txtFinalScoreValue.text = "" + _score.CalculateFinalScore();
+        txtGold.text = "" + SemiSingleton<PlayerManager>.Instance.GetNGold() + "<sprite=0>";
 
         LevelMedal[] levelMedals = _score.GetLevelMedals();
 

@@ -1,0 +1,132 @@
+using TMPro;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+public class DeathTests : EngineTest
+{
+    static string Text(string name) => Engine.Find(name).GetComponent<TMP_Text>().text;
+
+    static bool Shown(string name) => Engine.Find(name).activeInHierarchy;
+
+    // The slow-motion zoom, then the revive screen: its buttons take a tap once they have grown in
+    static void TapOnRevive(string button)
+    {
+        bool tapped = false;
+        for (int i = 0; i < 80 && !tapped; i++)
+        {
+            Engine.Run(0.1f);
+            tapped = Engine.Tap(button);
+        }
+        Assert.True(tapped);
+    }
+
+    static void WaitFor(string screen)
+    {
+        for (int i = 0; i < 100 && !Shown(screen); i++)
+            Engine.Run(0.1f);
+        Assert.True(Shown(screen));
+    }
+
+    [Fact]
+    public void GivingUpAfterDeathShowsTheRunStatsBanksTheGoldAndGoesBackToTheMenu()
+    {
+        int errors = Engine.ErrorCount;
+        PlayerManager hero = FightTests.StartRun();
+        int saved = SaveManager.Instance.saveData.Gold;
+        hero.AddGold(40);
+        StatsManager.Instance.AddKnightKilled();
+        Engine.Run(3);
+
+        hero.ReceiveDamage(1000, 1);
+        Assert.Equal(0, hero.GetLife());
+        Assert.Equal(State.EndGame, GameManager.Instance.GetState());
+        WaitFor("Revive Panel");
+        Assert.Equal("REVIVE?", Text("Revive Text"));
+        TapOnRevive("Give Up");
+        Assert.Equal(saved + 40, SaveManager.Instance.saveData.Gold);
+        Assert.Equal(50, SaveManager.Instance.saveData.globalStats.ScoreRecord);
+        Assert.True(Shown("Game Over Title"));
+
+        // after the game over, the run stats; three fingers skip their animation
+        WaitFor("Run Stats Screen");
+        for (int i = 0; i < 3; i++)
+            Engine.Press("Run Time");
+        Engine.Frame();
+        float time = StatsManager.Instance.GetTimeSinceRunStarted();
+        Assert.InRange(time, 3, 20);
+        Assert.Equal("00:00:" + (time % 60).ToString("00") + "<sprite=0>", Text("Run Time"));
+        Assert.Equal("1/0", Text("Run Enemies"));
+        Assert.Equal("40<sprite=0>", Text("Run Gold"));
+        Assert.Equal("50", Text("Run Score"));
+        for (int i = 0; i < 3; i++)
+            Engine.Release("Run Time");
+
+        Assert.True(Engine.Tap("Main Menu"));
+        Engine.Run(1);
+        Assert.StartsWith((saved + 40) + "<sprite=0>", Text("Player Data"));
+        Assert.Equal(errors, Engine.ErrorCount);
+    }
+
+    [Fact]
+    public void OneReviveARunThenDeathEndsTheRun()
+    {
+        PlayerManager hero = FightTests.StartRun();
+        hero.ReceiveDamage(1000, 1);
+        TapOnRevive("Revive");
+        Assert.Equal(100, hero.GetLife());
+        Assert.Equal(State.Game, GameManager.Instance.GetState());
+        Assert.Equal(1f, Time.timeScale);
+
+        // the respawn's invulnerability (2 s) first
+        hero.ReceiveDamage(1000, 1);
+        Assert.Equal(100, hero.GetLife());
+        Engine.Run(3);
+        hero.ReceiveDamage(1000, 1);
+        Assert.Equal(0, hero.GetLife());
+        Engine.Run(4);
+        Assert.False(Shown("Revive Screen"));
+        Assert.True(Shown("Game Over Screen"));
+        WaitFor("Run Stats Screen");
+    }
+
+    [Fact]
+    public void TheResurrectionChanceBringsTheHeroBackWithoutTheReviveScreen()
+    {
+        PlayerManager hero = FightTests.StartRun();
+        hero.statsTemp.resurrectionChance = 1;
+        hero.ReceiveDamage(1000, 1);
+        Assert.Equal(100, hero.GetLife());
+        Assert.Equal(State.Game, GameManager.Instance.GetState());
+        Engine.Run(3);
+        Assert.False(Shown("Revive Screen"));
+
+        // it leaves the run's revive unused
+        hero.statsTemp.resurrectionChance = 0;
+        hero.ReceiveDamage(1000, 1);
+        WaitFor("Revive Panel");
+    }
+
+    [Fact]
+    public void TheFinalScoreAddsKillsGoldPowersAndMedalsTimesTheLevelReached()
+    {
+        PlayerManager hero = FightTests.StartRun();
+        StatsManager.Instance.AddKnightKilled();
+        StatsManager.Instance.AddArcherKilled();
+        hero.AddGold(30);
+        InventoryManager.Instance.AddPower(Resources.Load<Power>("GameData/Powers/FireballArc"));
+        StatsManager.Instance.AddLevelMedal(1);
+        GamePlayManager.Instance.SetLvl(2);
+
+        // (2 kills x 10 + 30 coins x 1 + 1 power x 50 + 1 medal x 100) x (1 + 0.3 per level after the first)
+        Assert.Equal(260, ScoreManager.Instance.CalculateFinalScore());
+        hero.ReceiveDamage(1000, 1);
+        TapOnRevive("Give Up");
+        WaitFor("Run Stats Screen");
+        Engine.Run(6);
+        Assert.Equal("260", Text("Run Score"));
+        Assert.Contains("Level 1 Medal: sprite level_medal\n", Engine.Describe());
+        Assert.Contains("Level 2 Medal: sprite level_dead\n", Engine.Describe());
+        Assert.Equal(260, SaveManager.Instance.saveData.globalStats.ScoreRecord);
+    }
+}

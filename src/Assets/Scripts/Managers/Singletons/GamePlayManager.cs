@@ -41,7 +41,7 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
 
         if (_saveManager.saveData.HasPlayTutorial)
         {
-            if (_numStage == 1 && _numLvl == 1)
+            if (_numStage == 1 && _numLvl == 1 && !_saveManager.saveData.isRunSaved)
             {
                 _saveManager.saveData.Gold -=
                     Mathf.CeilToInt(_saveManager.saveData.Gold * SemiSingleton<PlayerManager>.Instance.statsTemp.entryCost);

@@ -70,9 +70,9 @@ public static class GameHud
         return slider;
     }
 
-    static TutorialManager Tutorial(string name, Transform parent, TutorialType type, string key, int count)
+    // A tutorial of tips on that canvas, one a tap: each tip's section holds its text box (child 0), its block beside it
+    public static TutorialManager Tips(GameObject canvas, string tip, TutorialType type, string key, int count)
     {
-        var canvas = Ui(name, parent, false);
         Transform t = canvas.transform;
         var tutorial = canvas.AddComponent<TutorialManager>();
         tutorial.type = type;
@@ -80,7 +80,7 @@ public static class GameHud
         tutorial.timeUntilCanClick = 0.5f;
         tutorial.sections = Many(count, i =>
         {
-            string n = name + " Tip " + (i + 1);
+            string n = tip + (i + 1);
             var section = new TutorialSection { textKey = key + i, containerSize = new Vector2(800, 200) };
             section.tutorialSection = Ui(n, t, false);
             section.block = SceneKit.Image(n + " Block", t, false).gameObject;
@@ -88,7 +88,13 @@ public static class GameHud
             section.textObject = Text(n + " Text", section.textContainerRectTransform);
             return section;
         });
-        Labelled(name + " Next", t, tutorial.OnClickNext, "NEXT");
+        return tutorial;
+    }
+
+    static TutorialManager Tutorial(string name, Transform parent, TutorialType type, string key, int count)
+    {
+        var tutorial = Tips(Ui(name, parent, false), name + " Tip ", type, key, count);
+        Labelled(name + " Next", tutorial.transform, tutorial.OnClickNext, "NEXT");
         return tutorial;
     }
 
@@ -152,13 +158,9 @@ public static class GameHud
         var panel = Ui<SpellShortcutManagerUI>("Spell Shortcuts", parent);
         panel.tamCellX = 160;
         panel.tamCellY = 160;
-        panel.maxNumRows = 3;
         panel.maxNumColums = 4;
         Ui("Row0", panel.transform);
-        var button = Engine.Prefab("Shortcut Button");
-        button.AddComponent<RectTransform>();
-        button.AddComponent<Image>().sprite = Blank<Sprite>();
-        button.AddComponent<Button>();
+        var button = UiPrefab("Shortcut Button", true);
         SceneKit.Image("Shortcut Frame", button.transform);
         SceneKit.Image("Shortcut Icon", button.transform);
         Text("Shortcut Cost", button.transform);
@@ -302,7 +304,7 @@ public static class GameHud
 
         pause.panelSpells = Spells(p, pause);
         pause.panelStats = Ui("Pause Stats Panel", p, false);
-        Missions(pause.panelStats.transform);
+        MainMenuScene.MissionList(Ui("Pause Missions", pause.panelStats.transform), "Pause ");
         pause.panelTalents = Talents(p, pause);
         pause.panelMap = Ui("Map Panel", p, false);
         minimap.bigMiniMap = SceneKit.Image("Big Minimap", pause.panelMap.transform).gameObject;
@@ -316,9 +318,9 @@ public static class GameHud
         var spells = panel.AddComponent<SpellsUI>();
         spells.pauseUI = pause;
         spells.txtInfo = Text("No Spells Text", t, "").gameObject;
-        spells.pnlScroll = Ui("Spells Scroll", t);
-        spells.pnlGrid = Ui("Spells Grid", spells.pnlScroll.transform).transform;
-        spells.dynamicScroll = Fitter(spells.pnlScroll, spells.pnlGrid);
+        spells.dynamicScroll = Grid("Spells", t);
+        spells.pnlScroll = spells.dynamicScroll.gameObject;
+        spells.pnlGrid = spells.dynamicScroll.content;
         spells.btFireball = Button("Fireball Spell", spells.pnlGrid);
         SceneKit.Image("Fireball Spell Icon", spells.btFireball.transform);
         Text("Fireball Spell Name", spells.btFireball.transform).gameObject.AddComponent<LocalizedTextMeshProUGUI>().key = "power_fireball_name";
@@ -335,11 +337,11 @@ public static class GameHud
         return panel;
     }
 
-    // The grid of a power list, four buttons (294 x 355, as SpellsUI.EquipSpell places its frame) a row
-    static DynamicScrollFitter Fitter(GameObject scroll, Transform grid)
+    // The scroll of a power list and its grid, four buttons (294 x 355, as SpellsUI.EquipSpell places its frame) a row
+    static DynamicScrollFitter Grid(string name, Transform panel)
     {
-        var fitter = scroll.AddComponent<DynamicScrollFitter>();
-        fitter.content = (RectTransform)grid;
+        var fitter = Ui<DynamicScrollFitter>(name + " Scroll", panel);
+        fitter.content = Ui(name + " Grid", fitter.transform).GetComponent<RectTransform>();
         fitter.columns = 4;
         fitter.cellHeight = 355;
         return fitter;
@@ -348,10 +350,7 @@ public static class GameHud
     // A button of a power list: icon (child 0) and name (child 1)
     static GameObject PowerButton(string name)
     {
-        var button = Engine.Prefab(name);
-        button.AddComponent<RectTransform>();
-        button.AddComponent<Image>().sprite = Blank<Sprite>();
-        button.AddComponent<Button>();
+        var button = UiPrefab(name, true);
         SceneKit.Image(name + " Icon", button.transform);
         Text(name + " Name", button.transform);
         return button;
@@ -364,55 +363,11 @@ public static class GameHud
         var talents = panel.AddComponent<TalentsUI>();
         talents.pauseUI = pause;
         talents.txtInfo = Text("No Talents Text", t, "No talents yet").gameObject;
-        talents.pnlScroll = Ui("Talents Scroll", t);
-        talents.pnlGrid = Ui("Talents Grid", talents.pnlScroll.transform).transform;
-        talents.dynamicScroll = Fitter(talents.pnlScroll, talents.pnlGrid);
+        talents.dynamicScroll = Grid("Talents", t);
+        talents.pnlScroll = talents.dynamicScroll.gameObject;
+        talents.pnlGrid = talents.dynamicScroll.content;
         talents.prefabButtonTalent = PowerButton("Talent Button");
         return panel;
-    }
-
-    static void Missions(Transform parent)
-    {
-        var window = Ui("Pause Missions", parent);
-        Transform t = window.transform;
-        var panel = window.AddComponent<MissionPanel>();
-        panel.location = MissionPanelLocation.Game;
-        panel.uncompleteBackground = Blank<Sprite>("Mission Open");
-        panel.completeBackground = Blank<Sprite>("Mission Done");
-        panel.uncompleteBackgroundSlider = new Color(0.3f, 0.3f, 0.3f);
-        panel.completeBackgroundSlider = new Color(0.35f, 0.92f, 0.38f);
-        panel.backgrounds = new Image[3];
-        panel.images = new Image[3];
-        panel.descriptions = new TextMeshProUGUI[3];
-        panel.sliders = new Slider[3];
-        panel.backgroundSlider = new Image[3];
-        panel.textSlider = new TextMeshProUGUI[3];
-        panel.rewards = new TextMeshProUGUI[3];
-        panel.getRewards = new TextMeshProUGUI[3];
-        for (int i = 0; i < 3; i++)
-        {
-            string n = "Pause Mission " + (i + 1);
-            panel.backgrounds[i] = SceneKit.Image(n, t);
-            Transform mission = panel.backgrounds[i].transform;
-            panel.images[i] = SceneKit.Image(n + " Image", mission);
-            panel.descriptions[i] = Text(n + " Description", mission);
-            panel.sliders[i] = Ui<Slider>(n + " Progress", mission);
-            panel.backgroundSlider[i] = SceneKit.Image(n + " Progress Bar", panel.sliders[i].transform);
-            panel.textSlider[i] = Text(n + " Count", mission);
-            panel.rewards[i] = Text(n + " Reward", mission);
-            panel.getRewards[i] = Text(n + " Reward Got", mission, "", false);
-            panel.getRewards[i].gameObject.AddComponent<CanvasGroup>();
-        }
-
-        var done = Ui<MissionCompletedSlider>("Pause Missions Completed", t);
-        done.flagIcon = SceneKit.Image("Pause Missions Flag", done.transform);
-        done.iconIncompleted = Blank<Sprite>("Flag Open");
-        done.iconCompleted = Blank<Sprite>("Flag Done");
-        done.slider = Ui<Slider>("Pause Missions Completed Bar", done.transform);
-        done.imageBar = SceneKit.Image("Pause Missions Completed Fill", done.slider.transform);
-        done.colorIncompleted = new Color(0.3f, 0.3f, 0.3f);
-        done.colorCompleted = new Color(0.96f, 0.82f, 0.34f);
-        done.textSlider = Text("Pause Missions Completed Count", done.transform);
     }
 
     static GameObject InfoPower(Transform parent)
@@ -446,7 +401,7 @@ public static class GameHud
         end.txtDestrucValue = Text("Summary Objects", t);
         end.txtGold = Text("Summary Gold", t);
         end.powersContent = Ui("Summary Powers", t).transform;
-        end.imgPowerPrefab = PowerIcon();
+        end.imgPowerPrefab = UiPrefab("Power Icon", false);
         end.noMedalSprite = Blank<Sprite>("medal_none");
         end.timeMedalSprites = Medals("time");
         end.enemiesMedalSprites = Medals("enemies");
@@ -477,12 +432,15 @@ public static class GameHud
         return Many(3, i => Blank<Sprite>("medal_" + kind + "_" + metals[i]));
     }
 
-    static GameObject PowerIcon()
+    // A UI prefab with its Image (and a Button)
+    static GameObject UiPrefab(string name, bool button)
     {
-        var icon = Engine.Prefab("Power Icon");
-        icon.AddComponent<RectTransform>();
-        icon.AddComponent<Image>().sprite = Blank<Sprite>();
-        return icon;
+        var go = Engine.Prefab(name);
+        go.AddComponent<RectTransform>();
+        go.AddComponent<Image>().sprite = Blank<Sprite>();
+        if (button)
+            go.AddComponent<Button>();
+        return go;
     }
 
     static GameObject SelectPower(InGameUI ui)
@@ -521,7 +479,6 @@ public static class GameHud
         select.colorMoreValue = new Color32(80, 220, 90, 255);
         select.colorLessValue = new Color32(220, 70, 60, 255);
         select.colorNewValue = new Color32(240, 210, 90, 255);
-        select.iconEaseType = LeanTweenType.easeOutBack;
         select.elementsEaseType = LeanTweenType.easeOutBack;
         select.selectIconEaseType = LeanTweenType.easeOutBack;
         select.smashEaseType = LeanTweenType.easeOutBack;
@@ -557,9 +514,7 @@ public static class GameHud
     {
         var canvas = Ui("Revive Screen", parent, false);
         var revive = canvas.AddComponent<RevivirUI>();
-        var fade = SceneKit.Image("Revive Fade", canvas.transform);
-        fade.color = new Color(0, 0, 0, 0);
-        revive.fadeImage = fade.rectTransform;
+        revive.fadeImage = Fade("Revive Fade", canvas.transform);
         var panel = Ui("Revive Panel", canvas.transform, false);
         Text("Revive Text", panel.transform, "REVIVE?");
         revive.buttonOk = Labelled("Revive", panel.transform, revive.WatchAddForRevive, "WATCH A VIDEO").gameObject;
@@ -568,13 +523,19 @@ public static class GameHud
         return canvas;
     }
 
+    // A clear image over the screen that the script darkens
+    static RectTransform Fade(string name, Transform parent)
+    {
+        var fade = SceneKit.Image(name, parent);
+        fade.color = new Color(0, 0, 0, 0);
+        return fade.rectTransform;
+    }
+
     static GameObject EndGame(Transform parent)
     {
         var canvas = Ui("Game Over Screen", parent, false);
         var end = canvas.AddComponent<EndGameUI>();
-        var fade = SceneKit.Image("Game Over Fade", canvas.transform);
-        fade.color = new Color(0, 0, 0, 0);
-        end.fadeImage = fade.rectTransform;
+        end.fadeImage = Fade("Game Over Fade", canvas.transform);
         end.mainTittle = Text("Game Over Title", canvas.transform, "GAME OVER").gameObject;
         end.mainImage = SceneKit.Image("Game Over Image", canvas.transform).gameObject;
         end.timeToWait = 3;
@@ -593,7 +554,7 @@ public static class GameHud
         stats.txtFinalScoreValue = Text("Run Score", t);
         stats.txtGold = Text("Run Gold", t);
         stats.powersContent = Ui("Run Powers", t).transform;
-        stats.imgPowerPrefab = PowerIcon();
+        stats.imgPowerPrefab = UiPrefab("Power Icon", false);
         string[] medals = { "none", "medal", "dead" };
         stats.normalMedalSprites = Many(3, i => Blank<Sprite>("level_" + medals[i]));
         stats.scaledMedalSprites = Many(3, i => Blank<Sprite>("level_" + medals[i] + "_scaled"));

@@ -127,6 +127,15 @@ public class GamePrefabs
         return go;
     }
 
+    // A wall, floor or platform from its corners
+    public static GameObject Solid(GameObject parent, string name, float minX, float minY, float maxX, float maxY, int layer = Scenes.Pared)
+    {
+        var go = Child(parent, name, new Vector3((minX + maxX) / 2, (minY + maxY) / 2, 0), layer);
+        Sprite(go);
+        Box(go, maxX - minX, maxY - minY);
+        return go;
+    }
+
     public static ParticleSystem Particle(GameObject parent, string name)
     {
         return Child(parent, name, Vector3.zero).AddComponent<ParticleSystem>();

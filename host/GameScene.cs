@@ -21,25 +21,16 @@ public static class GameScene
         var prefabs = new GamePrefabs(assets);
         var rooms = new RoomPrefabs(prefabs);
         var bossRoom = BossRoom.Build(prefabs);
-        foreach (Power power in Resources.LoadAll<Power>("GameData/Powers"))
-        {
-            if (power is Spell_FireBall fireball)
-                fireball.objectPrefab = prefabs.playerFireBall;
-            else if (power is Spell_FireBallArc arc)
-                arc.objectPrefab = prefabs.playerFireBall;
-        }
+        SpellPrefabs(prefabs);
 
         var camera = MainCamera();
         var player = Hero(assets, camera);
-        camera.GetComponent<CameraController>().player = player.transform;
-        camera.GetComponent<CameraZoom>().target = player.gameObject;
-
-        var minimap = Minimap();
+        var minimap = Minimap(new Vector3(126, 180, -10), true);
         Generator(rooms);
         Pools(prefabs, player);
 
         var enterDungeon = EnterDungeon(assets, camera);
-        var ui = GameHud.Build(assets, camera.GetComponent<Camera>(), camera.GetComponent<CameraZoom>(), minimap.GetComponent<MiniMapManager>(),
+        var ui = GameHud.Build(assets, camera.GetComponent<Camera>(), camera.GetComponent<CameraZoom>(), minimap,
             enterDungeon, bossRoom, player.GetComponent<InventoryManager>());
         enterDungeon.cnvMiniMap = ui.cnvMinimap;
 
@@ -47,6 +38,18 @@ public static class GameScene
         gamePlay.goldForKillBoss = 10000;
         gamePlay.gemsForKillBoss = 80;
         ActivateRoots();
+    }
+
+    // The fireball spells' projectile
+    public static void SpellPrefabs(GamePrefabs prefabs)
+    {
+        foreach (Power power in Resources.LoadAll<Power>("GameData/Powers"))
+        {
+            if (power is Spell_FireBall fireball)
+                fireball.objectPrefab = prefabs.playerFireBall;
+            else if (power is Spell_FireBallArc arc)
+                arc.objectPrefab = prefabs.playerFireBall;
+        }
     }
 
     public static GameObject MainCamera()
@@ -79,7 +82,6 @@ public static class GameScene
         zoom.zoomTime = 1;
         zoom.slowTimeScale = 0.15f;
         zoom.destinationZoom = 3;
-        zoom.scaleTime = 0.3f;
         return go;
     }
 
@@ -90,6 +92,7 @@ public static class GameScene
         return go;
     }
 
+    // The hero, followed by that camera
     public static PlayerManager Hero(GameAssets assets, GameObject camera)
     {
         var go = Root("Player", false);
@@ -144,8 +147,6 @@ public static class GameScene
         hero.groundCheckLeft = new Vector3(-0.25f, -0.75f, 0);
         hero.groundCheckRight = new Vector3(0.25f, -0.75f, 0);
         hero.groundCheckRadius = 0.1f;
-        hero.maskWithPlayer = ~0;
-        hero.maskWithoutPlayer = ~(1 << Scenes.Player);
         var gold = Child(go, "Gold Effect", new Vector3(0, 1.2f, 0));
         gold.AddComponent<TMPro.TextMeshPro>();
         hero.goldEffect = gold.AddComponent<GoldEffect>();
@@ -167,24 +168,28 @@ public static class GameScene
         spells.castFireballAudio = EnumAudios.A_Spell_CastFireball;
         spells.castSpellAudio = EnumAudios.A_Spell_Cast;
         spells.ps_magic = Particle(go, "PS Magic");
+
+        // the camera follows the hero and zooms on it
+        camera.GetComponent<CameraController>().player = go.transform;
+        camera.GetComponent<CameraZoom>().target = go;
         return hero;
     }
 
-    // The minimap: its rooms (children of Minimap Rooms, copied from the prefabs below) seen by the minimap camera
-    static GameObject Minimap()
+    // The minimap's manager and its camera, which follows the hero over the rooms (children of Minimap Rooms, copied
+    // from the prefabs below) or, where there are none, only looks on
+    public static MiniMapManager Minimap(Vector3 cameraAt, bool follows)
     {
         var manager = Root<MiniMapManager>("MiniMapManager");
         manager.littleRenderMap = Blank<RenderTexture>("Little Minimap Texture");
         manager.bigRenderMap = Blank<RenderTexture>("Big Minimap Texture");
-
         var camera = Root("Minimap Camera", false);
-        camera.transform.position = new Vector3(126, 180, -10);
-        var view = camera.AddComponent<Camera>();
-        view.orthographicSize = 16;
-        view.targetTexture = manager.littleRenderMap;
-        camera.AddComponent<MiniMapCameraController>().movementSpeed = 0.1f;
-        manager.mainCamera = view;
-        return manager.gameObject;
+        camera.transform.position = cameraAt;
+        manager.mainCamera = camera.AddComponent<Camera>();
+        manager.mainCamera.orthographicSize = 16;
+        manager.mainCamera.targetTexture = manager.littleRenderMap;
+        if (follows)
+            camera.AddComponent<MiniMapCameraController>().movementSpeed = 0.1f;
+        return manager;
     }
 
     static MapGenerator Generator(RoomPrefabs rooms)
@@ -242,8 +247,6 @@ public static class GameScene
         objects.entityGroups = new[] { entities };
 
         var effects = Root<PopUpEffectManager>("PopUpEffectManager");
-        effects.enemyDamagePrefab = prefabs.damageText;
-        effects.healPrefab = prefabs.healText;
         Set(effects, "pools", new[]
         {
             new EffectForPool { prefab = prefabs.damageText, poolSize = 10 },

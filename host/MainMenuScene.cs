@@ -2,6 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityStandIn;
 using static SceneKit;
@@ -81,13 +82,15 @@ public static class MainMenuScene
         ui.cnvCamp = Root("Hero Sheet", true, false);
         HeroSheet(ui.cnvCamp);
         ui.cnvHeroName = Root("Hero Name Screen", true, false);
-        HeroName(ui.cnvHeroName);
+        HeroName(ui.cnvHeroName, false);
         ui.cnvGenericWindow_type1 = Root("Quit Window", true, false);
         Modal(ui.cnvGenericWindow_type1, "Quit", "Stay", "LEAVING ALREADY?", "Your progress is saved.");
         ui.cnvGenericWindow_type2 = Root("Enter Window", true, false);
         Modal(ui.cnvGenericWindow_type2, "Yes", "No", "ENTER THE DUNGEON?", "");
+        // the first visit to the hero sheet: four tips, one a tap
         ui.cnvTutorialCamp = Root("Camp Tutorial Screen", true, false);
-        CampTutorial(ui.cnvTutorialCamp);
+        var camp = GameHud.Tips(ui.cnvTutorialCamp, "Camp Tip ", TutorialType.Camp, "tutorial_camp_", 4);
+        Button("Next Tip", ui.cnvTutorialCamp.transform, camp.OnClickNext);
 
         ui.cnvLoading = Root("Loading Screen", true, false);
         Text("Loading Text", ui.cnvLoading.transform, "LOADING...");
@@ -146,12 +149,21 @@ public static class MainMenuScene
         var missions = button.gameObject.AddComponent<MissionButton>();
         button.onClick.AddListener(missions.OpenWindow);
         missions.window = Panel("Missions Window", menu, false).gameObject;
-        Transform window = missions.window.transform;
+        MissionList(missions.window, "", missions.CloseWindow);
+    }
 
-        var panel = window.gameObject.AddComponent<MissionPanel>();
-        panel.location = MissionPanelLocation.Menu;
-        panel.textRemaining = Text("Time Remaining", window);
-        panel.loadingText = Text("Missions Loading", window).gameObject;
+    // A MissionPanel's three missions and completed bar: the menu's window (with its time, loading text and close
+    // button) or, without a close, the pause screen's
+    public static void MissionList(GameObject window, string prefix, UnityAction close = null)
+    {
+        Transform t = window.transform;
+        var panel = window.AddComponent<MissionPanel>();
+        panel.location = close != null ? MissionPanelLocation.Menu : MissionPanelLocation.Game;
+        if (close != null)
+        {
+            panel.textRemaining = Text("Time Remaining", t);
+            panel.loadingText = Text("Missions Loading", t).gameObject;
+        }
         panel.uncompleteBackground = Blank<Sprite>("Mission Open");
         panel.completeBackground = Blank<Sprite>("Mission Done");
         panel.uncompleteBackgroundSlider = new Color(0.3f, 0.3f, 0.3f);
@@ -166,8 +178,9 @@ public static class MainMenuScene
         panel.getRewards = new TextMeshProUGUI[3];
         for (int i = 0; i < 3; i++)
         {
-            string n = "Mission " + (i + 1);
-            panel.backgrounds[i] = Image(n, window, false);
+            // shown by the panel once its missions are loaded
+            string n = prefix + "Mission " + (i + 1);
+            panel.backgrounds[i] = Image(n, t, false);
             Transform mission = panel.backgrounds[i].transform;
             panel.images[i] = Image(n + " Image", mission);
             panel.descriptions[i] = Text(n + " Description", mission);
@@ -179,16 +192,18 @@ public static class MainMenuScene
             panel.getRewards[i].gameObject.AddComponent<CanvasGroup>();
         }
 
-        var done = Ui<MissionCompletedSlider>("Missions Completed", window);
-        done.flagIcon = Image("Missions Flag", done.transform);
+        string all = prefix + "Missions";
+        var done = Ui<MissionCompletedSlider>(all + " Completed", t);
+        done.flagIcon = Image(all + " Flag", done.transform);
         done.iconIncompleted = Blank<Sprite>("Flag Open");
         done.iconCompleted = Blank<Sprite>("Flag Done");
-        done.slider = Ui<Slider>("Missions Completed Bar", done.transform);
-        done.imageBar = Image("Missions Completed Fill", done.slider.transform);
+        done.slider = Ui<Slider>(all + " Completed Bar", done.transform);
+        done.imageBar = Image(all + " Completed Fill", done.slider.transform);
         done.colorIncompleted = new Color(0.3f, 0.3f, 0.3f);
         done.colorCompleted = new Color(0.96f, 0.82f, 0.34f);
-        done.textSlider = Text("Missions Completed Count", done.transform);
-        panel.doneButton = Button("Close Missions", window, missions.CloseWindow);
+        done.textSlider = Text(all + " Completed Count", done.transform);
+        if (close != null)
+            panel.doneButton = Button("Close Missions", t, close);
     }
 
     static InfoUpgradeUI InfoUpgrade(GameObject canvas)
@@ -279,7 +294,6 @@ public static class MainMenuScene
         var reward = ui.cnvRewardStore.AddComponent<RewardStoreUI>();
         reward.imgIcon = Image("Reward Icon", t);
         reward.txtTitle = Text("Reward Title", t);
-        reward.txtStatus = Text("Reward Status", t);
         Button("Close Reward", t, reward.CloseInfo).onClick.AddListener(ui.OpenStores);
         return reward;
     }
@@ -335,10 +349,11 @@ public static class MainMenuScene
         share.objectToShow = Panel("Share Card", t, false).gameObject;
         share.txtName = Text("Share Name", share.objectToShow.transform);
         share.txtLevel = Text("Share Level", share.objectToShow.transform);
-        share.txtRandom = Text("Share Phrase", share.objectToShow.transform, "Can you beat my hero?");
+        Text("Share Phrase", share.objectToShow.transform, "Can you beat my hero?");
     }
 
-    static void HeroName(GameObject canvas)
+    // The hero-name screen: a name and Sir or Lady; Done keeps them (the tutorial's goes on with the intro)
+    public static HeroNameUI HeroName(GameObject canvas, bool tutorial)
     {
         Transform t = canvas.transform;
         var heroName = canvas.AddComponent<HeroNameUI>();
@@ -352,7 +367,8 @@ public static class MainMenuScene
         heroName.lightSir = Image("Sir Light", t).gameObject;
         heroName.lightLady = Image("Lady Light", t).gameObject;
         heroName.bntOther = Button("Switch Knight", t, heroName.ChangeSelected).gameObject;
-        heroName.btDone = Button("Done", t, heroName.OnNameDone).gameObject;
+        heroName.btDone = Button("Done", t, tutorial ? heroName.OnNameDoneTutorial : heroName.OnNameDone).gameObject;
+        return heroName;
     }
 
     static void Modal(GameObject canvas, string yes, string no, string title, string details)
@@ -365,26 +381,5 @@ public static class MainMenuScene
         Text(yes + " Label", modal.btYes.transform, yes.ToUpper());
         modal.btNo = Button(no, t, modal.OpenNo);
         Text(no + " Label", modal.btNo.transform, no.ToUpper());
-    }
-
-    // The first visit to the hero sheet: four tips, one a tap
-    static void CampTutorial(GameObject canvas)
-    {
-        Transform t = canvas.transform;
-        var tutorial = canvas.AddComponent<TutorialManager>();
-        tutorial.type = TutorialType.Camp;
-        tutorial.fadeGroup = canvas.AddComponent<CanvasGroup>();
-        tutorial.timeUntilCanClick = 0.5f;
-        tutorial.sections = Many(4, i =>
-        {
-            string n = "Camp Tip " + (i + 1);
-            var section = new TutorialSection { textKey = "tutorial_camp_" + i, containerSize = new Vector2(800, 200) };
-            section.tutorialSection = Ui(n, t, false);
-            section.block = Image(n + " Block", t, false).gameObject;
-            section.textContainerRectTransform = Ui(n + " Box", section.tutorialSection.transform).GetComponent<RectTransform>();
-            section.textObject = Text(n + " Text", section.textContainerRectTransform);
-            return section;
-        });
-        Button("Next Tip", t, tutorial.OnClickNext);
     }
 }

@@ -32,21 +32,19 @@ public static class RoomEditorExample
     // The inspector's part: the palette, the grid's fields, CreateRoom, then painting cells.
     public static Grid PaintRoom()
     {
-        var palette = new PrefabsToPaint { walls = new[] { WallPrefab("Wall", 1f), WallPrefab("Platform", 0.5f) } };
+        GameObject[] palette = { WallPrefab("Wall", 1f), WallPrefab("Platform", 0.5f) };
         Grid grid = new GameObject("Room").AddComponent<Grid>();
-        grid.prefabsToPaint = palette;
         grid.roomSizeX = 2;
         grid.roomSizeY = 1;
         grid.roomSizeMutiplicator = 10;
-        grid.activeDoors = new bool[4];
         grid.CreateRoom();
 
         for (int x = 0; x < grid.numCellsX; x++)
             for (int y = 0; y < grid.numCellsY; y++)
                 if (x == 0 || y == 0 || x == grid.numCellsX - 1 || y == grid.numCellsY - 1)
-                    Paint(grid, x, y, palette.walls[0]);
+                    Paint(grid, x, y, palette[0]);
         for (int x = 4; x < 9; x++)
-            Paint(grid, x, 6, palette.walls[1]);
+            Paint(grid, x, 6, palette[1]);
         return grid;
     }
 

@@ -107,15 +107,15 @@ public class RoomPrefabs
         {
             float from = i == 0 ? left : left + Cell * i - Cell / 2 + Gap / 2;
             float to = i == w ? right : left + Cell * i + Cell / 2 - Gap / 2;
-            Solid(go, "Floor", from, bottom, to, bottom + 1, Scenes.Pared);
-            Solid(go, "Ceiling", from, top - 1, to, top, Scenes.Pared);
+            Solid(go, "Floor", from, bottom, to, bottom + 1);
+            Solid(go, "Ceiling", from, top - 1, to, top);
         }
         // side walls, broken at each row's door
         for (int j = 0; j < h; j++)
         {
             float y0 = bottom + Cell * j;
-            Solid(go, "Wall", left, y0 + 5, left + 1, Mathf.Min(y0 + Cell + 1, top), Scenes.Pared);
-            Solid(go, "Wall", right - 1, y0 + 5, right, Mathf.Min(y0 + Cell + 1, top), Scenes.Pared);
+            Solid(go, "Wall", left, y0 + 5, left + 1, Mathf.Min(y0 + Cell + 1, top));
+            Solid(go, "Wall", right - 1, y0 + 5, right, Mathf.Min(y0 + Cell + 1, top));
         }
 
         for (int k = 0; k < room.doors.Length; k++)
@@ -128,23 +128,23 @@ public class RoomPrefabs
             switch (side)
             {
                 case Direction.Top:
-                    walls[k] = Solid(go, "Door Wall Top " + along, cx - Gap / 2, top - 1, cx + Gap / 2, top, Scenes.Pared);
+                    walls[k] = Solid(go, "Door Wall Top " + along, cx - Gap / 2, top - 1, cx + Gap / 2, top);
                     trigger = Trigger(go, "Door Top " + along, k, cx, top + 1, Gap, 1);
                     break;
                 case Direction.Bottom:
-                    walls[k] = Solid(go, "Door Wall Bottom " + along, cx - Gap / 2, bottom, cx + Gap / 2, bottom + 1, Scenes.Pared);
+                    walls[k] = Solid(go, "Door Wall Bottom " + along, cx - Gap / 2, bottom, cx + Gap / 2, bottom + 1);
                     trigger = Trigger(go, "Door Bottom " + along, k, cx, bottom - 1, Gap, 1);
                     Engine.SetOneWay(Solid(trigger, "Door Platform", -Gap / 2, 1, Gap / 2, 2, Scenes.ParedAtravesable).GetComponent<BoxCollider2D>());
                     break;
                 case Direction.Left:
-                    walls[k] = Solid(go, "Door Wall Left " + along, left, y0 + 1, left + 1, y0 + 5, Scenes.Pared);
+                    walls[k] = Solid(go, "Door Wall Left " + along, left, y0 + 1, left + 1, y0 + 5);
                     trigger = Trigger(go, "Door Left " + along, k, left - 1, y0 + 3, 1, Gap);
-                    Solid(trigger, "Door Sill", -1, -3, 1, -2, Scenes.Pared);
+                    Solid(trigger, "Door Sill", -1, -3, 1, -2);
                     break;
                 default:
-                    walls[k] = Solid(go, "Door Wall Right " + along, right - 1, y0 + 1, right, y0 + 5, Scenes.Pared);
+                    walls[k] = Solid(go, "Door Wall Right " + along, right - 1, y0 + 1, right, y0 + 5);
                     trigger = Trigger(go, "Door Right " + along, k, right + 1, y0 + 3, 1, Gap);
-                    Solid(trigger, "Door Sill", -1, -3, 1, -2, Scenes.Pared);
+                    Solid(trigger, "Door Sill", -1, -3, 1, -2);
                     break;
             }
             triggers[k] = trigger;
@@ -176,14 +176,6 @@ public class RoomPrefabs
             general.doorTriggers = triggers;
         }
         return room;
-    }
-
-    static GameObject Solid(GameObject parent, string name, float minX, float minY, float maxX, float maxY, int layer)
-    {
-        var go = Child(parent, name, new Vector3((minX + maxX) / 2, (minY + maxY) / 2, 0), layer);
-        Sprite(go);
-        Box(go, maxX - minX, maxY - minY);
-        return go;
     }
 
     static void Platform(GameObject room, float minX, float minY, float maxX, float maxY)

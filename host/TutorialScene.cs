@@ -21,13 +21,7 @@ public static class TutorialScene
 
         var assets = new GameAssets();
         var prefabs = new GamePrefabs(assets);
-        foreach (Power power in Resources.LoadAll<Power>("GameData/Powers"))
-        {
-            if (power is Spell_FireBall fireball)
-                fireball.objectPrefab = prefabs.playerFireBall;
-            else if (power is Spell_FireBallArc arc)
-                arc.objectPrefab = prefabs.playerFireBall;
-        }
+        GameScene.SpellPrefabs(prefabs);
 
         var camera = GameScene.MainCamera();
         camera.transform.position = new Vector3(HeroStart.x, HeroStart.y, -10);
@@ -35,12 +29,11 @@ public static class TutorialScene
         player.inTutorial = true;
         player.transform.position = HeroStart;
         var controller = camera.GetComponent<CameraController>();
-        controller.player = player.transform;
         controller.minCameraPos = new Vector3(3, -3, 0);
         controller.maxCameraPos = new Vector3(57, 2, 0);
-        camera.GetComponent<CameraZoom>().target = player.gameObject;
 
-        var minimap = Minimap();
+        // the pause screen's map: no rooms here, so its camera only looks on
+        var minimap = GameScene.Minimap(new Vector3(30, 0, -10), false);
         GameScene.Pools(prefabs, player);
         Engine.Find("PopUpEffectManager").GetComponent<PopUpEffectManager>().autoload = true;
 
@@ -57,20 +50,6 @@ public static class TutorialScene
         ActivateRoots();
         // no room here to put the room's edges around
         controller.edges.SetActive(false);
-    }
-
-    // The pause screen's map: no rooms here, so its camera only looks on
-    static MiniMapManager Minimap()
-    {
-        var manager = Root<MiniMapManager>("MiniMapManager");
-        manager.littleRenderMap = Blank<RenderTexture>("Little Minimap Texture");
-        manager.bigRenderMap = Blank<RenderTexture>("Big Minimap Texture");
-        var camera = Root("Minimap Camera", false);
-        camera.transform.position = new Vector3(30, 0, -10);
-        manager.mainCamera = camera.AddComponent<Camera>();
-        manager.mainCamera.orthographicSize = 16;
-        manager.mainCamera.targetTexture = manager.littleRenderMap;
-        return manager;
     }
 
     // The level; its MapEditorTesting loads the object pools, as there is no loading screen to do it
@@ -99,14 +78,6 @@ public static class TutorialScene
         endTutorial.cnvTutorial = endScreen;
         endTutorial.sprHandDown = Child(exit, "Hand Down", new Vector3(0, -1.6f, 0));
         Sprite(endTutorial.sprHandDown);
-    }
-
-    static GameObject Solid(GameObject parent, string name, float minX, float minY, float maxX, float maxY, int layer = Scenes.Pared)
-    {
-        var go = Child(parent, name, new Vector3((minX + maxX) / 2, (minY + maxY) / 2, 0), layer);
-        Sprite(go);
-        Box(go, maxX - minX, maxY - minY);
-        return go;
     }
 
     static void Put(GameObject parent, string name, float x, float y, System.Action<GameObject> fill)
@@ -158,7 +129,9 @@ public static class TutorialScene
         Text("Intro Next Label", Button("Intro Next", intro.transform, tutorial.OnClickNext).transform, "NEXT");
 
         tutorial.upgradeCanvas = Camp(t, ui, tutorial);
-        tutorial.myHeroCanvas = HeroName(t, tutorial);
+        // the hero-name step: Done keeps the name and goes back to the intro
+        tutorial.myHeroCanvas = Ui("Hero Name Screen", t, false);
+        MainMenuScene.HeroName(tutorial.myHeroCanvas, true).btDone.GetComponent<Button>().onClick.AddListener(tutorial.OnHeroDone);
         return canvas;
     }
 
@@ -177,27 +150,5 @@ public static class TutorialScene
         tutorial.scrollBlock = Image("Scroll Hint", t, false).gameObject;
         Text("To The Camp Label", Button("To The Camp", t, ui.OpenMenu).transform, "TO THE CAMP");
         return camp;
-    }
-
-    // The hero-name step: a name and Sir or Lady; Done keeps them and goes back to the intro
-    static GameObject HeroName(Transform parent, TutorialManager tutorial)
-    {
-        var canvas = Ui("Hero Name Screen", parent, false);
-        Transform t = canvas.transform;
-        var heroName = canvas.AddComponent<HeroNameUI>();
-        Text("Hero Name Title", t, "WHAT IS YOUR NAME?");
-        var input = Ui("Name Input", t);
-        input.AddComponent<Image>();
-        heroName.input = input.AddComponent<InputField>();
-        Engine.WhenTyped(heroName.input, heroName.OnValueChange);
-        heroName.imgSir = Button("Sir", t, () => heroName.SetSirSelected(true)).GetComponent<Image>();
-        heroName.imgLady = Button("Lady", t, () => heroName.SetSirSelected(false)).GetComponent<Image>();
-        heroName.lightSir = Image("Sir Light", t).gameObject;
-        heroName.lightLady = Image("Lady Light", t).gameObject;
-        heroName.bntOther = Button("Switch Knight", t, heroName.ChangeSelected).gameObject;
-        var done = Button("Done", t, heroName.OnNameDoneTutorial);
-        done.onClick.AddListener(tutorial.OnHeroDone);
-        heroName.btDone = done.gameObject;
-        return canvas;
     }
 }

@@ -8,11 +8,7 @@ namespace UnityStandIn
 {
     public static partial class Engine
     {
-        // For the other stand-in files: each frame calls LeanTween.Tick() (internal) after the Invoke timers and before LateUpdate;
-        // Reset() calls LeanTween.Reset() and the partial method ResetComponents() (EngineUI.cs). Internal hooks: _objects (every
-        // GameObject, prefabs too: see GameObject.IsLive), SetTouches(...) (held touches turn Stationary after a frame, Ended ones
-        // go), Send(Component, message, args), SendMessageTo(GameObject, method), LogException, QuitRequested (internal set),
-        // YieldHook (a coroutine waits while KeepWaiting). In scene builders Awake/OnEnable wait until the builder returns.
+        // Held touches turn Stationary after a frame, Ended ones go. In scene builders Awake/OnEnable wait until the builder returns.
         public const float FrameTime = 1f / 30f;
 
         static readonly Dictionary<string, Action> _sceneBuilders = new Dictionary<string, Action>();
@@ -117,7 +113,7 @@ namespace UnityStandIn
             Input._before.UnionWith(Input._held);
             List<Touch> held = new List<Touch>();
             foreach (Touch t in Input._touches)
-                if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
+                if (t.phase != TouchPhase.Ended)
                     held.Add(new Touch { position = t.position, phase = TouchPhase.Stationary });
             Input._touches = held.ToArray();
         }
@@ -156,7 +152,7 @@ namespace UnityStandIn
             Input._held.Clear();
             Input._before.Clear();
             Input._touches = new Touch[0];
-            LeanTween.Reset();
+            LeanTween.cancelAll();
             ResetComponents();
         }
 

@@ -87,7 +87,7 @@ namespace UnityStandIn
             Touch[] touches = Input._touches;
             for (int i = 0; i < touches.Length; i++)
             {
-                if (touches[i].position == press.data.position && touches[i].phase != TouchPhase.Ended)
+                if (touches[i].position.Equals(press.data.position) && touches[i].phase != TouchPhase.Ended)
                 {
                     touches[i].phase = TouchPhase.Ended;
                     break;
@@ -275,8 +275,7 @@ namespace UnityStandIn
             if (camera == null)
                 return true;
             Vector3 p = g.transform.position, c = camera.transform.position;
-            float halfHeight = camera.orthographicSize, halfWidth = halfHeight * Screen.width / Screen.height;
-            return System.Math.Abs(p.x - c.x) <= halfWidth && System.Math.Abs(p.y - c.y) <= halfHeight;
+            return System.Math.Abs(p.x - c.x) <= camera.HalfWidth && System.Math.Abs(p.y - c.y) <= camera.orthographicSize;
         }
     }
 }

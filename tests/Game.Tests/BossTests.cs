@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -15,15 +14,15 @@ public class BossTests : EngineTest
     // A saved run at the ninth level (stage 3, level 3) resumed by Play, its exit door taken: the boss level.
     static FinalBoss EnterBossLevel(int attackLevel = 0)
     {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gems = 5, HasPlayTutorial = true, TutorialInGame = true, isRunSaved = true };
-        saveManager.saveData.statsData[(int)StatType.AttackDamage].actualLevel = attackLevel;
-        saveManager.saveData.runData = new RunData { Gold = 300, Life = 1000, Mana = 30, Level = 3, Stage = 3, Stats = new RunStats() };
-        saveManager.SaveLocal();
-        Engine.Reset();
+        WriteSave(save =>
+        {
+            save.Gems = 5;
+            save.HasPlayTutorial = save.TutorialInGame = save.isRunSaved = true;
+            save.statsData[(int)StatType.AttackDamage].actualLevel = attackLevel;
+            save.runData = new RunData { Gold = 300, Life = 1000, Mana = 30, Level = 3, Stage = 3, Stats = new RunStats() };
+        });
         Engine.Seed(5);
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Assert.True(Engine.Tap("Play"));
         RunUntil(() => GameManager.Instance.GetState() == State.Game, 15);
         Assert.Equal("3-3", GamePlayManager.Instance.GetStage() + "-" + GamePlayManager.Instance.GetLvl());

@@ -1,14 +1,9 @@
-using TMPro;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
 public class DeathTests : EngineTest
 {
-    static string Text(string name) => Engine.Find(name).GetComponent<TMP_Text>().text;
-
-    static bool Shown(string name) => Engine.Find(name).activeInHierarchy;
-
     // The slow-motion zoom, then the revive screen: its buttons take a tap once they have grown in
     static void TapOnRevive(string button)
     {
@@ -32,7 +27,7 @@ public class DeathTests : EngineTest
     public void GivingUpAfterDeathShowsTheRunStatsBanksTheGoldAndGoesBackToTheMenu()
     {
         int errors = Engine.ErrorCount;
-        PlayerManager hero = FightTests.StartRun();
+        PlayerManager hero = StartRun();
         int saved = SaveManager.Instance.saveData.Gold;
         hero.AddGold(40);
         StatsManager.Instance.AddKnightKilled();
@@ -42,7 +37,7 @@ public class DeathTests : EngineTest
         Assert.Equal(0, hero.GetLife());
         Assert.Equal(State.EndGame, GameManager.Instance.GetState());
         WaitFor("Revive Panel");
-        Assert.Equal("REVIVE?", Text("Revive Text"));
+        Assert.Equal("REVIVE?", TextOf("Revive Text"));
         TapOnRevive("Give Up");
         Assert.Equal(saved + 40, SaveManager.Instance.saveData.Gold);
         Assert.Equal(50, SaveManager.Instance.saveData.globalStats.ScoreRecord);
@@ -55,23 +50,23 @@ public class DeathTests : EngineTest
         Engine.Frame();
         float time = StatsManager.Instance.GetTimeSinceRunStarted();
         Assert.InRange(time, 3, 20);
-        Assert.Equal("00:00:" + (time % 60).ToString("00") + "<sprite=0>", Text("Run Time"));
-        Assert.Equal("1/0", Text("Run Enemies"));
-        Assert.Equal("40<sprite=0>", Text("Run Gold"));
-        Assert.Equal("50", Text("Run Score"));
+        Assert.Equal("00:00:" + (time % 60).ToString("00") + "<sprite=0>", TextOf("Run Time"));
+        Assert.Equal("1/0", TextOf("Run Enemies"));
+        Assert.Equal("40<sprite=0>", TextOf("Run Gold"));
+        Assert.Equal("50", TextOf("Run Score"));
         for (int i = 0; i < 3; i++)
             Engine.Release("Run Time");
 
         Assert.True(Engine.Tap("Main Menu"));
         Engine.Run(1);
-        Assert.StartsWith((saved + 40) + "<sprite=0>", Text("Player Data"));
+        Assert.StartsWith((saved + 40) + "<sprite=0>", TextOf("Player Data"));
         Assert.Equal(errors, Engine.ErrorCount);
     }
 
     [Fact]
     public void OneReviveARunThenDeathEndsTheRun()
     {
-        PlayerManager hero = FightTests.StartRun();
+        PlayerManager hero = StartRun();
         hero.ReceiveDamage(1000, 1);
         TapOnRevive("Revive");
         Assert.Equal(100, hero.GetLife());
@@ -93,7 +88,7 @@ public class DeathTests : EngineTest
     [Fact]
     public void TheResurrectionChanceBringsTheHeroBackWithoutTheReviveScreen()
     {
-        PlayerManager hero = FightTests.StartRun();
+        PlayerManager hero = StartRun();
         hero.statsTemp.resurrectionChance = 1;
         hero.ReceiveDamage(1000, 1);
         Assert.Equal(100, hero.GetLife());
@@ -110,7 +105,7 @@ public class DeathTests : EngineTest
     [Fact]
     public void TheFinalScoreAddsKillsGoldPowersAndMedalsTimesTheLevelReached()
     {
-        PlayerManager hero = FightTests.StartRun();
+        PlayerManager hero = StartRun();
         StatsManager.Instance.AddKnightKilled();
         StatsManager.Instance.AddArcherKilled();
         hero.AddGold(30);
@@ -124,7 +119,7 @@ public class DeathTests : EngineTest
         TapOnRevive("Give Up");
         WaitFor("Run Stats Screen");
         Engine.Run(6);
-        Assert.Equal("260", Text("Run Score"));
+        Assert.Equal("260", TextOf("Run Score"));
         Assert.Contains("Level 1 Medal: sprite level_medal\n", Engine.Describe());
         Assert.Contains("Level 2 Medal: sprite level_dead\n", Engine.Describe());
         Assert.Equal(260, SaveManager.Instance.saveData.globalStats.ScoreRecord);

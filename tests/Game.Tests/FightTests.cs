@@ -1,44 +1,17 @@
 using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
 public class FightTests : EngineTest
 {
-    // From the menu into a run, with a save whose tutorial is done (its stat levels set as the upgrades screen reads them)
-    internal static PlayerManager StartRun(Action<SaveData> save = null)
-    {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 100, HasPlayTutorial = true, TutorialInGame = true };
-        save?.Invoke(saveManager.saveData);
-        saveManager.SaveLocal();
-        Engine.Reset();
-        Engine.Seed(7);
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
-        Assert.True(Engine.Tap("Play"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Enter Dungeon"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Yes"));
-        Engine.Run(10);
-        Assert.Equal(State.Game, GameManager.Instance.GetState());
-        return PlayerManager.Instance;
-    }
-
-    static void SetLevel(SaveData save, StatType stat, int level)
-    {
-        save.statsData[(int)stat].actualLevel = level;
-        save.statsData[(int)stat].unlocked = true;
-    }
-
     // Through a door of the first room into a room with content, where that enemy (one of the enemy variants) is the only
-    // one; the hero stands dx from it
+    // one; the hero, immortal, stands dx from it
     static T Meet<T>(string enemyName, float dx) where T : EnemyManager
     {
         PlayerManager hero = PlayerManager.Instance;
+        hero.inmortal = true;
         Room start = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         DoorTrigger door = Array.Find(start.GetComponentsInChildren<DoorTrigger>(true), d => start.doors[d.doorPosition].active && start.doors[d.doorPosition].room.GetComponentInChildren<NestedPrefab>(true) != null);
         Room room = start.doors[door.doorPosition].room;
@@ -59,14 +32,6 @@ public class FightTests : EngineTest
         return enemy;
     }
 
-    static void Key(KeyCode key)
-    {
-        Engine.SetKey(key, true);
-        Engine.Frame();
-        Engine.SetKey(key, false);
-        Engine.Frame();
-    }
-
     // Left of the enemy, facing it, one swing of the sword (key K), from 1.9 units: the sword reaches (1.7 + half the
     // enemy's width), a knight's does not (1.4 + half the hero's width)
     static void Swing(EnemyManager enemy)
@@ -78,10 +43,10 @@ public class FightTests : EngineTest
     }
 
     // The text of a pop-up shown in the room (the pools warm up far away, at -100)
-    static string Shown(string popUp)
+    static string PopUp(string name)
     {
         foreach (TextMeshPro text in Engine.FindAll<TextMeshPro>())
-            if (text.gameObject.activeInHierarchy && text.name == popUp + "(Clone)" && text.transform.position.x > 100)
+            if (text.gameObject.activeInHierarchy && text.name == name + "(Clone)" && text.transform.position.x > 100)
                 return text.text;
         return null;
     }
@@ -90,13 +55,12 @@ public class FightTests : EngineTest
     public void SwordHitsAKnightUntilItDiesDropsLootAndCountsTheKill()
     {
         int errors = Engine.ErrorCount;
-        PlayerManager hero = StartRun();
-        hero.inmortal = true;
+        StartRun();
         var knight = Meet<Knight>("Knight", -1.9f);
         knight.values.probabilityMainDrop = 1;
 
         Swing(knight);
-        Assert.Equal("50", Shown("Damage Text"));
+        Assert.Equal("50", PopUp("Damage Text"));
         Assert.Equal(70f / 120, knight.sldLife.value, 3);
         Assert.True(knight.sldLife.gameObject.activeInHierarchy);
 
@@ -118,18 +82,17 @@ public class FightTests : EngineTest
     public void ACriticalHitMultipliesTheDamageAndIsRecorded()
     {
         PlayerManager hero = StartRun();
-        hero.inmortal = true;
         var knight = Meet<Knight>("Knight", -1.9f);
 
         hero.statsTemp.criticalChance = 1;
         Swing(knight);
-        Assert.Equal("100", Shown("Critical Text"));
+        Assert.Equal("100", PopUp("Critical Text"));
         Assert.Equal(20f / 120, knight.sldLife.value, 3);
         Assert.Equal(100, SaveManager.Instance.saveData.globalStats.MaxCritical);
 
         hero.statsTemp.criticalChance = 0;
         Swing(knight);
-        Assert.Equal("50", Shown("Damage Text"));
+        Assert.Equal("50", PopUp("Damage Text"));
         Assert.False(knight.gameObject.activeSelf);
     }
 
@@ -137,7 +100,7 @@ public class FightTests : EngineTest
     public void ResistanceCutsTheDamageTheHeroReceives()
     {
         // level 15 of 30: 15% of a hit is taken off, rounded up
-        PlayerManager hero = StartRun(save => SetLevel(save, StatType.Resistance, 15));
+        PlayerManager hero = StartRun(save: save => SetLevel(save, StatType.Resistance, 15));
         hero.ReceiveDamage(20, 1);
         Assert.Equal(100 - (20 - 3), hero.GetLife());
     }
@@ -146,7 +109,7 @@ public class FightTests : EngineTest
     public void AfterAHitTheHeroIsInvulnerableForItsStatTime()
     {
         // level 10: 1 + 10 x 0.05 = 1.5 seconds after the push lands (about half a second)
-        PlayerManager hero = StartRun(save => SetLevel(save, StatType.InvulnerabilityTime, 10));
+        PlayerManager hero = StartRun(save: save => SetLevel(save, StatType.InvulnerabilityTime, 10));
         Assert.Equal(1.5f, hero.statsTemp.invulnerabilityTime, 2);
         hero.ReceiveDamage(10, 1);
         Assert.Equal(90, hero.GetLife());
@@ -163,7 +126,6 @@ public class FightTests : EngineTest
     public void AnEnemyAttacksOnlyWhenTheHeroIsWithinItsReach()
     {
         PlayerManager hero = StartRun();
-        hero.inmortal = true;
         // a knight's reach is 1.4 units: it waits at 4 units away and swings at 1; an archer shoots from 4 units
         var knight = Meet<Knight>("Knight", -4f);
         Func<HumanoidEnemy, bool> attacking = e => Array.IndexOf(e.data.attackSprites, e.GetComponent<SpriteRenderer>().sprite) >= 0;

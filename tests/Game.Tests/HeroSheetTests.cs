@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using GooglePlayGames;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 using UnityStandIn;
 using Xunit;
@@ -14,19 +12,18 @@ public class HeroSheetTests : EngineTest
     [Fact]
     public void HeroSheetShowsTheTitleOfTheLevelAndSharesAPicture()
     {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { HeroName = "ARTHUR", isSir = false, TutorialCamp = true };
-        saveManager.saveData.statsPermanents.level = 9;
-        saveManager.SaveLocal();
-        Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        WriteSave(save =>
+        {
+            (save.HeroName, save.isSir, save.TutorialCamp) = ("ARTHUR", false, true);
+            save.statsPermanents.level = 9;
+        });
+        OpenMenu();
 
         Engine.Tap("Store");
         Engine.Tap("My Hero");
         Engine.Run(1);
-        Assert.Equal("LADY ARTHUR <color=#A8A29A>the Stable Boy</color>", Engine.Find("Hero Title").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("Level 9", Engine.Find("Hero Level").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("LADY ARTHUR <color=#A8A29A>the Stable Boy</color>", TextOf("Hero Title"));
+        Assert.Equal("Level 9", TextOf("Hero Level"));
 
         Assert.True(Engine.Tap("Share"));
         Assert.False(Engine.Find("Edit Name").activeSelf); // hidden from the picture

@@ -1,36 +1,12 @@
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
 public class LevelEndTests : EngineTest
 {
-    // From the menu into a run, with a save whose tutorial is done
-    internal static PlayerManager StartRun()
-    {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 1000, HasPlayTutorial = true, TutorialInGame = true, TutorialSelectPower = true };
-        saveManager.SaveLocal();
-        Engine.Reset();
-        Engine.Seed(7);
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
-        Assert.True(Engine.Tap("Play"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Enter Dungeon"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Yes"));
-        Engine.Run(10);
-        Assert.Equal(State.Game, GameManager.Instance.GetState());
-        return PlayerManager.Instance;
-    }
-
-    static string TextOf(string name) => Engine.Find(name).GetComponent<TextMeshProUGUI>().text;
-
     static Room[] Rooms() => MapGenerator.Instance.GetComponentsInChildren<Room>(true);
 
     // The hero is put where walking ends: through the door into the final room (the door's own trigger changes the room),
@@ -155,13 +131,12 @@ public class LevelEndTests : EngineTest
         int life = hero.GetLife();
         Assert.True(Engine.Tap("Save And Quit"));
         Engine.Run(2);
-        Assert.True(Engine.Find("Main Menu").activeInHierarchy);
+        Assert.True(Shown("Main Menu"));
         Assert.True(SaveManager.Instance.saveData.isRunSaved);
 
         // the game started again: Play goes straight back into the run
         Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Assert.True(Engine.Tap("Play"));
         Engine.Run(12);
         hero = PlayerManager.Instance;

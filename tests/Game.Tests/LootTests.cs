@@ -21,21 +21,21 @@ public class LootTests : EngineTest
     [Fact]
     public void HittingAChestOpensItAndWalkingOverItsCoinsAddsTheirGold()
     {
-        PlayerManager hero = MovementTests.StartRun(6);
+        PlayerManager hero = StartRun(6);
         Room start = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         Room next = Array.Find(start.doors, d => d.active).room;
-        MovementTests.Hold(KeyCode.A, 8, () => next.gameObject.activeSelf);
+        Hold(KeyCode.A, 8, () => next.gameObject.activeSelf);
         // the room as if its content were a chest only (enemies and hazards are other jobs)
         Chest chest = next.GetComponentInChildren<Chest>(true);
         foreach (NestedPrefab nested in next.GetComponentsInChildren<NestedPrefab>(true))
             nested.gameObject.SetActive(nested.gameObject == chest.gameObject);
-        MovementTests.Hold(KeyCode.A, 3, () => hero.transform.position.x < chest.transform.position.x + 0.8f);
+        Hold(KeyCode.A, 3, () => hero.transform.position.x < chest.transform.position.x + 0.8f);
 
         int coins = 0, bags = 0;
         for (int hit = 1; hit <= chest.values.hitsToOpen; hit++)
         {
             Assert.Equal("chest_closed", chest.GetComponent<SpriteRenderer>().sprite.name);
-            MovementTests.Hold(KeyCode.K, 0.01f);
+            Hold(KeyCode.K, 0.01f);
             for (float time = 0; time < 1 && !chest.isDeath; time += Engine.FrameTime)
                 Engine.Frame();
             (coins, bags) = (Shown<Coin>(), Shown<Bag>());
@@ -52,14 +52,14 @@ public class LootTests : EngineTest
         DropCollectablesManager drops = DropCollectablesManager.Instance;
         int gold = coins * drops.coin.GetComponent<Coin>().amoutOfCoins + bags * drops.bag.GetComponent<Bag>().amoutOfCoins;
         Assert.Equal(gold, hero.GetNGold());
-        Assert.Equal(gold + "<sprite=0>", Engine.Find("Gold Text").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(gold + "<sprite=0>", TextOf("Gold Text"));
         Assert.Equal(gold + " " + LocalizationManager.Instance.GetLocalizedValue("gold"), hero.goldEffect.GetComponent<TextMeshPro>().text);
     }
 
     [Fact]
     public void ChestsDropTheirTierAndBreakablesDropByTheirChances()
     {
-        MovementTests.StartRun(6);
+        StartRun(6);
         // a chest's tier comes from one roll: up to 0.6 five coins, up to 0.9 three coins and a bag, else five coins and two bags
         Chest chest = Engine.FindAll<Chest>().First();
         var tiers = new[] { (5, 0, 0, 0), (3, 1, 0, 0), (5, 2, 0, 0) };
@@ -101,7 +101,7 @@ public class LootTests : EngineTest
     [Fact]
     public void TreasurerDoublesPickedUpGoldAndPotionsFillUpToTheMaximum()
     {
-        PlayerManager hero = MovementTests.StartRun(6, save => save.TreasurerItemBought = true);
+        PlayerManager hero = StartRun(6, save => save.TreasurerItemBought = true);
         hero.SubstractLife(20);
         hero.SubstractMana(10);
         Assert.Equal((80, 20), (hero.GetLife(), hero.GetMana()));
@@ -114,6 +114,6 @@ public class LootTests : EngineTest
         Engine.Run(1.5f);
         Assert.Equal(2 * (5 + 25), hero.GetNGold());
         Assert.Equal((100, 30), (hero.GetLife(), hero.GetMana()));
-        Assert.Equal("100/100", Engine.Find("Life Text").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("100/100", TextOf("Life Text"));
     }
 }

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -10,14 +9,12 @@ public class MainMenuTests : EngineTest
     public void MainMenuShowsTheSavedGoldGemsAndLevel()
     {
         // a save written by the game's own SaveManager, then the game closes
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 4321, Gems = 17, HasPlayTutorial = true };
-        saveManager.saveData.statsPermanents.level = 12;
-        saveManager.SaveLocal();
-        Engine.Reset();
-
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        WriteSave(save =>
+        {
+            (save.Gold, save.Gems, save.HasPlayTutorial) = (4321, 17, true);
+            save.statsPermanents.level = 12;
+        });
+        OpenMenu();
 
         GameObject playerData = Engine.Find("Player Data");
         Assert.True(playerData.activeInHierarchy);

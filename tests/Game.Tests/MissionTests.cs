@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -26,14 +24,6 @@ public class MissionTests : EngineTest, IDisposable
     static SaveData Save => SaveManager.Instance.saveData;
     static MissionObject[] Missions => MissionManager.Instance.mission;
 
-    static string TextOf(string name) => Engine.Find(name).GetComponent<TextMeshProUGUI>().text;
-
-    static void StartMenu()
-    {
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
-    }
-
     static void OpenMissions()
     {
         Assert.True(Engine.Tap("Missions"));
@@ -45,7 +35,7 @@ public class MissionTests : EngineTest, IDisposable
     [Fact]
     public void ANewDayDrawsThreeMissionsAndAClaimedRewardIsAddedOnce()
     {
-        StartMenu();
+        OpenMenu();
         OpenMissions();
 
         Assert.Equal(DateTime.Now.ToString("ddMMyyyy"), Save.missionsDay);
@@ -68,21 +58,20 @@ public class MissionTests : EngineTest, IDisposable
         Assert.Equal(reward, Money());
 
         Engine.Reset();
-        StartMenu();
+        OpenMenu();
         Assert.Equal(reward, Money());
     }
 
     [Fact]
     public void StepsBiggerThanOneCallTheHalfAndTheCompletedFunctions()
     {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData();
         string[] ids = { "GetGold500", "KillEnemies", "OpenChests" };
-        for (int i = 0; i < 3; i++)
-            saveManager.saveData.missionData[i].missionID = ids[i];
-        saveManager.SaveLocal();
-        Engine.Reset();
-        StartMenu();
+        WriteSave(save =>
+        {
+            for (int i = 0; i < 3; i++)
+                save.missionData[i].missionID = ids[i];
+        });
+        OpenMenu();
         var half = new List<int>();
         int completed = 0;
         MissionManager.Instance.AddOnHalfMissionCompletedCallback(half.Add);
@@ -100,13 +89,13 @@ public class MissionTests : EngineTest, IDisposable
     [Fact]
     public void BackInTheMenuTheSameDayKeepsTheMissionsAndTheirProgress()
     {
-        StartMenu();
+        OpenMenu();
         OpenMissions();
         string[] ids = Save.missionData.Select(m => m.missionID).ToArray();
         MissionManager.Instance.AddToMission(Missions[1].type, Missions[1].info, 1);
         SaveManager.Instance.SaveLocal();
 
-        StartMenu(); // as a run ends: saved, then the menu again
+        OpenMenu(); // as a run ends: saved, then the menu again
         OpenMissions();
 
         Assert.Equal(ids, Save.missionData.Select(m => m.missionID));

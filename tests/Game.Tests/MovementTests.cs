@@ -1,43 +1,10 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
 public class MovementTests : EngineTest
 {
-    // From the menu into a run, with a save whose tutorial is done; seeded once the game scene is there, so that the
-    // dungeon depends on the seed only
-    internal static PlayerManager StartRun(int seed, Action<SaveData> save = null)
-    {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 1000, HasPlayTutorial = true, TutorialInGame = true };
-        save?.Invoke(saveManager.saveData);
-        saveManager.SaveLocal();
-        Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
-        Assert.True(Engine.Tap("Play"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Enter Dungeon"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Yes"));
-        Engine.Run(0.5f);
-        Engine.Seed(seed);
-        Engine.Run(9.5f);
-        Assert.Equal(State.Game, GameManager.Instance.GetState());
-        return PlayerManager.Instance;
-    }
-
-    internal static void Hold(KeyCode key, float seconds, Func<bool> until = null)
-    {
-        Engine.SetKey(key, true);
-        for (float time = 0; time < seconds && (until == null || !until()); time += Engine.FrameTime)
-            Engine.Frame();
-        Engine.SetKey(key, false);
-        Engine.Frame();
-    }
-
     // The main camera's view lies in the room, but for the strip under it that the touch controls cover
     static void AssertCameraIn(Room room)
     {
@@ -107,8 +74,7 @@ public class MovementTests : EngineTest
         Transform hero = StartRun(6, save =>
         {
             save.statsPermanents.level = 11;
-            save.statsData[(int)StatType.MovementSpeed].actualLevel = 10;
-            save.statsData[(int)StatType.MovementSpeed].unlocked = true;
+            SetLevel(save, StatType.MovementSpeed, 10);
         }).transform;
         Room room = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         float x = hero.position.x;

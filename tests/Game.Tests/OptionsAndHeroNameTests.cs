@@ -1,20 +1,10 @@
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
 public class OptionsAndHeroNameTests : EngineTest
 {
-    static void Start()
-    {
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
-    }
-
-    static bool Shown(string name) => Engine.Find(name).activeInHierarchy;
-
     static void Escape()
     {
         Engine.SetKey(KeyCode.Escape, true);
@@ -26,7 +16,7 @@ public class OptionsAndHeroNameTests : EngineTest
     [Fact]
     public void MusicOffAndHeroNameAreThereAfterQuitAndRestart()
     {
-        Start();
+        OpenMenu();
         Assert.True(Engine.Tap("Options"));
         Engine.Frame();
         Assert.True(Engine.Tap("Music"));
@@ -47,8 +37,8 @@ public class OptionsAndHeroNameTests : EngineTest
         Assert.True(Engine.Tap("Quit") && Engine.QuitRequested);
         Engine.Reset();
 
-        Start();
-        Assert.Equal("ARTHUR", Engine.Find("Player Name").GetComponent<TextMeshProUGUI>().text);
+        OpenMenu();
+        Assert.Equal("ARTHUR", TextOf("Player Name"));
         Engine.Tap("Options");
         Engine.Frame();
         Assert.False(Engine.Find("Music").GetComponent<Toggle>().isOn);
@@ -62,7 +52,7 @@ public class OptionsAndHeroNameTests : EngineTest
     {
         PlayerPrefs.SetString("saveGameLocal", "{\"Gold\": 9, \"Gems\":");
         int errors = Engine.ErrorCount;
-        Start();
+        OpenMenu();
 
         Assert.Equal(errors + 1, Engine.ErrorCount); // the game's own "Error loading JSON", nothing thrown
         Assert.Equal(0, SaveManager.Instance.saveData.Gold);
@@ -72,7 +62,7 @@ public class OptionsAndHeroNameTests : EngineTest
     [Fact]
     public void BackFromEachOptionsScreenReturnsToTheOneBefore()
     {
-        Start();
+        OpenMenu();
         Engine.Tap("Options");
         Engine.Tap("Credits");
         Assert.True(Shown("Credits Screen") && !Shown("Options Panel"));

@@ -1,7 +1,6 @@
+using System;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -10,39 +9,27 @@ public class RunStartTests : EngineTest
     [Fact]
     public void PlayTakesTheFeeLoadsAGeneratedDungeonAndEntersIt()
     {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 1000, HasPlayTutorial = true, TutorialInGame = true };
         // ten levels of the EntryCost upgrade: the fee is 80% of the gold (the upgrades screen sets the stat from them)
-        saveManager.saveData.statsPermanents.level = 11;
-        saveManager.saveData.statsData[(int)StatType.EntryCost].actualLevel = 10;
-        saveManager.saveData.statsData[(int)StatType.EntryCost].unlocked = true;
-        saveManager.SaveLocal();
-        Engine.Reset();
-        Engine.Seed(7);
-
-        // Play, the upgrades screen, Enter Dungeon and the confirmation: UIMenuManager.InitRun
-        SceneManager.LoadScene("01_MainMenu");
+        EnterDungeon(7, save =>
+        {
+            save.statsPermanents.level = 11;
+            SetLevel(save, StatType.EntryCost, 10);
+        });
         Engine.Run(1);
-        Assert.True(Engine.Tap("Play"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Enter Dungeon"));
-        Engine.Run(0.5f);
-        Assert.True(Engine.Tap("Yes"));
-        Engine.Run(1.5f);
 
         // the game scene: the fee is taken at once, the loading screen shows an advice
         Assert.Equal(State.LoadingMap, GameManager.Instance.GetState());
         float entryCost = PlayerManager.Instance.statsTemp.entryCost;
         Assert.InRange(entryCost, 0.79f, 0.81f);
         Assert.Equal(1000 - Mathf.CeilToInt(1000 * entryCost), SaveManager.Instance.saveData.Gold);
-        string advice = Engine.Find("Advice Text").GetComponent<TextMeshProUGUI>().text;
-        Assert.True(Engine.Find("Advice Text").activeInHierarchy);
+        string advice = TextOf("Advice Text");
+        Assert.True(Shown("Advice Text"));
         Assert.False(string.IsNullOrEmpty(advice) || advice.StartsWith("advice"), advice);
 
         Engine.Run(8);
         Assert.Equal(State.Game, GameManager.Instance.GetState());
-        Assert.True(Engine.Find("Game Screen").activeInHierarchy);
-        Assert.False(Engine.Find("Loading Screen").activeInHierarchy);
+        Assert.True(Shown("Game Screen"));
+        Assert.False(Shown("Loading Screen"));
         Assert.True(PlayerManager.Instance.gameObject.activeInHierarchy);
 
         var rooms = new List<Room>();
@@ -89,5 +76,50 @@ public class RunStartTests : EngineTest
                 if (door.active && reached.Add(door.room))
                     next.Push(door.room);
         Assert.Equal(rooms.Count, reached.Count);
+    }
+
+    // The run's generator over several seeds: every open door slot lies on its side by the layout, leads to the room
+    // across that cell edge and is linked both ways with that room's opposite slot; the room count stays bounded
+    [Fact]
+    public void GeneratedMapsLinkEachDoorBothWaysToTheRoomOnItsSideWithABoundedRoomCount()
+    {
+        StartRun();
+        for (int seed = 1; seed <= 5; seed++)
+        {
+            Engine.Seed(seed);
+            MapGenerator.Instance.GenerateMap();
+            Engine.Frame();
+            Room[] rooms = MapGenerator.Instance.GetComponentsInChildren<Room>(true);
+            // GenerateMap grows rooms until they and their open doors pass 10, closes those doors, adds the final room
+            Assert.InRange(rooms.Length, 3, 12);
+            foreach (Room room in rooms)
+                for (int k = 0; k < room.doors.Length; k++)
+                {
+                    RoomDoor door = room.doors[k], other = door.otherRoomDoor;
+                    if (!door.active)
+                        continue;
+                    var slot = Slot(room, k);
+                    Assert.Equal(slot.side, door.doorDirection);
+                    int back = Array.IndexOf(door.room.doors, other);
+                    Assert.True(back >= 0 && other.active && other.room == room && other.otherRoomDoor == door, room.name + " slot " + k);
+                    var otherSlot = Slot(door.room, back);
+                    Assert.Equal((slot.inside, slot.beyond), (otherSlot.beyond, otherSlot.inside));
+                }
+        }
+    }
+
+    // A door slot's side by the layout ([0,w) top, [w,2w) bottom, [2w,2w+h) left, then right), the room's map cell at
+    // it and the cell beyond it (rooms stand at the centre of their cells, 12 units a side)
+    static (Direction side, (int, int) inside, (int, int) beyond) Slot(Room room, int k)
+    {
+        int w = room.width, h = room.height;
+        int x = Mathf.RoundToInt(room.transform.position.x / 12 - (w - 1) / 2f), y = Mathf.RoundToInt(room.transform.position.y / 12 - (h - 1) / 2f);
+        if (k < w)
+            return (Direction.Top, (x + k, y + h - 1), (x + k, y + h));
+        if (k < 2 * w)
+            return (Direction.Bottom, (x + k - w, y), (x + k - w, y - 1));
+        if (k < 2 * w + h)
+            return (Direction.Left, (x, y + k - 2 * w), (x - 1, y + k - 2 * w));
+        return (Direction.Right, (x + w - 1, y + k - 2 * w - h), (x + w, y + k - 2 * w - h));
     }
 }

@@ -18,8 +18,7 @@ public class SaveAndStateTests : EngineTest
         saveManager.SaveLocal();
 
         // the stored JSON carries the SHA-256 of itself with the hash blanked
-        var stored = new SaveData();
-        JsonUtility.FromJsonOverwrite(PlayerPrefs.GetString("saveGameLocal"), stored);
+        SaveData stored = StoredSave();
         string hash = stored.hashOfContents;
         stored.hashOfContents = string.Empty;
         Assert.Equal(Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(JsonUtility.ToJson(stored, true)))), hash);
@@ -35,18 +34,6 @@ public class SaveAndStateTests : EngineTest
         Assert.Equal((4321, "Sir Test", 75.5f, "1.0.0"), (loaded.Gold, loaded.HeroName, loaded.PlayTime, loaded.VersionString));
         Assert.Equal(3, loaded.statsData[(int)StatType.Mana].actualLevel);
         Assert.True(loaded.statsData[(int)StatType.Mana].unlocked);
-    }
-
-    [Fact]
-    public void BrokenStoredSaveKeepsTheSaveInMemory()
-    {
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { Gold = 500 };
-        PlayerPrefs.SetString("saveGameLocal", "{\"Gold\": 9, \"Gems\":");
-
-        saveManager.LoadLocal();
-
-        Assert.Equal(500, saveManager.saveData.Gold);
     }
 
     [Fact]

@@ -7,11 +7,12 @@ using Xunit;
 
 public class SpellTests : EngineTest
 {
-    static void Key(KeyCode key)
+    // L down for one frame: the spell
+    static void Cast()
     {
-        Engine.SetKey(key, true);
+        Engine.SetKey(KeyCode.L, true);
         Engine.Frame();
-        Engine.SetKey(key, false);
+        Engine.SetKey(KeyCode.L, false);
     }
 
     static T Power<T>(string name) where T : Power => Resources.Load<T>("GameData/Powers/" + name);
@@ -20,15 +21,15 @@ public class SpellTests : EngineTest
     public void KeyLCastsTheFireballThatSpendsManaFliesAwayAndStartsTheCooldown()
     {
         int errors = Engine.ErrorCount;
-        PlayerManager hero = LevelEndTests.StartRun();
+        PlayerManager hero = StartRun();
         Image cooldown = Engine.Find("Spell Cooldown").GetComponent<Image>();
         Assert.False(cooldown.gameObject.activeInHierarchy);
 
-        Key(KeyCode.L);
+        Cast();
         Engine.Run(0.4f);
         // 0.3 s to cast, then 5 mana and a fireball from the pool, in front of the hero and flying on
         Assert.Equal(25, hero.GetMana());
-        Assert.Equal("25/30", Engine.Find("Mana Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("25/30", TextOf("Mana Text"));
         FireBall ball = Engine.FindAll<FireBall>().Single(f => f.gameObject.activeInHierarchy);
         float x = ball.transform.position.x;
         Assert.InRange(x - hero.transform.position.x, 0.5f, 2);
@@ -38,11 +39,11 @@ public class SpellTests : EngineTest
         // the pad's cooldown fills over cast and cooldown (1.1 s); no second cast meanwhile
         Assert.True(cooldown.gameObject.activeInHierarchy);
         Assert.InRange(cooldown.fillAmount, 0.3f, 0.8f);
-        Key(KeyCode.L);
+        Cast();
         Engine.Run(0.5f);
         Assert.Equal(25, hero.GetMana());
         Engine.Run(0.3f);
-        Key(KeyCode.L);
+        Cast();
         Engine.Run(0.4f);
         Assert.Equal(20, hero.GetMana());
         Assert.Equal(errors, Engine.ErrorCount);
@@ -51,11 +52,11 @@ public class SpellTests : EngineTest
     [Fact]
     public void WithoutEnoughManaNothingIsCastAndTheManaBarFlashes()
     {
-        PlayerManager hero = LevelEndTests.StartRun();
+        PlayerManager hero = StartRun();
         hero.SetMana(4);
         Image bar = Engine.Find("Mana Bar Background").GetComponent<Image>();
 
-        Key(KeyCode.L);
+        Cast();
         Engine.Run(1);
         Assert.Equal(4, hero.GetMana());
         Assert.DoesNotContain(Engine.FindAll<FireBall>(), f => f.gameObject.activeInHierarchy);
@@ -67,7 +68,7 @@ public class SpellTests : EngineTest
     [Fact]
     public void TheThreePowersOfferedAreDifferentAndNotOwned()
     {
-        LevelEndTests.StartRun();
+        StartRun();
         InventoryManager inventory = InventoryManager.Instance;
         Power[] all = Resources.LoadAll<Power>("GameData/Powers");
         // the fireball and nineteen more owned: four left to offer
@@ -92,7 +93,7 @@ public class SpellTests : EngineTest
     [Fact]
     public void ATalentChangesTheStatsItNames()
     {
-        PlayerManager hero = LevelEndTests.StartRun();
+        PlayerManager hero = StartRun();
         var table = new (string talent, string stats)[]
         {
             ("Bloodsucker", "life 80 mana 30 damage 50 attack 1 speed 1 spell 1 drop 0.4"),
@@ -125,14 +126,14 @@ public class SpellTests : EngineTest
     [InlineData("ArcaneSacrifice", 0.5f, "life 50 mana 8")]
     public void ATalentThatActsOverTimeOrOnSpells(string talent, float seconds, string after)
     {
-        PlayerManager hero = LevelEndTests.StartRun();
+        PlayerManager hero = StartRun();
         hero.SetLife(50);
         hero.SetMana(10);
         InventoryManager.Instance.AddTalent(Power<Talent>(talent));
         if (talent == "ArcaneSacrifice")
         {
             // the fireball's 5 mana halved down to 2 (its life cost of 0 stays 0)
-            Key(KeyCode.L);
+            Cast();
         }
         Engine.Run(seconds);
         Assert.Equal(after, "life " + hero.GetLife() + " mana " + hero.GetMana());
@@ -143,7 +144,7 @@ public class SpellTests : EngineTest
     public void PauseStopsTheGameOnEachTabAndClosingItResumes()
     {
         int errors = Engine.ErrorCount;
-        LevelEndTests.StartRun();
+        StartRun();
         foreach (string open in new[] { "Pause", "Minimap", "Pause" })
         {
             Assert.True(Engine.Tap(open));
@@ -155,7 +156,7 @@ public class SpellTests : EngineTest
                 Engine.Frame();
                 Assert.Equal("Tab Selected", Engine.Find(tab + " Tab").GetComponent<Image>().overrideSprite.name);
             }
-            Assert.True(Engine.Find("Big Minimap").activeInHierarchy);
+            Assert.True(Shown("Big Minimap"));
             Assert.True(Engine.Tap("Resume"));
             Engine.Run(0.5f);
             Assert.Equal(1, Time.timeScale);

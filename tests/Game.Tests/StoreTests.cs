@@ -1,23 +1,13 @@
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
 public class StoreTests : EngineTest
 {
-    static SaveData Stored()
-    {
-        var stored = new SaveData();
-        JsonUtility.FromJsonOverwrite(PlayerPrefs.GetString("saveGameLocal"), stored);
-        return stored;
-    }
-
     [Fact]
     public void OnlyAPaidProductSetsItsFlagSavesItAndShowsTheReward()
     {
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Engine.Tap("Store");
         Engine.Run(1);
 
@@ -28,16 +18,16 @@ public class StoreTests : EngineTest
             Assert.True(Engine.Tap("Buy"));
             Engine.Tap("Close Reward");
         }
-        foreach (SaveData data in new[] { SaveManager.Instance.saveData, Stored() })
+        foreach (SaveData data in new[] { SaveManager.Instance.saveData, StoredSave() })
             Assert.False(data.TreasurerItemBought || data.VisionaryItemBought || data.BookOfLegendsItemBought);
 
         Engine.Tap("Book Of Legends");
         IAPManager.Instance.MarkPaidForTest(IAPProducts.BOOK_OF_LEGENDS_ITEM);
         Assert.True(Engine.Tap("Buy"));
 
-        SaveData stored = Stored();
+        SaveData stored = StoredSave();
         Assert.True(stored.BookOfLegendsItemBought && stored.VisionaryItemBought && !stored.TreasurerItemBought);
-        Assert.True(Engine.Find("Store Reward Screen").activeInHierarchy);
-        Assert.Equal("Book of Legends", Engine.Find("Reward Title").GetComponent<TextMeshProUGUI>().text);
+        Assert.True(Shown("Store Reward Screen"));
+        Assert.Equal("Book of Legends", TextOf("Reward Title"));
     }
 }

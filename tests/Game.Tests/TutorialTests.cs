@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
@@ -6,17 +5,7 @@ using Xunit;
 
 public class TutorialTests : EngineTest
 {
-    static string TextOf(string name) => Engine.Find(name).GetComponent<TextMeshProUGUI>().text;
-    static bool Shown(string name) => Engine.Find(name) != null && Engine.Find(name).activeInHierarchy;
     static string Localized(string key) => LocalizationManager.Instance.GetLocalizedValue(key);
-
-    static void Key(KeyCode key)
-    {
-        Engine.SetKey(key, true);
-        Engine.Frame();
-        Engine.SetKey(key, false);
-        Engine.Frame();
-    }
 
     static void Next(string button, int times)
     {
@@ -51,19 +40,11 @@ public class TutorialTests : EngineTest
         Engine.Frame();
     }
 
-    static SaveData StoredSave()
-    {
-        var stored = new SaveData();
-        JsonUtility.FromJsonOverwrite(PlayerPrefs.GetString("saveGameLocal"), stored);
-        return stored;
-    }
-
     [Fact]
     public void NewSavePlaysTheTutorialToItsEndAndTheNextPlayStartsARun()
     {
         Engine.Seed(7);
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Assert.True(Engine.Tap("Play"));
         Engine.Run(1.5f);
 
@@ -116,8 +97,7 @@ public class TutorialTests : EngineTest
 
         // the game starts again: Play opens the upgrades, not the tutorial, and the dungeon's run begins
         Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Assert.Equal("PERCIVAL", TextOf("Player Name"));
         Assert.True(Engine.Tap("Play"));
         Engine.Run(1);
@@ -154,12 +134,8 @@ public class TutorialTests : EngineTest
 
         // the camp's first visit, for a Sir
         Engine.Reset();
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = new SaveData { HasPlayTutorial = true, HeroName = "GAWAIN", isSir = true };
-        saveManager.SaveLocal();
-        Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        WriteSave(save => (save.HasPlayTutorial, save.HeroName, save.isSir) = (true, "GAWAIN", true));
+        OpenMenu();
         Engine.Tap("Play");
         Engine.Run(0.5f);
         Assert.True(Engine.Tap("My Hero"));

@@ -1,7 +1,5 @@
 using System;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -9,19 +7,15 @@ public class UpgradeTests : EngineTest
 {
     static SaveData Save => SaveManager.Instance.saveData;
 
-    static string TextOf(string name) => Engine.Find(name).GetComponent<TextMeshProUGUI>().text;
-
     // A save as the game writes it, then the game starts on the Upgrades screen
     static void OpenUpgrades(Action<SaveData> change = null)
     {
-        var data = new SaveData { HasPlayTutorial = true };
-        change?.Invoke(data);
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.saveData = data;
-        saveManager.SaveLocal();
-        Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        WriteSave(data =>
+        {
+            data.HasPlayTutorial = true;
+            change?.Invoke(data);
+        });
+        OpenMenu();
         Assert.True(Engine.Tap("Play"));
         Engine.Run(1);
     }
@@ -53,8 +47,7 @@ public class UpgradeTests : EngineTest
         Assert.Equal((90, 2), (Save.Gold, Save.statsData[(int)StatType.Life].actualLevel));
 
         Engine.Reset();
-        SceneManager.LoadScene("01_MainMenu");
-        Engine.Run(1);
+        OpenMenu();
         Engine.Tap("Play");
         Engine.Run(1);
         Assert.Equal((90, 2, 3), (Save.Gold, Save.statsData[(int)StatType.Life].actualLevel, Save.statsPermanents.level));

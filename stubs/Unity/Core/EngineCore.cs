@@ -33,7 +33,7 @@ namespace UnityStandIn
         static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         // The most derived method of that name taking the argument (or, failing that, nothing).
-        static MethodInfo FindMethod(Type type, string name, int args)
+        internal static MethodInfo FindMethod(Type type, string name, int args)
         {
             if (_methods.TryGetValue((type, name, args), out MethodInfo found)) return found;
             for (int n = args; n >= 0 && found == null; n--)
@@ -53,12 +53,6 @@ namespace UnityStandIn
             catch (TargetInvocationException e) { LogException(e.InnerException); return; }
             catch (ArgumentException e) { LogException(e); return; }
             if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
-        }
-
-        internal static void SendMessageTo(GameObject g, string method)
-        {
-            foreach (Component c in g._components.ToArray())
-                if (!c._destroyed && c is MonoBehaviour) Send(c, method);
         }
 
         internal static void LogException(Exception e) => Debug.LogError(e.ToString());
@@ -194,7 +188,7 @@ namespace UnityStandIn
                 case WaitForSeconds _: return Time._time >= co._until;
                 case WaitForSecondsRealtime _: return Time._realtime >= co._until;
                 case Coroutine other: return other._done;
-                case YieldHook hook: return !hook.KeepWaiting;
+                case WWW www: return !www.KeepWaiting;
                 default: return true;
             }
         }
@@ -418,7 +412,7 @@ namespace UnityStandIn
             return g;
         }
 
-        static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+        internal static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
             ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
         // The fields Unity would carry over: every field of the engine's own types; public or [SerializeField] ones of the game's.

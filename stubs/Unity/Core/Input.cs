@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static bool _inFixedStep;
         private static float _timeScale = 1;
 
-        public static float time => _time;
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledDeltaTime => _unscaledDeltaTime;
         public static float realtimeSinceStartup => _realtime;
@@ -29,14 +28,9 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Escape = 27, Space = 32, Comma = 44, Period = 46,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
-    }
+    public enum KeyCode { None, Escape, Space, Comma, Period, Alpha0, Alpha1, Alpha2, Alpha3, Alpha9, A, D, G, H, K, L, M, N, O, Q, S, V, Z }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -81,20 +75,20 @@ namespace UnityEngine
 
         public void Render() { }
 
+        internal float HalfWidth => orthographicSize * Screen.width / Screen.height;
+
         internal Vector2 WorldToScreen(Vector3 p)
         {
             Vector3 c = transform.position;
-            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
-            return new Vector2((p.x - c.x) / halfWidth * Screen.width / 2 + Screen.width / 2f,
-                               (p.y - c.y) / halfHeight * Screen.height / 2 + Screen.height / 2f);
+            return new Vector2((p.x - c.x) / HalfWidth * Screen.width / 2 + Screen.width / 2f,
+                               (p.y - c.y) / orthographicSize * Screen.height / 2 + Screen.height / 2f);
         }
 
         internal Vector3 ScreenToWorld(Vector2 s)
         {
             Vector3 c = transform.position;
-            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
-            return new Vector3(c.x + (s.x - Screen.width / 2f) / (Screen.width / 2f) * halfWidth,
-                               c.y + (s.y - Screen.height / 2f) / (Screen.height / 2f) * halfHeight, 0);
+            return new Vector3(c.x + (s.x - Screen.width / 2f) / (Screen.width / 2f) * HalfWidth,
+                               c.y + (s.y - Screen.height / 2f) / (Screen.height / 2f) * orthographicSize, 0);
         }
     }
 

@@ -75,7 +75,6 @@ namespace UnityEngine
         public bool activeInHierarchy => _active && (_transform._parent == null || _transform._parent._go.activeInHierarchy);
 
         public GameObject(string name) : this(name, true) { }
-        public GameObject() : this("New Game Object", true) { }
 
         internal GameObject(string name, bool withTransform)
         {
@@ -158,7 +157,7 @@ namespace UnityEngine
                 child._go.Collect(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (Transform t = _transform; t != null; t = t._parent)
             {
@@ -186,7 +185,7 @@ namespace UnityEngine
 
         public GameObject gameObject => _go;
         public Transform transform => _go._transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
+        public string tag => _go.tag;
 
         public bool CompareTag(string tag) => _go.CompareTag(tag);
         public T GetComponent<T>() => _go.GetComponent<T>();
@@ -213,7 +212,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine, null);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, null, routine);
-        public void Invoke(string methodName, float time) => Engine._invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
+        public void Invoke(string methodName, float time) => Engine._invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time._time + time });
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -226,12 +225,6 @@ namespace UnityEngine
         internal int _frame;
         internal bool _atEndOfFrame, _done;
         internal float _until;
-    }
-
-    // Anything a coroutine can wait on while KeepWaiting is true (WWW derives from it).
-    public abstract class YieldHook
-    {
-        internal abstract bool KeepWaiting { get; }
     }
 
     public sealed class WaitForSeconds
@@ -248,10 +241,7 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldHook
-    {
-        internal override bool KeepWaiting => false;
-    }
+    public class AsyncOperation { }
 
     public static class Debug
     {
@@ -270,5 +260,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field)] public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+    [AttributeUsage(AttributeTargets.Field)] internal class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal float _gravityScale;
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
         internal bool _oneWay;
@@ -31,11 +31,7 @@ namespace UnityEngine
         }
 
         // World bounds: min and max corners.
-        internal virtual void Bounds(out Vector2 min, out Vector2 max)
-        {
-            Vector2 p = transform.position;
-            min = max = p;
-        }
+        internal abstract void Bounds(out Vector2 min, out Vector2 max);
 
         public int GetContacts(Collider2D[] colliders)
         {
@@ -77,7 +73,6 @@ namespace UnityEngine
                 min = new Vector2(Math.Min(min.x, p.x), Math.Min(min.y, p.y));
                 max = new Vector2(Math.Max(max.x, p.x), Math.Max(max.y, p.y));
             }
-            if (points.Length == 0) base.Bounds(out min, out max);
         }
     }
 
@@ -100,7 +95,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         [SerializeField] private int m_Bits;
-        public int value { get => m_Bits; set => m_Bits = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Bits;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Bits = mask };
 

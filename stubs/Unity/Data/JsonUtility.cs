@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -22,8 +21,7 @@ namespace UnityEngine
         // Called by Engine.Reset: as after a restart, ids written before are not found again.
         internal static void ResetWritten()
         {
-            lock (_written)
-                _written.Clear();
+            _written.Clear();
         }
 
         public static string ToJson(object obj)
@@ -116,15 +114,6 @@ namespace UnityEngine
             return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
         }
 
-        private static object NewInstance(Type type)
-        {
-            if (type.IsValueType)
-                return Activator.CreateInstance(type);
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                return Activator.CreateInstance(type, true);
-            return RuntimeHelpers.GetUninitializedObject(type);
-        }
-
         private static void WriteFields(Utf8JsonWriter writer, object obj, int depth)
         {
             writer.WriteStartObject();
@@ -157,8 +146,6 @@ namespace UnityEngine
             }
             else if (type.IsEnum)
                 writer.WriteNumberValue(Convert.ToInt64(value));
-            else if (type == typeof(ulong))
-                writer.WriteNumberValue((ulong)value);
             else if (type.IsPrimitive)
                 writer.WriteNumberValue(Convert.ToInt64(value));
             else if (typeof(Object).IsAssignableFrom(type))
@@ -168,8 +155,7 @@ namespace UnityEngine
                 if (reference != null)
                 {
                     id = reference._id;
-                    lock (_written)
-                        _written[id] = new WeakReference<Object>(reference);
+                    _written[id] = new WeakReference<Object>(reference);
                 }
                 writer.WriteStartObject();
                 writer.WriteNumber("instanceID", id);
@@ -187,7 +173,7 @@ namespace UnityEngine
                 writer.WriteEndArray();
             }
             else
-                WriteFields(writer, value ?? NewInstance(type), depth);
+                WriteFields(writer, value ?? UnityStandIn.Engine.New(type), depth);
         }
 
         private static object ReadValue(JsonElement json, Type type, object current, Func<string, Type, Object> resolve, int depth)
@@ -234,7 +220,7 @@ namespace UnityEngine
                 }
                 if (json.ValueKind != JsonValueKind.Object || depth > MaxDepth)
                     return current;
-                object target = current ?? NewInstance(type);
+                object target = current ?? UnityStandIn.Engine.New(type);
                 ReadFields(json, target, resolve, depth);
                 return target;
             }
@@ -250,12 +236,9 @@ namespace UnityEngine
                 return resolve(json.GetString(), type);
             if (json.ValueKind == JsonValueKind.Object && json.TryGetProperty("instanceID", out JsonElement id))
             {
-                lock (_written)
-                {
-                    if (_written.TryGetValue(id.GetInt32(), out WeakReference<Object> weak) && weak.TryGetTarget(out Object found)
-                        && found != null && type.IsInstanceOfType(found))
-                        return found;
-                }
+                if (_written.TryGetValue(id.GetInt32(), out WeakReference<Object> weak) && weak.TryGetTarget(out Object found)
+                    && found != null && type.IsInstanceOfType(found))
+                    return found;
             }
             return null;
         }

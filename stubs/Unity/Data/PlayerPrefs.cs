@@ -78,7 +78,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English, Spanish, French, German, Italian, Portuguese, Unknown }
+    public enum SystemLanguage { English, Spanish, Unknown }
 
     public static class Application
     {
@@ -88,16 +88,8 @@ namespace UnityEngine
         {
             get
             {
-                switch (CultureInfo.CurrentCulture.TwoLetterISOLanguageName)
-                {
-                    case "en": return SystemLanguage.English;
-                    case "es": return SystemLanguage.Spanish;
-                    case "fr": return SystemLanguage.French;
-                    case "de": return SystemLanguage.German;
-                    case "it": return SystemLanguage.Italian;
-                    case "pt": return SystemLanguage.Portuguese;
-                    default: return SystemLanguage.Unknown;
-                }
+                string code = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+                return code == "en" ? SystemLanguage.English : code == "es" ? SystemLanguage.Spanish : SystemLanguage.Unknown;
             }
         }
 

@@ -42,9 +42,7 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
             {
-                if (file.EndsWith(".meta"))
-                    continue;
-                string relative = Path.GetRelativePath(Root, file).Replace('\\', '/');
+                string relative = Path.GetRelativePath(Root, file);
                 if (Load(relative.Substring(0, relative.Length - Path.GetExtension(relative).Length), typeof(T)) is T asset)
                     found.Add(asset);
             }
@@ -99,7 +97,7 @@ namespace UnityEngine
                 return null;
             string name = Path.GetFileName(full);
             return Directory.GetFiles(folder)
-                .Where(f => !f.EndsWith(".meta") && string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
+                .Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
         }
 
@@ -177,11 +175,7 @@ namespace UnityEngine
             if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)
                 || typeof(ScriptableObject).IsAssignableFrom(type))
                 return null;
-            if (type == typeof(Texture2D))
-                return new Texture2D(1, 1, TextureFormat.RGB24, false);
-            if (type.GetConstructor(Type.EmptyTypes) == null && type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-                return null;
-            return (Object)Activator.CreateInstance(type, true);
+            return type == typeof(Texture2D) ? new Texture2D(1, 1, TextureFormat.RGB24, false) : (Object)UnityStandIn.Engine.New(type);
         }
     }
 }

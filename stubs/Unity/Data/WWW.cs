@@ -16,7 +16,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : YieldHook
+    public class WWW
     {
         private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private readonly Task<(string text, string error)> _request;
@@ -33,7 +33,7 @@ namespace UnityEngine
         public string error => _request.IsCompleted ? _request.Result.error : null;
 
         // A pending request gets a moment each frame, so that a local answer is in within a frame or two.
-        internal override bool KeepWaiting => !_request.Wait(20);
+        internal bool KeepWaiting => !_request.Wait(20);
 
         private static async Task<(string, string)> Send(string url, WWWForm form)
         {

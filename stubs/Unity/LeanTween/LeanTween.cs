@@ -30,11 +30,6 @@ public static class LeanTween
         }
     }
 
-    internal static void Reset()
-    {
-        cancelAll();
-    }
-
     public static void cancel(GameObject gameObject)
     {
         for (int i = _tweens.Count - 1; i >= 0; i--)
@@ -66,8 +61,7 @@ public static class LeanTween
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
     {
-        Transform t = gameObject.transform;
-        return Vector(gameObject, time, () => t.localScale, v => t.localScale = v, from => to);
+        return Vector(gameObject, Property.LocalScale, time, from => to);
     }
 
     public static LTDescr scale(RectTransform rectTransform, Vector3 to, float time)
@@ -107,45 +101,38 @@ public static class LeanTween
 
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
     {
-        Transform t = gameObject.transform;
-        return Vector(gameObject, time, () => t.position, v => t.position = v, from => to);
+        return Vector(gameObject, Property.Position, time, from => to);
     }
 
     public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
     {
-        Transform t = gameObject.transform;
-        return Vector(gameObject, time, () => t.localPosition, v => t.localPosition = v, from => to);
+        return Vector(gameObject, Property.LocalPosition, time, from => to);
     }
 
     public static LTDescr moveX(GameObject gameObject, float to, float time)
     {
-        Transform t = gameObject.transform;
-        return Axis(gameObject, time, () => t.position, v => t.position = v, 0, from => to);
+        return Axis(gameObject, Property.Position, 0, time, from => to);
     }
 
     public static LTDescr moveY(GameObject gameObject, float to, float time)
     {
-        Transform t = gameObject.transform;
-        return Axis(gameObject, time, () => t.position, v => t.position = v, 1, from => to);
+        return Axis(gameObject, Property.Position, 1, time, from => to);
     }
 
     public static LTDescr moveLocalX(GameObject gameObject, float to, float time)
     {
-        Transform t = gameObject.transform;
-        return Axis(gameObject, time, () => t.localPosition, v => t.localPosition = v, 0, from => to);
+        return Axis(gameObject, Property.LocalPosition, 0, time, from => to);
     }
 
     public static LTDescr moveLocalY(GameObject gameObject, float to, float time)
     {
-        Transform t = gameObject.transform;
-        return Axis(gameObject, time, () => t.localPosition, v => t.localPosition = v, 1, from => to);
+        return Axis(gameObject, Property.LocalPosition, 1, time, from => to);
     }
 
     // Rotations tween the local Euler angles the short way round (to -90 from 0 goes to 270 through 315).
     public static LTDescr rotate(GameObject gameObject, Vector3 to, float time)
     {
-        Transform t = gameObject.transform;
-        return Vector(gameObject, time, () => t.localEulerAngles, v => t.localEulerAngles = v,
+        return Vector(gameObject, Property.LocalEulerAngles, time,
             from => new Vector3(ClosestAngle(from.x, to.x), ClosestAngle(from.y, to.y), ClosestAngle(from.z, to.z)));
     }
 
@@ -167,15 +154,13 @@ public static class LeanTween
     // Turns the object by `add` degrees about its own axis (the callers turn about forward/back, i.e. the z angle).
     public static LTDescr rotateAround(GameObject gameObject, Vector3 axis, float add, float time)
     {
-        Transform t = gameObject.transform;
-        return Vector(gameObject, time, () => t.localEulerAngles, v => t.localEulerAngles = v,
+        return Vector(gameObject, Property.LocalEulerAngles, time,
             from => new Vector3(from.x + axis.x * add, from.y + axis.y * add, from.z + axis.z * add));
     }
 
     static LTDescr RotateAxis(GameObject gameObject, int axis, float to, float time)
     {
-        Transform t = gameObject.transform;
-        return Axis(gameObject, time, () => t.localEulerAngles, v => t.localEulerAngles = v, axis, from => ClosestAngle(from, to));
+        return Axis(gameObject, Property.LocalEulerAngles, axis, time, from => ClosestAngle(from, to));
     }
 
     static LTDescr Add(GameObject gameObject, float time, System.Action begin, Action<float> apply)
@@ -191,17 +176,44 @@ public static class LeanTween
         return Add(gameObject, time, () => from = get(), r => set(from + (to - from) * r));
     }
 
-    static LTDescr Vector(GameObject gameObject, float time, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> target)
+    enum Property { Position, LocalPosition, LocalScale, LocalEulerAngles }
+
+    static Vector3 Read(Transform t, Property property)
     {
+        switch (property)
+        {
+            case Property.Position: return t.position;
+            case Property.LocalPosition: return t.localPosition;
+            case Property.LocalScale: return t.localScale;
+            default: return t.localEulerAngles;
+        }
+    }
+
+    static void Write(Transform t, Property property, Vector3 v)
+    {
+        switch (property)
+        {
+            case Property.Position: t.position = v; break;
+            case Property.LocalPosition: t.localPosition = v; break;
+            case Property.LocalScale: t.localScale = v; break;
+            default: t.localEulerAngles = v; break;
+        }
+    }
+
+    static LTDescr Vector(GameObject gameObject, Property property, float time, Func<Vector3, Vector3> target)
+    {
+        Transform t = gameObject.transform;
         Vector3 from = Vector3.zero, to = Vector3.zero;
-        return Add(gameObject, time, () => { from = get(); to = target(from); }, r => set(Vector3.LerpUnclamped(from, to, r)));
+        return Add(gameObject, time, () => { from = Read(t, property); to = target(from); }, r => Write(t, property, Vector3.LerpUnclamped(from, to, r)));
     }
 
     // One coordinate only, so that tweens of x and y on the same object run side by side.
-    static LTDescr Axis(GameObject gameObject, float time, Func<Vector3> get, Action<Vector3> set, int axis, Func<float, float> target)
+    static LTDescr Axis(GameObject gameObject, Property property, int axis, float time, Func<float, float> target)
     {
+        Transform t = gameObject.transform;
         float from = 0f, to = 0f;
-        return Add(gameObject, time, () => { from = Get(get(), axis); to = target(from); }, r => set(With(get(), axis, from + (to - from) * r)));
+        return Add(gameObject, time, () => { from = Get(Read(t, property), axis); to = target(from); },
+            r => Write(t, property, With(Read(t, property), axis, from + (to - from) * r)));
     }
 
     static float Get(Vector3 v, int axis)

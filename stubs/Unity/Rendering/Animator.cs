@@ -1,14 +1,15 @@
 // Stands in for Unity's Animator: records its parameters; with a controller description it plays states and sends their animation events.
-// Controller JSON (src/Resources/Animators/*.json): {"defaultState":"Idle",
-//   "states":[{"name":"Laugh","length":1.5,"loop":false,"next":"Idle","events":[{"time":0.5,"function":"F","floatParameter":0,"intParameter":0,"stringParameter":""}]}],
-//   "transitions":[{"from":"","trigger":"Laugh","boolName":"","boolValue":false,"to":"Laugh"}]}
-// A transition fires on its trigger (consumed) or when its bool has boolValue; "from" empty = any other state. Times in seconds, scaled time.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityStandIn;
 
 namespace UnityEngine
 {
+    // Controller JSON (src/Resources/Animators/*.json): {"defaultState":"Idle",
+    //   "states":[{"name":"Laugh","length":1.5,"loop":false,"next":"Idle","events":[{"time":0.5,"function":"F","floatParameter":0,"intParameter":0,"stringParameter":""}]}],
+    //   "transitions":[{"from":"","trigger":"Laugh","boolName":"","boolValue":false,"to":"Laugh"}]}
+    // A transition fires on its trigger (consumed) or when its bool has boolValue; "from" empty = any other state. Times in seconds, scaled time.
     public class Animator : Behaviour
     {
         [Serializable]
@@ -160,44 +161,19 @@ namespace UnityEngine
                 {
                     foreach (Component component in _go._components.ToArray())
                     {
-                        if (component is MonoBehaviour behaviour && !component._destroyed)
-                            Send(behaviour, e);
+                        if (component is MonoBehaviour && !component._destroyed)
+                            Engine.Send(component, e.function, Argument(component, e));
                     }
                 }
             }
         }
 
-        private static void Send(MonoBehaviour behaviour, AnimationEventData e)
+        // The event's parameter of the type the function takes.
+        private static object Argument(Component component, AnimationEventData e)
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (MethodInfo method in type.GetMethods(flags | BindingFlags.DeclaredOnly))
-                {
-                    if (method.Name != e.function)
-                        continue;
-                    ParameterInfo[] parameters = method.GetParameters();
-                    if (parameters.Length > 1)
-                        continue;
-                    object[] args = new object[parameters.Length];
-                    if (parameters.Length == 1)
-                    {
-                        Type p = parameters[0].ParameterType;
-                        args[0] = p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter : p == typeof(string) ? e.stringParameter
-                            : parameters[0].HasDefaultValue ? parameters[0].DefaultValue : null;
-                    }
-                    try
-                    {
-                        if (method.Invoke(behaviour, args) is System.Collections.IEnumerator routine)
-                            behaviour.StartCoroutine(routine);
-                    }
-                    catch (TargetInvocationException ex)
-                    {
-                        UnityStandIn.Engine.LogException(ex.InnerException);
-                    }
-                    return;
-                }
-            }
+            MethodInfo method = Engine.FindMethod(component.GetType(), e.function, 1);
+            Type p = method != null && method.GetParameters().Length == 1 ? method.GetParameters()[0].ParameterType : null;
+            return p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter : p == typeof(string) ? e.stringParameter : null;
         }
     }
 }

@@ -3,13 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        // Seconds; 0 = a blank clip of unknown length (a data file may give one).
-        [SerializeField] private float length = 0;
-
-        internal float Length => length;
-    }
+    public class AudioClip : Object { }
 
     public class AudioListener : Behaviour { }
 
@@ -19,34 +13,22 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         private bool _isPlaying;
-        private float _time;
 
         public bool isPlaying => _isPlaying;
 
         public void Play()
         {
             _isPlaying = true;
-            _time = 0;
         }
 
         public void Stop()
         {
             _isPlaying = false;
-            _time = 0;
         }
 
         public void Pause()
         {
-            _isPlaying = false;
-        }
-
-        private void Update()
-        {
-            if (!_isPlaying || clip == null || clip.Length <= 0)
-                return;
-            _time += Time.unscaledDeltaTime * Mathf.Abs(pitch);
-            if (_time >= clip.Length)
-                Stop();
+            Stop();
         }
 
         private void OnDisable()

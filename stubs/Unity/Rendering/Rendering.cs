@@ -14,12 +14,9 @@ namespace UnityEngine
 
         public static int PropertyToID(string name)
         {
-            lock (_ids)
-            {
-                if (!_ids.TryGetValue(name, out int id))
-                    _ids[name] = id = _ids.Count + 1;
-                return id;
-            }
+            if (!_ids.TryGetValue(name, out int id))
+                _ids[name] = id = _ids.Count + 1;
+            return id;
         }
     }
 
@@ -33,10 +30,7 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        internal int _width = 1, _height = 1;
-    }
+    public class Texture : Object { }
 
     public enum TextureFormat { RGB24 = 3 }
 
@@ -44,6 +38,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        private readonly int _width, _height;
+
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             _width = Math.Max(1, width);
@@ -131,13 +127,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] private bool _enabled = true;
+        private Material _material;
 
         public bool enabled
         {
             get { return _enabled; }
             set { _enabled = value; }
         }
-        private Material _material; public Material material { get { if (_material == null) _material = new Material(); return _material; } set { _material = value; } }
+
+        public Material material => _material ??= new Material();
     }
 
     public class SpriteRenderer : Renderer
@@ -157,13 +155,13 @@ namespace UnityEngine
 
         public void Play()
         {
-            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+            foreach (ParticleSystem system in _go.GetComponentsInChildren<ParticleSystem>())
                 system._isPlaying = true;
         }
 
         public void Stop()
         {
-            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+            foreach (ParticleSystem system in _go.GetComponentsInChildren<ParticleSystem>())
                 system._isPlaying = false;
         }
 

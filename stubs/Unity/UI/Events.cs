@@ -1,4 +1,5 @@
 // Stands in for Unity's UnityEngine.Events and UnityEngine.EventSystems (UnityEvent, pointer handler interfaces).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -8,53 +9,39 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal abstract void ClearListeners();
+        internal readonly List<Delegate> _calls = new List<Delegate>();
 
         public void RemoveAllListeners()
         {
-            ClearListeners();
+            _calls.Clear();
         }
     }
 
     public class UnityEvent : UnityEventBase
     {
-        private List<UnityAction> _calls = new List<UnityAction>();
-
         public void AddListener(UnityAction call)
         {
             _calls.Add(call);
         }
 
-        public void Invoke()
+        internal void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray())
                 call();
-        }
-
-        internal override void ClearListeners()
-        {
-            _calls.Clear();
         }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
-
         public void AddListener(UnityAction<T0> call)
         {
             _calls.Add(call);
         }
 
-        public void Invoke(T0 arg0)
+        internal void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in _calls.ToArray())
                 call(arg0);
-        }
-
-        internal override void ClearListeners()
-        {
-            _calls.Clear();
         }
     }
 }

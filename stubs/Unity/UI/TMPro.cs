@@ -8,7 +8,7 @@ namespace TMPro
     {
         [SerializeField] private string _text = "";
 
-        public virtual string text
+        public string text
         {
             get { return _text; }
             set { _text = value ?? ""; }

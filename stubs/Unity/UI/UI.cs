@@ -8,7 +8,7 @@ namespace UnityEngine.UI
         [SerializeField] private Color _color = new Color(1, 1, 1, 1);
         [SerializeField] private Material _material;
 
-        public virtual Color color
+        public Color color
         {
             get { return _color; }
             set { _color = value; }
@@ -16,16 +16,7 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform => GetComponent<RectTransform>();
 
-        public virtual Material material
-        {
-            get
-            {
-                if (_material == null)
-                    _material = new Material();
-                return _material;
-            }
-            set { _material = value; }
-        }
+        public Material material => _material ??= new Material();
 
         // Fades the canvas renderer, not the colour, as Unity does: nothing visible here.
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -62,7 +53,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private string _text = "";
 
-        public virtual string text
+        public string text
         {
             get { return _text; }
             set { _text = value ?? ""; }
@@ -82,25 +73,15 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return _onClick; }
-            set { _onClick = value; }
-        }
+        public UnityEvent onClick = new UnityEvent();
     }
 
     public class Toggle : Selectable
     {
-        public enum ToggleTransition { None, Fade }
+        public enum ToggleTransition { None }
 
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleTransition toggleTransition;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
         [SerializeField] private bool _isOn = true;
 
         public bool isOn

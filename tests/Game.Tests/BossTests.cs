@@ -46,6 +46,7 @@ public class BossTests : EngineTest
     public void TheHerosHitsTakeTheBossThroughItsPhasesToTheVictoryWithItsRewardOnce()
     {
         FinalBoss boss = EnterBossLevel(attackLevel: 80);
+        int errors = Engine.ErrorCount;
         var lives = new List<float> { boss.sldLife.value };
         bool phaseTwo = false;
         // on the left platform, the boss's left hand in the sword's reach: swing until the boss goes down
@@ -67,6 +68,7 @@ public class BossTests : EngineTest
         SaveData save = SaveManager.Instance.saveData;
         Assert.Equal((300 + 10000, 5 + 80, 1), (save.Gold, save.Gems, save.NumNewGames));
         Assert.True(Engine.Find("Run Stats Screen").activeSelf);
+        Assert.Equal(errors, Engine.ErrorCount);
     }
 
     [Fact]

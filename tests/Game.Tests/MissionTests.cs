@@ -92,13 +92,34 @@ public class MissionTests : EngineTest, IDisposable
         OpenMenu();
         OpenMissions();
         string[] ids = Save.missionData.Select(m => m.missionID).ToArray();
-        MissionManager.Instance.AddToMission(Missions[1].type, Missions[1].info, 1);
-        SaveManager.Instance.SaveLocal();
-
-        OpenMenu(); // as a run ends: saved, then the menu again
+        for (int run = 0; run < 2; run++)
+        {
+            MissionManager.Instance.AddToMission(Missions[1].type, Missions[1].info, 1);
+            SaveManager.Instance.SaveLocal();
+            OpenMenu(); // as a run ends: saved, then the menu again
+        }
         OpenMissions();
 
         Assert.Equal(ids, Save.missionData.Select(m => m.missionID));
-        Assert.Equal("1/" + Missions[1].objective, TextOf("Mission 2 Count"));
+        Assert.Equal("2/" + Missions[1].objective, TextOf("Mission 2 Count"));
+    }
+
+    [Fact]
+    public void EachThresholdReachedInARunShowsItsPopup()
+    {
+        string[] ids = { "GetGold500", "KillEnemies", "OpenChests" };
+        StartRun(save: save =>
+        {
+            for (int i = 0; i < 3; i++)
+                save.missionData[i].missionID = ids[i];
+        });
+        for (int half = 1; half <= 2; half++)
+        {
+            MissionManager.Instance.AddToMission(MissionType.GetGold, MissionInfo.None, 250);
+            Engine.Run(1);
+            Assert.True(Shown("Mission Popup"));
+            Assert.Equal(half * 250 + "/500", TextOf("Mission Popup Count"));
+            Engine.Run(3);
+        }
     }
 }

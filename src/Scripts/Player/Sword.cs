@@ -140,6 +140,8 @@ public class Sword : MonoBehaviour
                 shouldRemove = posibleHits[i].CollidedWithSword(amout, _directionSwordHit, critical);
 
                 AudioPoolManager.Instance.PlayAudio(audioHit);
+                if (posibleHits.Count == 0)
+                    break;
 
                 if (posibleHits[i].gameObject.layer == _enemiesLayer)
                 {

@@ -29,6 +29,7 @@ public class MissionManager : Singleton<MissionManager>
 	public void Start()
 	{
 		LoadCurrentMissions();
+		SaveManager.Instance.AddOnLoadListener(LoadCurrentMissions);
 	}
 
 	public void LoadCurrentMissions()

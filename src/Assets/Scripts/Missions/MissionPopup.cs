@@ -102,6 +102,7 @@ public class MissionPopup : MonoBehaviour
             textSlider.text = cur + "/" + obj;
         }
 
+        gameObject.SetActive(true);
         LeanTween.cancel(gameObject);
         LeanTween.moveLocalY(gameObject, showPos, .2f).setOnComplete(OnCompleteShow);
     }

@@ -5,11 +5,11 @@ using Xunit;
 
 public class MovementTests : EngineTest
 {
-    // The main camera's view lies in the room, but for the strip under it that the touch controls cover
+    // The main camera's view lies in the room (centred on one narrower than the view), but for the strip under it that the touch controls cover
     static void AssertCameraIn(Room room)
     {
         Vector3 camera = Camera.main.transform.position, centre = room.transform.position;
-        float halfHeight = Camera.main.orthographicSize, halfWidth = halfHeight * Screen.width / Screen.height;
+        float halfHeight = Camera.main.orthographicSize, halfWidth = Mathf.Min(halfHeight * Screen.width / Screen.height, room.width * 6);
         Assert.InRange(camera.x, centre.x - room.width * 6 + halfWidth - 0.01f, centre.x + room.width * 6 - halfWidth + 0.01f);
         Assert.InRange(camera.y, centre.y - room.height * 6 + halfHeight - 1.51f, centre.y + room.height * 6 - halfHeight + 0.01f);
     }

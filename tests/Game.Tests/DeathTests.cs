@@ -60,6 +60,8 @@ public class DeathTests : EngineTest
         Assert.True(Engine.Tap("Main Menu"));
         Engine.Run(1);
         Assert.StartsWith((saved + 40) + "<sprite=0>", TextOf("Player Data"));
+        // the run's totals saved once
+        Assert.Equal((1, 40), (StoredSave().globalStats.EnemiesKilled, StoredSave().globalStats.GoldCollected));
         Assert.Equal(errors, Engine.ErrorCount);
     }
 

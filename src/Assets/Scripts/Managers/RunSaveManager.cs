@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class RunSaveManager : SemiSingleton<RunSaveManager> {
     private SaveManager _saveManager;
@@ -17,7 +18,7 @@ public class RunSaveManager : SemiSingleton<RunSaveManager> {
     public void SaveAndQuit()
     {
         SaveRun();
-        SemiSingleton<InGameUI>.Instance.OpenMenu();
+        SceneManager.LoadScene("01_MainMenu");
     }
 
     public void SaveRun()

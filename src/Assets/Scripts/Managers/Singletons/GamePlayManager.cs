@@ -112,13 +112,6 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
     public void SaveRun()
     {
         SemiSingleton<StatsManager>.Instance.UpdateScoreRecord(SemiSingleton<ScoreManager>.Instance.CalculateFinalScore());
-        SemiSingleton<StatsManager>.Instance.AddTotalTime();
-        SemiSingleton<StatsManager>.Instance.AddGoldCollected(_player.GetNGold());
-        SemiSingleton<StatsManager>.Instance.AddTotalRoomsExplored();
-        SemiSingleton<StatsManager>.Instance.AddTotalPowersLearned(SemiSingleton<InventoryManager>.Instance.GetAllPowers().Length - 1);
-        SemiSingleton<StatsManager>.Instance.AddTotalEnemiesKilled();
-        SemiSingleton<StatsManager>.Instance.AddTotalChestsOpened();
-        SemiSingleton<StatsManager>.Instance.AddTotalObjectsBroken();
 
         _saveManager.saveData.Gold += SemiSingleton<PlayerManager>.Instance.GetNGold();
         _saveManager.SaveLocal();

@@ -142,11 +142,37 @@ public class LevelEndTests : EngineTest
         hero = PlayerManager.Instance;
         Assert.Equal(State.Game, GameManager.Instance.GetState());
         Assert.Equal("1-2", GamePlayManager.Instance.GetStage() + "-" + GamePlayManager.Instance.GetLvl());
+        Assert.Equal("Level 1-2", TextOf("Level Text"));
         Assert.Equal(70, hero.GetNGold());
         Assert.Equal(life, hero.GetLife());
         Assert.Equal(powers, InventoryManager.Instance.GetAllPowers().Select(p => p.type));
         Assert.Equal((stats.maxLife, stats.maxMana, stats.movementSpeed), (hero.statsTemp.maxLife, hero.statsTemp.maxMana, hero.statsTemp.movementSpeed));
         Assert.False(SaveManager.Instance.saveData.isRunSaved);
+        // the shortcut panel holds each spell once
+        Assert.True(Engine.Tap("Equipped Spell"));
+        Engine.Run(0.5f);
+        Assert.Equal(InventoryManager.Instance.acquiredSpells.Select(s => "btPower_" + s.name),
+            Engine.Find("Spell Shortcuts").GetComponentsInChildren<Button>().Select(b => b.name));
+        Assert.Equal(errors, Engine.ErrorCount);
+
+        // saved after the ninth level (stage 3, level 3), the run resumes at the boss, in the third stage's look
+        GamePlayManager.Instance.SetStage(3);
+        GamePlayManager.Instance.SetLvl(3);
+        GamePlayManager.Instance.LevelCompleted();
+        Engine.Run(2);
+        Assert.True(Engine.Tap("Continue"));
+        Engine.Run(1);
+        Assert.True(Engine.Tap("Save And Quit"));
+        Engine.Run(2);
+        Engine.Reset();
+        OpenMenu();
+        Assert.True(Engine.Tap("Play"));
+        Engine.Run(12);
+        Assert.Equal(State.Game, GameManager.Instance.GetState());
+        Assert.Equal("Level 3-4", TextOf("Level Text"));
+        Assert.True(GamePlayManager.Instance.GetIsBossLvl());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<FinalBoss>());
+        Assert.Equal((Color)new Color32(31, 7, 3, 255), Camera.main.backgroundColor);
         Assert.Equal(errors, Engine.ErrorCount);
     }
 }

@@ -55,6 +55,14 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
                 Singleton<EventManager>.Instance.OnStatsChanged();
             }
 
+            if (_saveManager.saveData.isRunSaved)
+            {
+                _numLvl = _saveManager.saveData.runData.Level;
+                _numStage = _saveManager.saveData.runData.Stage;
+                _isBoosLvl = _numLvl > _maxLvlPerStage;
+                _needToChangeSprites = _numStage > 1;
+            }
+
             if (!testing)
             {
                 Singleton<GameManager>.Instance.InvokeOnLoadingMap();
@@ -66,23 +74,19 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
         }
 
         _hasUsedRevive = false;
-        _needToChangeSprites = false;
-        _isBoosLvl = false;
     }
 
     private void InitRun()
     {
         if (_saveManager.saveData.HasPlayTutorial)
         {
-            if (_numStage == 1 && _numLvl == 1)
+            if (_numStage == 1 && _numLvl == 1 || _saveManager.saveData.isRunSaved)
             {
                 if (_saveManager.saveData.isRunSaved)
                 {
                     _player.SetGold(_saveManager.saveData.runData.Gold);
                     _player.SetLife(_saveManager.saveData.runData.Life);
                     _player.SetMana(_saveManager.saveData.runData.Mana);
-                    _numLvl = _saveManager.saveData.runData.Level;
-                    _numStage = _saveManager.saveData.runData.Stage;
 
                     _player.GetComponent<InventoryManager>().SetAllPowers(_saveManager.saveData.runData.Powers);
 

@@ -52,15 +52,13 @@ public class SpellShortcutManagerUI : MonoBehaviour
     /// <summary>
     /// Cantidad filas anterior
     /// </summary>
-    private int previousNumRows;
+    private int previousNumRows = 1;
     #endregion
     #endregion
 
     #region Methods
     private void Start()
     {
-        previousNumPowers = 0;
-        previousNumRows = 1;
         CreatePanel();
 
         gameObject.SetActive(false);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -123,5 +125,32 @@ public class DeathTests : EngineTest
         Assert.Contains("Level 1 Medal: sprite level_medal\n", Engine.Describe());
         Assert.Contains("Level 2 Medal: sprite level_dead\n", Engine.Describe());
         Assert.Equal(260, SaveManager.Instance.saveData.globalStats.ScoreRecord);
+    }
+
+    // A run that ends in game over with only this gold (its final score), then the menu's Ranking: what the board shows
+    static string RankingAfterGameOver(int gold)
+    {
+        PlayerManager hero = StartRun();
+        hero.AddGold(gold);
+        hero.ReceiveDamage(1000, 1);
+        TapOnRevive("Give Up");
+        WaitFor("Run Stats Screen");
+        Engine.Run(6);
+        Assert.Equal("" + gold, TextOf("Run Score"));
+        Assert.True(Engine.Tap("Main Menu"));
+        Engine.Run(1);
+        TextWriter console = Console.Out;
+        var board = new StringWriter();
+        Console.SetOut(board);
+        try { Assert.True(Engine.Tap("Ranking")); }
+        finally { Console.SetOut(console); }
+        return board.ToString();
+    }
+
+    [Fact]
+    public void AGameOverPutsTheFinalScoreOnTheRankingAndALowerOneLeavesIt()
+    {
+        Assert.Contains("leaderboard ResourcesLeaderboardID: best 60", RankingAfterGameOver(60));
+        Assert.Contains("leaderboard ResourcesLeaderboardID: best 60", RankingAfterGameOver(25));
     }
 }

@@ -112,6 +112,7 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
     public void SaveRun()
     {
         SemiSingleton<StatsManager>.Instance.UpdateScoreRecord(SemiSingleton<ScoreManager>.Instance.CalculateFinalScore());
+        Singleton<SocialManager>.Instance.CheckScore(SemiSingleton<ScoreManager>.Instance.CalculateFinalScore());
         SemiSingleton<StatsManager>.Instance.AddTotalTime();
         SemiSingleton<StatsManager>.Instance.AddGoldCollected(_player.GetNGold());
         SemiSingleton<StatsManager>.Instance.AddTotalRoomsExplored();

@@ -233,6 +233,7 @@ public class InGameUI : SemiSingleton<InGameUI>
     {
         //Save Stats
         SemiSingleton<StatsManager>.Instance.UpdateScoreRecord(SemiSingleton<ScoreManager>.Instance.CalculateFinalScore());
+        Singleton<SocialManager>.Instance.CheckScore(SemiSingleton<ScoreManager>.Instance.CalculateFinalScore());
         SemiSingleton<StatsManager>.Instance.AddTotalTime();
         SemiSingleton<StatsManager>.Instance.AddGoldCollected(_player.GetNGold());
         SemiSingleton<StatsManager>.Instance.AddTotalRoomsExplored();

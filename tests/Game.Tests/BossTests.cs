@@ -68,6 +68,9 @@ public class BossTests : EngineTest
         SaveData save = SaveManager.Instance.saveData;
         Assert.Equal((300 + 10000, 5 + 80, 1), (save.Gold, save.Gems, save.NumNewGames));
         Assert.True(Engine.Find("Run Stats Screen").activeSelf);
+        Engine.Run(5);
+        // the run's 300 gold and the boss's 1000, at the boss level 3-4: x (1 + 9 x 0.3)
+        Assert.Equal("" + (int)((300 + 1000) * 3.7f), TextOf("Run Score"));
         Assert.Equal(errors, Engine.ErrorCount);
     }
 

@@ -170,7 +170,6 @@ public class GamePlayManager : SemiSingleton<GamePlayManager>
     public void LevelBossCompleted()
     {
         Singleton<GameManager>.Instance.SetState(State.LevelCompleted);
-        _isBoosLvl = false;
 
         _saveManager.saveData.Gold += SemiSingleton<PlayerManager>.Instance.GetNGold();
         _saveManager.saveData.Gold += goldForKillBoss;

@@ -129,6 +129,10 @@ public class LevelEndTests : EngineTest
         PowerType[] powers = InventoryManager.Instance.GetAllPowers().Select(p => p.type).ToArray();
         PlayerStats stats = hero.statsTemp;
         int life = hero.GetLife();
+        // a chest opened; the run's chest counts and time go on after resuming
+        StatsManager.Instance.AddChestsOpened();
+        RunStats run = StatsManager.Instance.GetRunStats();
+        (int found, int opened, float time) = (run.chestsFound, run.chestsOpened, StatsManager.Instance.GetTimeSinceRunStarted());
         Assert.True(Engine.Tap("Save And Quit"));
         Engine.Run(2);
         Assert.True(Shown("Main Menu"));
@@ -148,6 +152,9 @@ public class LevelEndTests : EngineTest
         Assert.Equal(powers, InventoryManager.Instance.GetAllPowers().Select(p => p.type));
         Assert.Equal((stats.maxLife, stats.maxMana, stats.movementSpeed), (hero.statsTemp.maxLife, hero.statsTemp.maxMana, hero.statsTemp.movementSpeed));
         Assert.False(SaveManager.Instance.saveData.isRunSaved);
+        run = StatsManager.Instance.GetRunStats();
+        Assert.Equal((found + StatsManager.Instance.GetLevelChestsFound(), opened), (run.chestsFound, run.chestsOpened));
+        Assert.Equal(time, StatsManager.Instance.GetTimeSinceRunStarted(), 3);
         // the shortcut panel holds each spell once
         Assert.True(Engine.Tap("Equipped Spell"));
         Engine.Run(0.5f);

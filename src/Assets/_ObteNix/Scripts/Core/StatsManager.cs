@@ -908,7 +908,7 @@ public class StatsManager : SemiSingleton<StatsManager>
     public void SetAllStats(RunStats newStats)
     {
         runStats.time += newStats.time;
-        runStats.timeInit += newStats.timeInit;
+        runStats.timeInit = newStats.timeInit;
 
         runStats.enemiesFound += newStats.enemiesFound;
         runStats.enemiesKilled += newStats.enemiesKilled;
@@ -941,6 +941,9 @@ public class StatsManager : SemiSingleton<StatsManager>
         runStats.successfulSlashes += newStats.successfulSlashes;
 
         runStats.spellsCasted += newStats.spellsCasted;
+
+        runStats.chestsFound += newStats.chestsFound;
+        runStats.chestsOpened += newStats.chestsOpened;
 
         runStats.totalMedals += newStats.totalMedals;
         runStats.levelsWithMedal = newStats.levelsWithMedal;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -31,6 +32,7 @@ public class SaveAndStateTests : EngineTest
 
         SaveData loaded = saveManager.saveData;
         Assert.Equal(1, loads);
+        Assert.False(saveManager.oldVersion);
         Assert.Equal((4321, "Sir Test", 75.5f, "1.0.0"), (loaded.Gold, loaded.HeroName, loaded.PlayTime, loaded.VersionString));
         Assert.Equal(3, loaded.statsData[(int)StatType.Mana].actualLevel);
         Assert.True(loaded.statsData[(int)StatType.Mana].unlocked);
@@ -59,5 +61,32 @@ public class SaveAndStateTests : EngineTest
         Assert.Equal(new[] { "map", "enter", "game", "done" }, calls);
         Assert.Equal(State.LevelCompleted, game.GetState());
         Assert.InRange(game.GetPlayedTime(), 1.9f, 2.1f);
+    }
+
+    class ReadsScoreOnAwake : MonoBehaviour
+    {
+        void Awake() => _ = ScoreManager.Instance;
+    }
+
+    // Managers read by an earlier object's Awake (StatsManager's reads SaveManager) are the ones kept, and SaveManager
+    // lives on into the next scene
+    [Fact]
+    public void AManagerReadBeforeItsAwakeIsKept()
+    {
+        GameObject score = null, save = null;
+        Engine.RegisterScene("Managers", () =>
+        {
+            new GameObject("Reader").AddComponent<ReadsScoreOnAwake>();
+            new GameObject("StatsManager").AddComponent<StatsManager>();
+            score = new GameObject("ScoreManager").AddComponent<ScoreManager>().gameObject;
+            save = new GameObject("SaveManager").AddComponent<SaveManager>().gameObject;
+        });
+        Engine.RegisterScene("Next", () => { });
+        SceneManager.LoadScene("Managers");
+        Engine.Run(0.1f);
+        Assert.True(score != null && ScoreManager.Instance.gameObject == score);
+        SceneManager.LoadScene("Next");
+        Engine.Run(0.1f);
+        Assert.True(save != null && SaveManager.Instance.gameObject == save);
     }
 }

@@ -335,7 +335,7 @@ public class SaveManager : Singleton<SaveManager>
                 saveData = GetCurrentSaveData();
                 string json = JsonUtility.ToJson(saveData, true);
 
-                byte[] data = Encoding.ASCII.GetBytes(json);
+                byte[] data = Encoding.UTF8.GetBytes(json);
 
                 TimeSpan playedTime = TimeSpan.FromSeconds(saveData.PlayTime);
 
@@ -359,7 +359,7 @@ public class SaveManager : Singleton<SaveManager>
         print("Save Game Loaded");
         if (status == SavedGameRequestStatus.Success)
         {
-            string dataString = Encoding.ASCII.GetString(data);
+            string dataString = Encoding.UTF8.GetString(data);
             var saveGame = GetDataFromJSON(dataString, GetCurrentSaveData);
 
             print("Loaded Online: " + dataString);
@@ -394,7 +394,7 @@ public class SaveManager : Singleton<SaveManager>
         saveData = saveDataLoaded;
         print("Dabug-Save: Load From Save Data: " + GetJSONFromData(saveData));
 
-        if (String.Equals(saveData.VersionString, localVersion))
+        if (!String.Equals(saveData.VersionString, localVersion))
         {
             OldVersionDetected();
         }

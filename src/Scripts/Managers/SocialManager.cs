@@ -77,7 +77,11 @@ public class SocialManager : Singleton<SocialManager>
         {
             PlayGamesPlatform.Instance.LoadScores(leaderboard, LeaderboardStart.PlayerCentered, 1, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, (data) =>
             {
-                if (data.PlayerScore.userID.Equals(Social.localUser.id))
+                if (data.PlayerScore == null)
+                {
+                    PushRanking(score);
+                }
+                else if (data.PlayerScore.userID.Equals(Social.localUser.id))
                 {
                     if (score > data.PlayerScore.value)
                     {

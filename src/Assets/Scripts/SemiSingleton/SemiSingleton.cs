@@ -24,7 +24,7 @@ public class SemiSingleton<T> : MonoBehaviour where T : MonoBehaviour
     //Creamos el semi singleton, puede cambiar entre escenas
     public virtual void Awake()
     {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this as T;
         }

@@ -39,9 +39,9 @@ public class ShareButtonScript : MonoBehaviour
     {
         if (GetComponent<Button>().interactable)
         {
-            buttonShare.enabled = false;
             if (!_isProcessing)
             {
+                buttonShare.enabled = false;
                 GetComponent<Button>().interactable = false;
                 foreach (GameObject go in _hiddenObjects)
                 {
@@ -90,11 +90,13 @@ public class ShareButtonScript : MonoBehaviour
     {
         _isProcessing = true;
         _destination = Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
+        int antiAliasing = QualitySettings.antiAliasing;
         QualitySettings.antiAliasing = 0;
         yield return new WaitForEndOfFrame();
         Texture2D screenTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
         screenTexture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         screenTexture.Apply();
+        QualitySettings.antiAliasing = antiAliasing;
         yield return 0;
         byte[] dataToSave = screenTexture.EncodeToPNG();
         File.WriteAllBytes(_destination, dataToSave);
@@ -116,6 +118,7 @@ public class ShareButtonScript : MonoBehaviour
 
         Texture2D screenTexture = new Texture2D(1080, 1080, TextureFormat.RGB24, true);
         screenTexture.Apply();
+        GameObject.DestroyObject(screenTexture);
         byte[] dataToSave = Resources.Load<TextAsset>(imageName).bytes;
         string destination = Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
         File.WriteAllBytes(destination, dataToSave);

@@ -181,6 +181,7 @@ public class GameManager : Singleton<GameManager>
     {
         _endTime = Time.timeSinceLevelLoad;
         playTime += (_endTime - _initTime);
+        _initTime = _endTime;
     }
 
     public void ShowWaringAlpha(Transform parent)

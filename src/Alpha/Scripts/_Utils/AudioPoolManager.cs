@@ -69,6 +69,10 @@ public class AudioPoolManager : Singleton<AudioPoolManager>
         {
             target--;
         }
+        else
+        {
+            target = pools[p].poolSize - 1;
+        }
 
         if (pools[p].pool[target].isPlaying)
         {
@@ -79,7 +83,7 @@ public class AudioPoolManager : Singleton<AudioPoolManager>
     public bool IsAudioPlaying(EnumAudios audio)
     {
         int p = (int) audio;
-        var target = pools[p].cont;
+        var target = (pools[p].cont + pools[p].poolSize - 1) % pools[p].poolSize;
 
         return pools[p].pool[target].isPlaying;
     }

@@ -46,6 +46,8 @@ public class BossTests : EngineTest
     public void TheHerosHitsTakeTheBossThroughItsPhasesToTheVictoryWithItsRewardOnce()
     {
         FinalBoss boss = EnterBossLevel(attackLevel: 80);
+        foreach (string power in new[] { "Fireball", "TheRunner" })
+            InventoryManager.Instance.AddPower(Resources.Load<Power>("GameData/Powers/" + power));
         int errors = Engine.ErrorCount;
         var lives = new List<float> { boss.sldLife.value };
         bool phaseTwo = false;
@@ -67,10 +69,16 @@ public class BossTests : EngineTest
         Engine.Run(5);
         SaveData save = SaveManager.Instance.saveData;
         Assert.Equal((300 + 10000, 5 + 80, 1), (save.Gold, save.Gems, save.NumNewGames));
+        // the victory stays until a touch; then the run stats, whose power scores come in later than the next icon
+        Assert.True(Engine.Find("Victory Screen").activeSelf);
+        Engine.Press("Victory Title");
+        Engine.Release("Victory Title");
+        Engine.Frame();
         Assert.True(Engine.Find("Run Stats Screen").activeSelf);
-        Engine.Run(5);
-        // the run's 300 gold and the boss's 1000, at the boss level 3-4: x (1 + 9 x 0.3)
-        Assert.Equal("" + (int)((300 + 1000) * 3.7f), TextOf("Run Score"));
+        Engine.Find("Run Stats Screen").GetComponent<RunStatsUI>().plusScoreStartTime = 0.3f;
+        Engine.Run(9);
+        // the run's 300 gold, the boss's 1000 and a power's 50, at the boss level 3-4: x (1 + 9 x 0.3)
+        Assert.Equal("" + (int)((300 + 1000 + 50) * 3.7f), TextOf("Run Score"));
         Assert.Equal(errors, Engine.ErrorCount);
     }
 

@@ -32,6 +32,7 @@ public class DeathTests : EngineTest
         PlayerManager hero = StartRun();
         int saved = SaveManager.Instance.saveData.Gold;
         hero.AddGold(40);
+        InventoryManager.Instance.AddPower(Resources.Load<Power>("GameData/Powers/TheRunner"));
         StatsManager.Instance.AddKnightKilled();
         Engine.Run(3);
 
@@ -42,22 +43,27 @@ public class DeathTests : EngineTest
         Assert.Equal("REVIVE?", TextOf("Revive Text"));
         TapOnRevive("Give Up");
         Assert.Equal(saved + 40, SaveManager.Instance.saveData.Gold);
-        Assert.Equal(50, SaveManager.Instance.saveData.globalStats.ScoreRecord);
+        Assert.Equal(100, SaveManager.Instance.saveData.globalStats.ScoreRecord);
         Assert.True(Shown("Game Over Title"));
 
-        // after the game over, the run stats; three fingers skip their animation
+        // after the game over, the run stats; three fingers skip their animation (as the power's score comes in)
         WaitFor("Run Stats Screen");
+        Transform powers = Engine.Find("Run Powers").transform;
+        for (int i = 0; i < 100 && (powers.childCount == 0 || powers.GetChild(0).localScale.x == 0); i++)
+            Engine.Frame();
         for (int i = 0; i < 3; i++)
             Engine.Press("Run Time");
         Engine.Frame();
         float time = StatsManager.Instance.GetTimeSinceRunStarted();
         Assert.InRange(time, 3, 20);
-        Assert.Equal("00:00:" + (time % 60).ToString("00") + "<sprite=0>", TextOf("Run Time"));
+        Assert.Equal("00:00:" + Math.Floor(time % 60).ToString("00") + "<sprite=0>", TextOf("Run Time"));
         Assert.Equal("1/0", TextOf("Run Enemies"));
         Assert.Equal("40<sprite=0>", TextOf("Run Gold"));
-        Assert.Equal("50", TextOf("Run Score"));
+        Assert.Equal("100", TextOf("Run Score"));
         for (int i = 0; i < 3; i++)
             Engine.Release("Run Time");
+        Engine.Run(0.3f);
+        Assert.False(Shown("Plus Score 1"));
 
         Assert.True(Engine.Tap("Main Menu"));
         Engine.Run(1);

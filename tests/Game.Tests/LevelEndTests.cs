@@ -112,14 +112,14 @@ public class LevelEndTests : EngineTest
     {
         int errors = Engine.ErrorCount;
         PlayerManager hero = StartRun();
-        hero.SetGold(70);
+        hero.SetGold(170);
         // a spell and a talent learned before (the talent's stats must not be applied twice on resuming)
         InventoryManager.Instance.AddSpell(Resources.Load<Spell>("GameData/Powers/Healing"));
         InventoryManager.Instance.AddTalent(Resources.Load<Talent>("GameData/Powers/PatiencesVirtue"));
         EndLevel();
         Assert.True(Engine.Tap("Continue"));
         Engine.Run(4);
-        // a power taken for a video, then save and quit
+        // a power taken for a video (the gold is kept), then save and quit
         Assert.True(Engine.Tap("Power 1"));
         Engine.Run(1);
         Assert.True(Engine.Tap("Watch Video"));
@@ -143,12 +143,14 @@ public class LevelEndTests : EngineTest
         Assert.Equal(State.Game, GameManager.Instance.GetState());
         Assert.Equal("1-2", GamePlayManager.Instance.GetStage() + "-" + GamePlayManager.Instance.GetLvl());
         Assert.Equal("Level 1-2", TextOf("Level Text"));
-        Assert.Equal(70, hero.GetNGold());
+        Assert.Equal(170, hero.GetNGold());
         Assert.Equal(life, hero.GetLife());
         Assert.Equal(powers, InventoryManager.Instance.GetAllPowers().Select(p => p.type));
         Assert.Equal((stats.maxLife, stats.maxMana, stats.movementSpeed), (hero.statsTemp.maxLife, hero.statsTemp.maxMana, hero.statsTemp.movementSpeed));
         Assert.False(SaveManager.Instance.saveData.isRunSaved);
-        // the shortcut panel holds each spell once
+        // the shortcut panel holds each spell once, also after three more spells need a second row
+        foreach (string spell in new[] { "GodsVision", "LuckyShot", "MidasGreed" })
+            InventoryManager.Instance.AddSpell(Resources.Load<Spell>("GameData/Powers/" + spell));
         Assert.True(Engine.Tap("Equipped Spell"));
         Engine.Run(0.5f);
         Assert.Equal(InventoryManager.Instance.acquiredSpells.Select(s => "btPower_" + s.name),

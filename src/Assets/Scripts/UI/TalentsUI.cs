@@ -15,6 +15,7 @@ public class TalentsUI : MonoBehaviour
 
     private InventoryManager _inventory;
     private bool _init;
+    private Coroutine _entryRoutine;
 
     [Header("Entry Animation")]
     public float entryScaleTime = 0.1f;
@@ -37,7 +38,8 @@ public class TalentsUI : MonoBehaviour
 
     public void OnDisable()
     {
-        StopCoroutine(AnimateEntry());
+        if (_entryRoutine != null)
+            StopCoroutine(_entryRoutine);
         for (int i = pnlGrid.childCount - 1; i >= 0; i--)
         {
             LeanTween.cancel(pnlGrid.GetChild(i).gameObject);
@@ -78,7 +80,7 @@ public class TalentsUI : MonoBehaviour
             dynamicScroll.SetPosition();
 
             // Animate entry coroutine
-            StartCoroutine(AnimateEntry());
+            _entryRoutine = StartCoroutine(AnimateEntry());
         }
         else
         {

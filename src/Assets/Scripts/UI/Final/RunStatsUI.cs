@@ -24,6 +24,7 @@ public class RunStatsUI : MonoBehaviour
     private ScoreManager _score;
     private int numPowers, previousNumPowers = 1;
     private Coroutine _lastRoutine;
+    private List<Coroutine> _plusScoreRoutines = new List<Coroutine>();
 
     private int _contPlusScore, _actualScore, _touchCount;
 
@@ -91,9 +92,11 @@ public class RunStatsUI : MonoBehaviour
 
     public void CancelOpenAnimation()
     {
-        StopCoroutine(AnimatePowersEntry());
-        StopCoroutine(AnimateMedalsEntry());
-        StopCoroutine(_lastRoutine);
+        foreach (Coroutine routine in _plusScoreRoutines)
+            StopCoroutine(routine);
+        _plusScoreRoutines.Clear();
+        if (_lastRoutine != null)
+            StopCoroutine(_lastRoutine);
 
         LeanTween.cancel(gameObject);
         LeanTween.cancel(txtTimeValue.gameObject);
@@ -130,7 +133,7 @@ public class RunStatsUI : MonoBehaviour
 
         float h = Mathf.Floor(_stats.GetTimeSinceRunStarted() / 3600f);
         float m = Mathf.Floor((_stats.GetTimeSinceRunStarted() - (h * 3600)) / 60f);
-        float s = _stats.GetTimeSinceRunStarted() % 60;
+        float s = Mathf.Floor(_stats.GetTimeSinceRunStarted() % 60);
         txtTimeValue.text = "" + h.ToString("00") + ":" + m.ToString("00") + ":" + s.ToString("00") + "<sprite=0>";
 
         txtEnemiesValue.text = "" + _stats.GetEnemiesKilled() + "/" + _stats.GetEnemiesFound();
@@ -242,7 +245,7 @@ public class RunStatsUI : MonoBehaviour
                     medalParticles.transform.position = imgsLevelMedal[i].transform.position;
                     medalParticles.Play();
 
-                    StartCoroutine(AnimatePlusScore(_score.GetScoreData().scoreForLevelMedal, imgsLevelMedal[i].transform.position));
+                    _plusScoreRoutines.Add(StartCoroutine(AnimatePlusScore(_score.GetScoreData().scoreForLevelMedal, imgsLevelMedal[i].transform.position)));
                 }
 
                 LeanTween.scale(imgsLevelMedal[i].gameObject, new Vector3(1f, 1f, 1f), medalAnimTime).setEase(medalEase);
@@ -290,12 +293,13 @@ public class RunStatsUI : MonoBehaviour
             LeanTween.scale(powersContent.GetChild(i).gameObject, new Vector3(1f, 1f, 1f), powersAnimTime).setEase(powersEase);
             LeanTween.alpha(powersContent.GetChild(i).GetComponent<RectTransform>(), 1f, powersAnimTime);
 
-            StartCoroutine(AnimatePlusScore(_score.GetScoreData().scoreForPower, powersContent.GetChild(i).transform.position));
+            _plusScoreRoutines.Add(StartCoroutine(AnimatePlusScore(_score.GetScoreData().scoreForPower, powersContent.GetChild(i).transform.position)));
 
             yield return new WaitForSeconds(powersAnimTime);
 
             LeanTween.cancel(powersContent.GetChild(i).gameObject);
         }
+        yield return new WaitForSeconds(plusScoreStartTime);
 
         int score = (int)(_actualScore * _score.CalculateLevelScore()) - _actualScore;
 
@@ -305,6 +309,11 @@ public class RunStatsUI : MonoBehaviour
     public IEnumerator AnimatePlusScore(int score, Vector3 position)
     {
         int pos = _contPlusScore;
+        _contPlusScore++;
+        if (_contPlusScore > txtPlusScore.Length - 1)
+        {
+            _contPlusScore = 0;
+        }
 
         txtPlusScore[pos].text = "+" + score;
 
@@ -320,12 +329,6 @@ public class RunStatsUI : MonoBehaviour
         {
             txtPlusScore[pos].gameObject.SetActive(false);
         });
-
-        _contPlusScore++;
-        if (_contPlusScore > txtPlusScore.Length - 1)
-        {
-            _contPlusScore = 0;
-        }
 
         AnimateFinalScore(score);
     }
@@ -351,7 +354,7 @@ public class RunStatsUI : MonoBehaviour
     {
         float h = Mathf.Floor(num / 3600f);
         float m = Mathf.Floor((num - (h * 3600)) / 60f);
-        float s = num % 60;
+        float s = Mathf.Floor(num % 60);
         txtTimeValue.text = "" + h.ToString("00") + ":" + m.ToString("00") + ":" + s.ToString("00") + "<sprite=0>";
     }
 

@@ -22,7 +22,7 @@ public class VictoryUI : MonoBehaviour
 	{
 		if(_isActive)
 		{
-			if (Input.touchCount >= 0)
+			if (Input.touchCount > 0)
 			{
 				gameObject.SetActive(false);
                 SemiSingleton<InGameUI>.Instance.OpenRunStats();

@@ -281,6 +281,11 @@ public class SelectPowerUI : MonoBehaviour
     /// True cuando se multiplica el valor de destruccion
     /// </summary>
     bool _priceMultiplicated;
+
+    /// <summary>
+    /// Coroutine de la animacion de apertura en curso
+    /// </summary>
+    Coroutine _openAnimationRoutine;
     #endregion
 
     #endregion
@@ -348,7 +353,8 @@ public class SelectPowerUI : MonoBehaviour
         {
             specialTalentParticles.gameObject.SetActive(false);
         }
-        StopCoroutine(OpenAnimationCoroutine());
+        if (_openAnimationRoutine != null)
+            StopCoroutine(_openAnimationRoutine);
         LeanTween.cancel(btPower[0]);
         LeanTween.cancel(btPower[1]);
         LeanTween.cancel(btPower[2]);
@@ -447,7 +453,7 @@ public class SelectPowerUI : MonoBehaviour
         txtValues.gameObject.SetActive(false);
 
         //Iniciamos la coroutine con la animacion
-        StartCoroutine(OpenAnimationCoroutine());
+        _openAnimationRoutine = StartCoroutine(OpenAnimationCoroutine());
     }
 
     /// <summary>
@@ -476,26 +482,26 @@ public class SelectPowerUI : MonoBehaviour
             }
 
             //Animamos el icono
+            int pos = i;
             LeanTween.scale(btPower[i], new Vector3(iconScaleMax, iconScaleMax, iconScaleMax), iconAnimTime).setDelay(delayOnParticles).setOnStart(() =>
             {
-                if (powers[i].isSpell)
+                if (powers[pos].isSpell)
                 {
-                    spellParticles.transform.position = btPower[i].transform.position;
+                    spellParticles.transform.position = btPower[pos].transform.position;
                     spellParticles.gameObject.SetActive(true);
                     spellParticles.Play();
                 }
                 else
                 {
-                    talentParticles.transform.position = btPower[i].transform.position;
+                    talentParticles.transform.position = btPower[pos].transform.position;
                     talentParticles.gameObject.SetActive(true);
                     talentParticles.Play();
                 }
             }).setOnComplete(() =>
             {
                 //Lo bajamos de escala al tamaño original
-                LeanTween.scale(btPower[i], Vector3.one, iconBackTime);
+                LeanTween.scale(btPower[pos], Vector3.one, iconBackTime);
                 //Lanzamos el idle
-                int pos = i;
                 IdleAnimation(pos);
             });
             //Esperamos hasta volver a iniciar otro icono
@@ -563,7 +569,7 @@ public class SelectPowerUI : MonoBehaviour
                 LeanTween.scale(btScaleUp, new Vector3(selectIconScaleMax, selectIconScaleMax, selectIconScaleMax), selectIconScaleUpTime).setEase(selectIconEaseType).setOnComplete(() =>
                 {
                     //Ponemos la animacion de Idle del boton
-                    IdleAnimation(_btPowerSelected);
+                    IdleAnimation(buttonPosition);
                 });
                 LeanTween.scale(btScaleDown, new Vector3(selectIconScaleMin, selectIconScaleMin, selectIconScaleMin), selectIconScaleDownTime).setEase(selectIconEaseType);
                 //Animacion de bajada del boton anterior
@@ -763,8 +769,8 @@ public class SelectPowerUI : MonoBehaviour
     /// <param name="showCompulsoryAd"></param>
     public void BuyPower(bool showCompulsoryAd)
     {
-        //Le restamos a oro al player
-        if (priceBuy > 0 && SemiSingleton<PlayerManager>.Instance.GetNGold() >= priceBuy)
+        //Le restamos a oro al player (si no lo ha conseguido con el video)
+        if (showCompulsoryAd && priceBuy > 0 && SemiSingleton<PlayerManager>.Instance.GetNGold() >= priceBuy)
         {
             SemiSingleton<PlayerManager>.Instance.SubstractGold(priceBuy);
         }

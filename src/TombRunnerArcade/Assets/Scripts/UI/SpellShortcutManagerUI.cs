@@ -95,6 +95,11 @@ public class SpellShortcutManagerUI : MonoBehaviour
         {
             var auxPanel = Instantiate(row, transform);
             auxPanel.name = "Row" + i;
+            //La fila nueva empieza sin las celdas de la primera
+            for (int j = 0; j < auxPanel.transform.childCount; j++)
+            {
+                Destroy(auxPanel.transform.GetChild(j).gameObject);
+            }
         }
         previousNumRows = (int)posY;
 

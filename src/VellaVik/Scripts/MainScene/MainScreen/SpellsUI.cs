@@ -31,6 +31,7 @@ public class SpellsUI : MonoBehaviour
 
     private InventoryManager _inventory;
     private bool _init;
+    private Coroutine _entryRoutine;
 
     [Header("Entry Animation")]
     public float entryScaleTime = .1f;
@@ -63,7 +64,8 @@ public class SpellsUI : MonoBehaviour
 
     public void OnDisable()
     {
-        StopCoroutine(AnimateEntry());
+        if (_entryRoutine != null)
+            StopCoroutine(_entryRoutine);
 
         for (int i = pnlGrid.childCount - 1; i > 0; i--)
         {
@@ -106,7 +108,7 @@ public class SpellsUI : MonoBehaviour
             dynamicScroll.ChangeSize();
             dynamicScroll.SetPosition();
 
-            StartCoroutine(AnimateEntry());
+            _entryRoutine = StartCoroutine(AnimateEntry());
         }
         else
         {

@@ -63,6 +63,7 @@ public class EndLevelUI : MonoBehaviour
 
     private bool _cancelled;
     private Coroutine _lastRoutine;
+    private Coroutine _powersRoutine;
 
     // Start is called before the first frame update
     void Start()
@@ -113,9 +114,10 @@ public class EndLevelUI : MonoBehaviour
     public void CancelOpenAnimation()
     {
         _cancelled = true;
-        StopCoroutine(AnimatePowersEntry());
-        StopCoroutine(AnimateMedalsEntry());
-        StopCoroutine(_lastRoutine);
+        if (_powersRoutine != null)
+            StopCoroutine(_powersRoutine);
+        if (_lastRoutine != null)
+            StopCoroutine(_lastRoutine);
         LeanTween.cancel(gameObject);
         LeanTween.cancel(txtTimeValue.gameObject);
         LeanTween.cancel(txtEnemiesValue.gameObject);
@@ -184,13 +186,20 @@ public class EndLevelUI : MonoBehaviour
         }
         float hours = Mathf.Floor(_stats.GetTimeSinceLevelStarted() / 3600);
         float minutes = Mathf.Floor((_stats.GetTimeSinceLevelStarted() - (hours * 3600f)) / 60);
-        float seconds = _stats.GetTimeSinceLevelStarted() % 60;
+        float seconds = Mathf.Floor(_stats.GetTimeSinceLevelStarted() % 60);
         txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + f + "-" + lvl;
         txtTimeValue.text = string.Format("{0}:{1}:{2}", hours.ToString("00"), minutes.ToString("00"), seconds.ToString("00"));
         txtEnemiesValue.text = string.Format("{0}/{1}", _stats.GetLevelEnemiesKilled(), _stats.GetLevelEnemiesFound());
         txtRoomsValue.text = string.Format("{0}/{1}", _stats.GetLevelRoomsExplored(), _stats.GetLevelRoomsAvailable());
         txtChestsValue.text = string.Format("{0}/{1}", _stats.GetLevelChestsOpened(), _stats.GetLevelChestsFound());
         txtDestrucValue.text = string.Format("{0}/{1}", _stats.GetLevelDestructibleKilled(), _stats.GetLevelDestructibleFound());
+        txtGold.text = SemiSingleton<PlayerManager>.Instance.GetNGold() + "<sprite=0>";
+
+        for (int i = 0; i < powersContent.childCount; i++)
+        {
+            powersContent.GetChild(i).localScale = Vector3.one;
+            powersContent.GetChild(i).GetComponent<Image>().color = Color.white;
+        }
 
         imgMedalTime.transform.localScale = Vector3.one;
         imgMedalEnemies.transform.localScale = Vector3.one;
@@ -394,7 +403,7 @@ public class EndLevelUI : MonoBehaviour
 
         LeanTween.alphaCanvas(GetComponent<CanvasGroup>(), 1.0f, fadeTime).setOnComplete( () =>
         {
-            _lastRoutine = StartCoroutine(AnimatePowersEntry());
+            _powersRoutine = StartCoroutine(AnimatePowersEntry());
             LeanTween.value(txtTimeValue.gameObject, UpdateTimeValue, 0.0f, time, numbersAnimTime );
             LeanTween.value(txtEnemiesValue.gameObject, UpdateEnemiesValue, 0.0f, enemiesKilled, numbersAnimTime );
             LeanTween.value(txtRoomsValue.gameObject, UpdateRoomsValue, 0.0f, rooms, numbersAnimTime );
@@ -418,7 +427,7 @@ public class EndLevelUI : MonoBehaviour
     {
         float hours = Mathf.Floor(num / 3600);
         float minutes = Mathf.Floor((num - (hours * 3600f)) / 60);
-        float seconds = num % 60;
+        float seconds = Mathf.Floor(num % 60);
         txtTimeValue.text = string.Format("{0}:{1}:{2}", hours.ToString("00"), minutes.ToString("00"), seconds.ToString("00"));
     }
 

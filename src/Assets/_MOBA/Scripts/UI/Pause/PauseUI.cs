@@ -103,8 +103,8 @@ public class PauseUI : MonoBehaviour
 
     public void AnimateClose()
     {
-        pnlPausa.transform.localScale = Vector3.zero;
-        pnlPausa.GetComponent<CanvasGroup>().alpha = 0;
+        pnlPausa.transform.localScale = Vector3.one;
+        pnlPausa.GetComponent<CanvasGroup>().alpha = 1;
         pnlPausa.SetActive(true);
         LeanTween.scale(pnlPausa, Vector3.zero, entryTime).setEase(entryEaseType);
         LeanTween.alphaCanvas(pnlPausa.GetComponent<CanvasGroup>(), 0, entryTime).setOnComplete(() => { pnlPausa.SetActive(false); gameObject.SetActive(false); SemiSingleton<InGameUI>.Instance.EndClosingPause(); pnlPausa.transform.localScale = Vector3.one; });

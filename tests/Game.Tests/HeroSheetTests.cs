@@ -25,6 +25,15 @@ public class HeroSheetTests : EngineTest
         Assert.Equal("LADY ARTHUR <color=#A8A29A>the Stable Boy</color>", TextOf("Hero Title"));
         Assert.Equal("Level 9", TextOf("Hero Level"));
 
+        // the same title in the title reward window
+        var reward = new GameObject("Title Reward").AddComponent<RewardTitleUI>();
+        reward.imgIcon = reward.gameObject.AddComponent<UnityEngine.UI.Image>();
+        reward.titleData = Resources.Load<RoyalTittleData>("GameData/RoyalTittleData");
+        reward.txtTitle = new GameObject("Title Reward Text").AddComponent<TMPro.TextMeshProUGUI>();
+        reward.txtLevel = new GameObject("Title Reward Level").AddComponent<TMPro.TextMeshProUGUI>();
+        reward.FillData(null, "Level 9");
+        Assert.Equal("LADY ARTHUR\n<color=#A8A29A>the Stable Boy</color>!", reward.txtTitle.text);
+
         Assert.True(Engine.Tap("Share"));
         Assert.False(Engine.Find("Edit Name").activeSelf); // hidden from the picture
         Engine.Run(0.5f);

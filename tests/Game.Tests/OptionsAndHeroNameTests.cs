@@ -77,6 +77,9 @@ public class OptionsAndHeroNameTests : EngineTest
         Engine.Tap("Credits");
         Escape();
         Assert.True(Shown("Options Panel"));
+        Engine.Tap("Controls");
+        Escape();
+        Assert.True(Shown("Options Panel") && !Shown("Controls Panel"));
         Escape();
         Assert.True(Shown("Main Menu") && !Shown("Options Panel") && !Shown("Quit Window"));
     }

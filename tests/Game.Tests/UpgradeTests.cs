@@ -32,6 +32,7 @@ public class UpgradeTests : EngineTest
     public void GoldBuysALevelOnlyWhenThereIsEnoughAndItStaysAfterARestart()
     {
         OpenUpgrades(d => d.Gold = 200);
+        Assert.Equal(0f, Engine.Find("Life").transform.localEulerAngles.x, 3); // the entry's turn ends face on
         Assert.True(Engine.Tap("Life"));
         Engine.Run(1);
         Assert.Equal("110<sprite=0>", TextOf("Upgrade With Gold Price"));

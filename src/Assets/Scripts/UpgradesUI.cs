@@ -345,6 +345,7 @@ public class UpgradesUI : MonoBehaviour
                 yield return new WaitForSeconds(entryScaleTime);
 
                 LeanTween.cancel(statsButtons[i].gameObject);
+                statsButtons[i].transform.localEulerAngles = Vector3.zero;
             }
         }
 

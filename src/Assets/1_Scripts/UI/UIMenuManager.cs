@@ -119,6 +119,7 @@ public class UIMenuManager : SemiSingleton<UIMenuManager>
         cnvInfoUpgrade.SetActive(false);
         cnvHeroName.SetActive(false);
         cnvRewardStore.SetActive(false);
+        pnlControls.SetActive(false);
 
         _comingFromMyHero = false;
     }

@@ -157,11 +157,13 @@ public class MissionPanel : MonoBehaviour
 
     private void Update()
     {
+#if UNITY_EDITOR
         if(Input.GetKeyDown(KeyCode.Z))
         {
             MissionManager.Instance.RefreshMissions();
             LoadMission();
         }
+#endif
 
         if(received)
         {
@@ -186,6 +188,7 @@ public class MissionPanel : MonoBehaviour
 
                         final = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
 
+                        SaveManager.Instance.saveData.missionsDay = day.ToString("00") + month.ToString("00") + year;
                         MissionManager.Instance.RefreshMissions();
                         LoadMission();
                     }

@@ -69,6 +69,7 @@ public class PowerAnimation : MonoBehaviour {
         }
 
         LeanTween.cancel(icon);
+        LeanTween.cancel(background.gameObject);
     }
 
     public void OpenAnimation() {

@@ -43,7 +43,7 @@ public class RewardAnimation : MonoBehaviour {
         iconFinalRotation.z += 20.0f;
         icon.transform.rotation = Quaternion.Euler(iconFinalRotation);
         rewardBox.transform.localScale = Vector3.zero;
-        rewardBox.transform.rotation = new Quaternion(0, 0, 0, 0);
+        rewardBox.transform.rotation = Quaternion.identity;
         if (showParticles) {
             rewardBox.GetComponent<Image>().color = rewardBoxColor;
         }
@@ -97,7 +97,7 @@ public class RewardAnimation : MonoBehaviour {
                                             .setEase(elementsEaseType);
                                     }
                                     StartCoroutine(WaitForParticles());
-                                    rewardParticles.gameObject.SetActive(false);
+                                    rewardParticles.gameObject.SetActive(showParticles);
                                 });
                             }
                         );

@@ -41,6 +41,6 @@ public class RewardTitleUI : MonoBehaviour {
         }
 
         imgIcon.overrideSprite = icon;
-        txtTitle.text = name;
+        txtLevel.text = name;
     }
 }

@@ -126,6 +126,7 @@ public class StoreUI : MonoBehaviour
             if ((i > 0 && i < 4) || i > 4)
             {
                 goldParticles.transform.position = elementsOnEntry[i].transform.position;
+                goldParticles.gameObject.SetActive(true);
                 goldParticles.Play();
             }
 

@@ -6,7 +6,7 @@ using static SceneKit;
 // The boss level's room (LoadingMap.roomBossPrefab), placed at (132, 186): 3 x 2 cells without doors, the hero
 // comes in at (118, 176). The boss's head (FinalBoss, with the mouth that spits fire balls) sits on a body that
 // sinks when it dies; its two hands (HandManager) smash, set the floor on fire, cast a big fire ball and raise
-// the canons (BossCanon). Its life bar and the phase flash are on a canvas of the room.
+// the canons (BossCanon). Its life bar and the phase flash are on canvases of the room.
 public static class BossRoom
 {
     public static GameObject Build(GamePrefabs prefabs)
@@ -35,14 +35,15 @@ public static class BossRoom
             Engine.SetOneWay(Box(platform, 4, 0.5f));
         }
 
-        // the boss's canvas: life bar and the flash of the phase change
+        // the boss's canvas with its life bar, and the flash of the phase change on a canvas of its own (the boss hides
+        // its canvas when it dies, then dims the room with the flash)
         var canvas = Ui("Boss Canvas", go.transform);
         var group = canvas.AddComponent<CanvasGroup>();
         group.alpha = 0;
         var life = Ui<UnityEngine.UI.Slider>("Boss Life", canvas.transform);
         life.value = 1;
         SceneKit.Image("Boss Life Fill", life.transform);
-        var flash = SceneKit.Image("Phase Flash", go.transform);
+        var flash = SceneKit.Image("Phase Flash", Ui("Flash Canvas", go.transform).transform);
         flash.color = new Color(1, 1, 1, 0);
 
         var body = Child(go, "Boss Body", new Vector3(0, 4, 0));

@@ -48,7 +48,7 @@ public class BossTests : EngineTest
         FinalBoss boss = EnterBossLevel(attackLevel: 80);
         int errors = Engine.ErrorCount;
         var lives = new List<float> { boss.sldLife.value };
-        bool phaseTwo = false;
+        bool phaseTwo = false, hitInTheFall = false;
         // on the left platform, the boss's left hand in the sword's reach: swing until the boss goes down
         for (int i = 0; i < 600 && !Engine.Find("Victory Screen").activeSelf; i++)
         {
@@ -56,6 +56,12 @@ public class BossTests : EngineTest
                 PlayerManager.Instance.transform.position = new Vector3(122, 181, 0);
             Engine.SetKey(KeyCode.K, i % 2 == 0);
             Engine.Run(0.25f);
+            // a hit on a hand while the boss sinks (as a spell's fire ball would land) ends nothing a second time
+            if (boss.sldLife.value == 0 && !hitInTheFall)
+            {
+                boss.leftHand.GetComponent<HandManager>().CollidedWithSword(100, 1);
+                hitInTheFall = true;
+            }
             if (boss.sldLife.value != lives[lives.Count - 1])
                 lives.Add(boss.sldLife.value);
             phaseTwo |= (BossPhaseData)Field(boss, "_phaseData") == boss.secondPhaseData;
@@ -106,6 +112,8 @@ public class BossTests : EngineTest
         FinalBoss boss = EnterBossLevel();
         HandManager[] hands = { boss.leftHand.GetComponent<HandManager>(), boss.rightHand.GetComponent<HandManager>() };
         GameObject eye = Engine.Find("Boss Eye Left");
+        // the number-two key is the editor's shortcut to the second phase: in play it changes nothing
+        Key(KeyCode.Alpha2);
         // hits on the head count whole in the first phase; the change waits for the boss's next laugh or pause
         foreach (var (damage, life, phase) in new[] { (999, 0.5005f, 1), (1, 0.5f, 2), (100, 0.46f, 2) })
         {
@@ -127,6 +135,8 @@ public class BossTests : EngineTest
         HandManager left = boss.leftHand.GetComponent<HandManager>(), right = boss.rightHand.GetComponent<HandManager>();
         // no attack of the boss's own choosing and no laugh: after its first attack it only waits
         boss.firstPhaseData.waitTime = 1000;
+        // the left hand holds the big fire ball for its own wait after the cast, not the wait after a crush
+        left.timeWaitingAfterCast = 3;
         typeof(FinalBoss).GetField("_mayLaughAcumulative", Private).SetValue(boss, -1000000);
         var table = new (string attack, HandManager hand, string states)[]
         {
@@ -145,14 +155,20 @@ public class BossTests : EngineTest
             MethodInfo method = typeof(FinalBoss).GetMethod(attack);
             method.Invoke(boss, method.GetParameters().Length == 0 ? null : new object[] { 2f });
             var seen = new List<string> { Field(hand, "_currentState").ToString() };
+            var times = new List<float> { Time.timeSinceLevelLoad };
             RunUntil(() =>
             {
                 string state = Field(hand, "_currentState").ToString();
                 if (state != seen[seen.Count - 1])
+                {
                     seen.Add(state);
+                    times.Add(Time.timeSinceLevelLoad);
+                }
                 return state == "Idle";
             }, 30);
             Assert.Equal(attack + ": " + states, attack + ": " + string.Join(" ", seen));
+            if (attack == "CreateBigFireBall")
+                Assert.InRange(times[2] - times[1], left.timeCasting + 2.9f, left.timeCasting + 3.2f);
         }
     }
 }

@@ -90,8 +90,9 @@ public class RunStartTests : EngineTest
             MapGenerator.Instance.GenerateMap();
             Engine.Frame();
             Room[] rooms = MapGenerator.Instance.GetComponentsInChildren<Room>(true);
-            // GenerateMap grows rooms until they and their open doors pass 10, closes those doors, adds the final room
-            Assert.InRange(rooms.Length, 3, 12);
+            // GenerateMap grows rooms until they and their open doors pass 10, adds the final room, then closes the doors
+            // left open with close rooms and little rooms
+            Assert.InRange(rooms.Length, 8, 16);
             foreach (Room room in rooms)
                 for (int k = 0; k < room.doors.Length; k++)
                 {

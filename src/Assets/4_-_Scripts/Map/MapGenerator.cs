@@ -388,7 +388,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             {
                 if (usedNodes[i].doors[j] == DoorStates.GeneralDoor || usedNodes[i].doors[j] == DoorStates.CanHaveDoor)
                 {
-                    usedNodes[i].doors[j] = DoorStates.MustHaveDoor;
+                    usedNodes[i].doors[j] = DoorStates.CanHaveDoor;
                 }
             }
         }
@@ -472,7 +472,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                                     {
                                         map[k][m].doors[n] = DoorStates.ForforbiddenHaveDoor;
                                     }
-                                    else if (map[k][m].neighbours[n].doors[otherDir] == DoorStates.CanHaveDoor || map[k][m].neighbours[n].doors[otherDir] == DoorStates.GeneralDoor)
+                                    else if (map[k][m].neighbours[n].used && (map[k][m].neighbours[n].doors[otherDir] == DoorStates.CanHaveDoor || map[k][m].neighbours[n].doors[otherDir] == DoorStates.GeneralDoor))
                                     {
                                         map[k][m].neighbours[n].doors[otherDir] = DoorStates.UsedDoor;
                                         map[k][m].doors[n] = DoorStates.UsedDoor;
@@ -539,7 +539,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             {
                 if (usedNodes[i].doors[j] == DoorStates.GeneralDoor || usedNodes[i].doors[j] == DoorStates.CanHaveDoor)
                 {
-                    usedNodes[i].doors[j] = DoorStates.MustHaveDoor;
+                    usedNodes[i].doors[j] = DoorStates.CanHaveDoor;
                 }
             }
         }
@@ -642,17 +642,17 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                 {
                     map[currentDoor.pos.x][currentDoor.pos.y].doors[i] = DoorStates.ForforbiddenHaveDoor;
                 }
-
-                Color col = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
-
-                map[currentDoor.pos.x][currentDoor.pos.y].used = true;
-                map[currentDoor.pos.x][currentDoor.pos.y].roomId = id;
-                map[currentDoor.pos.x][currentDoor.pos.y].color = col;
-
-                usedNodes.Add(map[currentDoor.pos.x][currentDoor.pos.y]);
-
-                id++;
             }
+
+            Color col = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
+
+            map[currentDoor.pos.x][currentDoor.pos.y].used = true;
+            map[currentDoor.pos.x][currentDoor.pos.y].roomId = id;
+            map[currentDoor.pos.x][currentDoor.pos.y].color = col;
+
+            usedNodes.Add(map[currentDoor.pos.x][currentDoor.pos.y]);
+
+            id++;
             posibleDoors.Remove(currentDoor);
             GetNewDoor();
         }

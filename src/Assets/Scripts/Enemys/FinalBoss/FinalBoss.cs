@@ -215,9 +215,11 @@ public class FinalBoss : EnemyManager {
             }
         }
 
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Alpha2)) {
             InitPhaseTwo();
         }
+#endif
     }
 
     // change the state to inmutliness
@@ -408,7 +410,8 @@ public class FinalBoss : EnemyManager {
             _initPhaseTwo = true;
         }
 
-        if (actualLife <= 0) {
+        if (actualLife <= 0 && !isDeath) {
+            isDeath = true;
             // from phase two (last phase)
             // disable ui
             cnvBoss.gameObject.SetActive(false);

@@ -502,7 +502,7 @@ public class HandManager : EnemyManager
                 _casting = false;
             }
         }
-        else if (_currentTime > timeAfterCrushing)
+        else if (_currentTime > timeWaitingAfterCast)
         {
             EndInvokeBigFire();
         }
@@ -614,7 +614,7 @@ public class HandManager : EnemyManager
                         _finalPos = bossCanonBottom.transform.position + new Vector3(0, 1.5f, 0);
                     }
 
-                    _timeGoingToCanons = Vector3.Distance(_currentPos, _finalPos) / speedGoingToCanons;
+                    _timeGoingToCanons = Vector3.Distance(transform.position, _finalPos) / speedGoingToCanons;
 
                     if (handSide == Hand.LEFT)
                     {

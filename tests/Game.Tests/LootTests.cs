@@ -115,5 +115,18 @@ public class LootTests : EngineTest
         Assert.Equal(2 * (5 + 25), hero.GetNGold());
         Assert.Equal((100, 30), (hero.GetLife(), hero.GetMana()));
         Assert.Equal("100/100", TextOf("Life Text"));
+
+        // once more through each pool, back to the ones picked up, thrown above the hero's head (as the Sangreal talent drops
+        // its coins): each is picked up again
+        hero.SubstractLife(20);
+        hero.SubstractMana(10);
+        Vector3 above = hero.transform.position + new Vector3(0, 1.5f, 0);
+        drops.DropGold(30, 10, above);
+        drops.DropHealthPotion(5, above);
+        drops.DropManaPotion(5, above);
+        Engine.Run(1.5f);
+        Assert.Equal((0, 0, 0, 0), (Shown<Coin>(), Shown<Bag>(), Shown<HealthPotion>(), Shown<ManaPotion>()));
+        Assert.Equal(2 * (31 * 5 + 11 * 25), hero.GetNGold());
+        Assert.Equal((100, 30), (hero.GetLife(), hero.GetMana()));
     }
 }

@@ -40,10 +40,13 @@ public class Collectable : MonoBehaviour
         _init = true;
     }
 
-    void OnEnable()
+    public virtual void OnEnable()
     {
         if (_init)
         {
+            _timer = 0;
+            _canPickUp = false;
+
             _colliderCollision.isTrigger = false;
             _colliderCollision.enabled = true;
 
@@ -57,7 +60,7 @@ public class Collectable : MonoBehaviour
             
     }
 
-    void OnDisable()
+    public virtual void OnDisable()
     {
         if(_rb != null)
             _rb.velocity = new Vector2(0, 0);

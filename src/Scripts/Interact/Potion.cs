@@ -14,15 +14,17 @@ public class Potion : Collectable
     public GameObject flashImage;
     private SpriteRenderer _spriteRender;
 
-    void OnEnable()
+    public override void OnEnable()
     {
+        base.OnEnable();
         LeanTween.alpha(flashImage, 1.0f, timeFlash).setDelay(timeNormalColor + timeFlash * 2).setLoopDelayed().setOnComplete( () => {
             LeanTween.alpha(flashImage, 0.0f, timeFlash);
         });
     }
 
-    void OnDisable()
+    public override void OnDisable()
     {
+        base.OnDisable();
         LeanTween.cancel(flashImage);
     }
 }

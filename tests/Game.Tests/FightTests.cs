@@ -55,7 +55,7 @@ public class FightTests : EngineTest
     public void SwordHitsAKnightUntilItDiesDropsLootAndCountsTheKill()
     {
         int errors = Engine.ErrorCount;
-        StartRun();
+        StartRun(8);
         var knight = Meet<Knight>("Knight", -1.9f);
         knight.values.probabilityMainDrop = 1;
 
@@ -81,7 +81,7 @@ public class FightTests : EngineTest
     [Fact]
     public void ACriticalHitMultipliesTheDamageAndIsRecorded()
     {
-        PlayerManager hero = StartRun();
+        PlayerManager hero = StartRun(8);
         var knight = Meet<Knight>("Knight", -1.9f);
 
         hero.statsTemp.criticalChance = 1;
@@ -125,7 +125,7 @@ public class FightTests : EngineTest
     [Fact]
     public void AnEnemyAttacksOnlyWhenTheHeroIsWithinItsReach()
     {
-        PlayerManager hero = StartRun();
+        PlayerManager hero = StartRun(8);
         // a knight's reach is 1.4 units: it waits at 4 units away and swings at 1; an archer shoots from 4 units
         var knight = Meet<Knight>("Knight", -4f);
         Func<HumanoidEnemy, bool> attacking = e => Array.IndexOf(e.data.attackSprites, e.GetComponent<SpriteRenderer>().sprite) >= 0;
@@ -148,5 +148,18 @@ public class FightTests : EngineTest
         for (int i = 0; i < 90 && hero.GetLife() == life; i++)
             Engine.Frame();
         Assert.Equal(life - archer.data.attackDamage, hero.GetLife());
+
+        // a canon of that room that does not follow the hero, with a reach of 3 units: it waits at 4 units away and shoots at 1
+        var canon = Array.Find(archer.transform.parent.GetComponentsInChildren<StaticEnemy>(true), c => c.name == "Canon");
+        archer.gameObject.SetActive(false);
+        canon.gameObject.SetActive(true);
+        (canon.followPlayer, canon.activationDistance) = (false, 3);
+        hero.transform.position = canon.transform.position + new Vector3(-4f, 0.25f, 0);
+        Func<bool> shooting = () => Array.IndexOf(canon.animationSprites, canon.GetComponent<SpriteRenderer>().sprite) >= 0;
+        Engine.Run(1);
+        Assert.False(shooting());
+        hero.transform.position = canon.transform.position + new Vector3(-1f, 0.25f, 0);
+        Engine.Run(0.5f);
+        Assert.True(shooting());
     }
 }

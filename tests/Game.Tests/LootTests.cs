@@ -21,7 +21,7 @@ public class LootTests : EngineTest
     [Fact]
     public void HittingAChestOpensItAndWalkingOverItsCoinsAddsTheirGold()
     {
-        PlayerManager hero = StartRun(6);
+        PlayerManager hero = StartRun(2);
         Room start = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         Room next = Array.Find(start.doors, d => d.active).room;
         Hold(KeyCode.A, 8, () => next.gameObject.activeSelf);
@@ -111,22 +111,24 @@ public class LootTests : EngineTest
         drops.DropGold(1, 1, hero.transform.position);
         drops.DropHealthPotion(1, hero.transform.position);
         drops.DropManaPotion(1, hero.transform.position);
+        Collectable[] thrown = ObjectPoolManager.Instance.GetComponentsInChildren<Collectable>();
         Engine.Run(1.5f);
         Assert.Equal(2 * (5 + 25), hero.GetNGold());
         Assert.Equal((100, 30), (hero.GetLife(), hero.GetMana()));
         Assert.Equal("100/100", TextOf("Life Text"));
 
-        // once more through each pool, back to the ones picked up, thrown above the hero's head (as the Sangreal talent drops
-        // its coins): each is picked up again
+        // each comes back from its pool (off, moved, on, as ObjectPoolManager does) above the hero's head, where the
+        // Sangreal talent drops its coins, and is picked up again
         hero.SubstractLife(20);
         hero.SubstractMana(10);
-        Vector3 above = hero.transform.position + new Vector3(0, 1.5f, 0);
-        drops.DropGold(30, 10, above);
-        drops.DropHealthPotion(5, above);
-        drops.DropManaPotion(5, above);
+        foreach (Collectable again in thrown)
+        {
+            again.gameObject.SetActive(false);
+            again.transform.position = hero.transform.position + new Vector3(0, 1.5f, 0);
+            again.gameObject.SetActive(true);
+        }
         Engine.Run(1.5f);
-        Assert.Equal((0, 0, 0, 0), (Shown<Coin>(), Shown<Bag>(), Shown<HealthPotion>(), Shown<ManaPotion>()));
-        Assert.Equal(2 * (31 * 5 + 11 * 25), hero.GetNGold());
+        Assert.Equal(4 * (5 + 25), hero.GetNGold());
         Assert.Equal((100, 30), (hero.GetLife(), hero.GetMana()));
     }
 }

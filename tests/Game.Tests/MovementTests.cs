@@ -17,7 +17,7 @@ public class MovementTests : EngineTest
     [Fact]
     public void WalkingThroughADoorEntersTheLinkedRoomAndRevealsItOnTheMinimap()
     {
-        Transform hero = StartRun(6).transform;
+        Transform hero = StartRun(2).transform;
         Room start = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         RoomDoor door = Array.Find(start.doors, d => d.active);
         Assert.Equal(Direction.Left, door.doorDirection);
@@ -52,7 +52,7 @@ public class MovementTests : EngineTest
     public void DroppingThroughAFloorDoorDoesNotBounceBackFromTheDoorUnderneath()
     {
         // the first room's floor door and the ceiling door of the room under it overlap the falling hero together
-        Transform hero = StartRun(1).transform;
+        Transform hero = StartRun(8).transform;
         Room start = MapGenerator.Instance.transform.GetChild(0).GetComponent<Room>();
         int slot = Array.FindIndex(start.doors, d => d.active);
         Assert.Equal(Direction.Bottom, start.doors[slot].doorDirection);

@@ -118,12 +118,13 @@ public class SpellTests : EngineTest
         }
     }
 
-    // The talents that act over time (InventoryManager.Update) or on the cost of a spell (SpellManager)
+    // The talents that act over time (InventoryManager.Update), on the cost of a spell (SpellManager) or on a hit taken
     [Theory]
     [InlineData("AdvancedMedicine", 10.1f, "life 55 mana 10")]
     [InlineData("ArcaneRecovery", 8.1f, "life 50 mana 12")]
     [InlineData("Vampirism", 5.1f, "life 48 mana 10")]
     [InlineData("ArcaneSacrifice", 0.5f, "life 50 mana 8")]
+    [InlineData("Sangreal", 0.1f, "life 38 mana 10")]
     public void ATalentThatActsOverTimeOrOnSpells(string talent, float seconds, string after)
     {
         PlayerManager hero = StartRun();
@@ -134,6 +135,12 @@ public class SpellTests : EngineTest
         {
             // the fireball's 5 mana halved down to 2 (its life cost of 0 stays 0)
             Cast();
+        }
+        if (talent == "Sangreal")
+        {
+            // a hit of 12, between its 5 and 40: its 1 coin and 4 more over those 35 points, rounded up: 2 coins
+            hero.ReceiveDamage(12, 1);
+            Assert.Equal(2, ObjectPoolManager.Instance.GetComponentsInChildren<Coin>().Length);
         }
         Engine.Run(seconds);
         Assert.Equal(after, "life " + hero.GetLife() + " mana " + hero.GetMana());

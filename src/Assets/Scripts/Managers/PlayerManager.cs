@@ -446,7 +446,7 @@ public class PlayerManager : SemiSingleton<PlayerManager>
                 {
                     float yPlus = sangreal.maxCoinsToSpawn-sangreal.minCoinsToSpawn;
                     yPlus = yPlus/(sangreal.maxDamageToSpawn-sangreal.minDamageToSpawn);
-                    numCoins= Mathf.CeilToInt((damage-sangreal.minDamageToSpawn)*yPlus);
+                    numCoins= sangreal.minCoinsToSpawn + Mathf.CeilToInt((damage-sangreal.minDamageToSpawn)*yPlus);
                 }
 
                 Vector3 point = new Vector3(transform.position.x, transform.position.y+SemiSingleton<InventoryManager>.Instance.GetSangreal().heightToSpawn, 0);

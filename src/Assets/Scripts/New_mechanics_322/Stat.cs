@@ -94,7 +94,7 @@ public class Stat : ScriptableObject
 
 		_statData.actualCost = initialCost;
 
-		if (_statData.statType == StatType.Life)
+		if (statType == StatType.Life)
 		{
 			fakeTypesToUnlock = new StatType[2];
 			fakeTypesToUnlock[0] = StatType.Resistance;
@@ -145,7 +145,7 @@ public class Stat : ScriptableObject
 				_saveManager.saveData.statsPermanents.criticalChance = (float)initialStat;
 				break;
 			case StatType.CriticalDamage:
-				_saveManager.saveData.statsPermanents.criticalDamage = (int)initialStat;
+				_saveManager.saveData.statsPermanents.criticalDamage = (float)initialStat;
 				break;
 			case StatType.GoldEarnings:
 				_saveManager.saveData.statsPermanents.goldEarnings = (float)initialStat;

@@ -196,7 +196,7 @@ public class StaticEnemy : EnemyManager
 
             if (!useBurst)
             {
-                if ((activationDistance <= 0f || activationDistance > direction.magnitude))
+                if ((activationDistance <= 0f || activationDistance > Vector3.Distance(objective.position, transform.position)))
                 {
                     _attackDone = false;
                     _attacking = true;
@@ -205,7 +205,7 @@ public class StaticEnemy : EnemyManager
             }
             else
             {
-                if ((activationDistance <= 0f || activationDistance > direction.magnitude) && !shootingBurst)
+                if ((activationDistance <= 0f || activationDistance > Vector3.Distance(objective.position, transform.position)) && !shootingBurst)
                 {
                     shootingBurst = true;
                     currentBurstCount = burstLenght;

@@ -24,6 +24,7 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
     private bool _pressed;
     private bool _isJustpressed;
     private bool _inActive = true;
+    private Coroutine _activateAnimation;
 
     // Use this for initialization
     IEnumerator Start()
@@ -220,13 +221,14 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
     public void ActivateAllControls()
     {
         _inActive = true;
-        StartCoroutine(ActivateAllAnimation());
+        _activateAnimation = StartCoroutine(ActivateAllAnimation());
     }
 
     public void DeactivateAllControls()
     {
         _inActive = false;
-        StopCoroutine(ActivateAllAnimation());
+        if (_activateAnimation != null)
+            StopCoroutine(_activateAnimation);
         if (actualAction != Action.Right)
         {
             imgRight.alpha = alphaFaded;

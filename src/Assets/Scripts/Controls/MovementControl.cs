@@ -27,6 +27,7 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 
     List<PointerEventData> _pointerList;
     private bool _inActive = true;
+    private Coroutine _activateAnimation;
 
     // Use this for initialization
     void Start()
@@ -162,6 +163,10 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 
             imgLeft.color = colorhaFaded;
             imgRight.color = colorhaFaded;
+            if (imgDown)
+            {
+                imgDown.color = colorhaFaded;
+            }
         }
     }
 
@@ -174,13 +179,14 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
     public void ActivateAllControls()
     {
         _inActive = true;
-        StartCoroutine(ActivateAllAnimation());
+        _activateAnimation = StartCoroutine(ActivateAllAnimation());
     }
 
     public void DeactivateAllControls()
     {
         _inActive = false;
-        StopCoroutine(ActivateAllAnimation());
+        if (_activateAnimation != null)
+            StopCoroutine(_activateAnimation);
         if (actualDirection != Direction.Right)
         {
             imgRight.color = colorhaFaded;
@@ -235,6 +241,14 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 
     void CheckPolygonButton(Vector2 vector)
     {
+        imgLeft.color = colorhaFaded;
+        imgRight.color = colorhaFaded;
+        if (imgDown)
+        {
+            imgDown.color = colorhaFaded;
+        }
+        actualDirection = Direction.None;
+
         if (ContainsPoint(buttonPoint_Left, InputDirection))
         {
             imgLeft.color = colorNormal;

@@ -23,6 +23,7 @@ public class AnimatedJail : MonoBehaviour
         float elapsedTime = 0f;
         float speed = (destination - _spriteRender.color.a) / timeFade;
         Color col = _spriteRender.color;
+        float origin = col.a;
 
         while (Singleton<GameManager>.Instance.GetState() == State.Game)
         {
@@ -33,12 +34,14 @@ public class AnimatedJail : MonoBehaviour
                 _spriteRender.color = col;
                 yield return null;
             }
-            col.a += destination;
+            col.a = destination;
             _spriteRender.color = col;
             yield return new WaitForSeconds(timeDelay);
 
             elapsedTime = 0f;
             speed = -speed;
+            destination = origin;
+            origin = col.a;
         }
 
         yield return 0;

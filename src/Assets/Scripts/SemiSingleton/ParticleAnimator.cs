@@ -25,7 +25,10 @@ public class ParticleAnimator : MonoBehaviour
     void Update()
     {
         if (Time.timeScale > 0.001f)
+        {
+            lastTime = Time.realtimeSinceStartup;
             return;
+        }
         var tempCurrentTime = Time.realtimeSinceStartup;
         var tempDeltaTime = (float)(tempCurrentTime - lastTime);
         particle.Simulate(tempDeltaTime, true, false);

@@ -23,6 +23,8 @@ public class InvulnerableAnimation : MonoBehaviour
     {
         _isInvulnerable = false;
         _timerInvulnerable = 0f;
+        if (_spriteRender != null)
+            _spriteRender.color = _normalColor;
     }
 
     void Update()

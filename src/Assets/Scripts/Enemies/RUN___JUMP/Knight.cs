@@ -93,11 +93,13 @@ public class Knight : HumanoidEnemy
         {
             EndMovement();
             InitIdle();
+            return;
         }
         else if ((_rb.velocity.x > 0f && _rightSideCheck) || (_rb.velocity.x < 0f && _leftSideCheck))
         {
             EndMovement();
             InitIdle();
+            return;
         }
 
         _timeAnimation += Time.deltaTime;

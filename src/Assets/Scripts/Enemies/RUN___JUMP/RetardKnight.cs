@@ -61,11 +61,13 @@ public class RetardKnight : HumanoidEnemy
         {
             EndMovement();
             InitIdle();
+            return;
         }
         else if ((_rb.velocity.x > 0f && _rightSideCheck) || (_rb.velocity.x < 0f && _leftSideCheck))
         {
             EndMovement();
             InitIdle();
+            return;
         }
 
         _timeAnimation += Time.deltaTime;

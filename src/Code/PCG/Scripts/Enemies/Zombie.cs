@@ -236,6 +236,7 @@ public class Zombie : HumanoidEnemy
 
             EndMovement();
             InitIdle();
+            return;
         }
 
         //Animacion

@@ -43,6 +43,7 @@ public class EnterDungeonAnim : MonoBehaviour
                 playerFakeAnimation.SetIsActive(false);
                 playerFake.GetComponent<SpriteRenderer>().sprite = playerFakeAnimation.selected.idleSprites[0];
                 mainCamera.GetComponent<CameraZoom>().ZoomToBossLvl(new Vector3(132f, 186f, 0f), 10f, 1);
+                LeanTween.cancel(mainCamera);
                 LeanTween.move(mainCamera, new Vector3(132.5f, 180f, -10f), 1).setOnComplete(EndAnimations);
             });
             LeanTween.scale(door, new Vector3(.32f, door.transform.localScale.y, 1f), timeClosingDoor).setDelay(timeDelayDoor).setOnStart(() => 

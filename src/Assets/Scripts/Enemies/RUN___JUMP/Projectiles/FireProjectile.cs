@@ -35,8 +35,8 @@ public class FireProjectile : MonoBehaviour
             {
                 PlayEffect();
                 gameObject.SetActive(false);
+                Singleton<AudioPoolManager>.Instance.PlayAudio(explosionAudio);
             }
-            Singleton<AudioPoolManager>.Instance.PlayAudio(explosionAudio);
         }
 
         if(type != TypeProjectile.Ghost)

@@ -55,7 +55,11 @@ public class BossTests : EngineTest
         for (int i = 0; i < 600 && !Engine.Find("Victory Screen").activeSelf; i++)
         {
             if (i % 20 == 0)
+            {
+                // back on the platform, facing the hand (a hit may have turned the hero round)
                 PlayerManager.Instance.transform.position = new Vector3(122, 181, 0);
+                Key(KeyCode.D);
+            }
             Engine.SetKey(KeyCode.K, i % 2 == 0);
             Engine.Run(0.25f);
             // a hit on a hand while the boss sinks (as a spell's fire ball would land) ends nothing a second time

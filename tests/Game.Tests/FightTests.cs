@@ -125,7 +125,7 @@ public class FightTests : EngineTest
     [Fact]
     public void AnEnemyAttacksOnlyWhenTheHeroIsWithinItsReach()
     {
-        PlayerManager hero = StartRun(8);
+        PlayerManager hero = StartRun(11);
         // a knight's reach is 1.4 units: it waits at 4 units away and swings at 1; an archer shoots from 4 units
         var knight = Meet<Knight>("Knight", -4f);
         Func<HumanoidEnemy, bool> attacking = e => Array.IndexOf(e.data.attackSprites, e.GetComponent<SpriteRenderer>().sprite) >= 0;

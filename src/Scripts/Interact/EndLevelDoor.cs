@@ -16,7 +16,7 @@ public class EndLevelDoor : MonoBehaviour
 
     void Start()
     {
-        LeanTween.moveLocalY(sprHandUp, 0.83f, 1.2f).setEase(LeanTweenType.easeInOutQuad).setLoopPingPong();
+        LeanTween.moveLocalY(sprHandUp, 0.83f, 1.2f).setEase(LeanTweenType.easeInOutQuad).setLoopType(LeanTweenType.linear);
         
     }
 

@@ -74,32 +74,32 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
         }
 
         //SET NEIGHBOURS
-        int x;
-        int x2;
-        int y;
-        int y2;
+        int top;
+        int bottom;
+        int left;
+        int right;
 
         for (int i = 0; i < map.Length; i++)
         {
             for (int j = 0; j < map[i].Length; j++)
             {
-                x = j + 1;
-                x2 = j - 1;
+                top = j + 1;
+                bottom = j - 1;
 
-                y = i - 1;
-                y2 = i + 1;
+                left = i - 1;
+                right = i + 1;
 
-                if (x < map.Length)
-                    map[i][j].neighbours[0] = map[i][x];
+                if (top < map.Length)
+                    map[i][j].neighbours[(int)Direction.Top] = map[i][top];
 
-                if (x2 >= 0)
-                    map[i][j].neighbours[1] = map[i][x2];
+                if (bottom >= 0)
+                    map[i][j].neighbours[(int)Direction.Bottom] = map[i][bottom];
 
-                if (y >= 0)
-                    map[i][j].neighbours[2] = map[y][j];
+                if (left >= 0)
+                    map[i][j].neighbours[(int)Direction.Left] = map[left][j];
 
-                if (y2 < map[0].Length)
-                    map[i][j].neighbours[3] = map[y2][j];
+                if (right < map[0].Length)
+                    map[i][j].neighbours[(int)Direction.Right] = map[right][j];
             }
         }
 

@@ -963,11 +963,11 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         }
                     }
 
-                    int oppositeDir2 = (int)currentDoor.doorDirection;
-                    int oppositeDir = (oppositeDir2 == 0 || oppositeDir2 == 2) ? oppositeDir2 + 1 : oppositeDir2 - 1;
+                    int doorDir = (int)currentDoor.doorDirection;
+                    int oppositeDir = (doorDir == 0 || doorDir == 2) ? doorDir + 1 : doorDir - 1;
 
-                    map[currentDoor.pos.x][currentDoor.pos.y].doors[oppositeDir2] = DoorStates.UsedDoor;
-                    map[currentDoor.pos.x][currentDoor.pos.y].neighbours[oppositeDir2].doors[oppositeDir] = DoorStates.UsedDoor;
+                    map[currentDoor.pos.x][currentDoor.pos.y].doors[doorDir] = DoorStates.UsedDoor;
+                    map[currentDoor.pos.x][currentDoor.pos.y].neighbours[doorDir].doors[oppositeDir] = DoorStates.UsedDoor;
                 }
             }
 
@@ -999,8 +999,8 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
     {
         posibleSpecificRooms.Clear();
 
-        int oppositeDir2 = (int)currentDoor.doorDirection;
-        int oppositeDir = (oppositeDir2 == 0 || oppositeDir2 == 2) ? oppositeDir2 + 1 : oppositeDir2 - 1;
+        int doorDir = (int)currentDoor.doorDirection;
+        int oppositeDir = (doorDir == 0 || doorDir == 2) ? doorDir + 1 : doorDir - 1;
         Direction typeDir = (Direction)oppositeDir;
 
         for (int i = 0; i < normalRooms.Length; i++)
@@ -1027,8 +1027,8 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
     {
         posibleSpecificRooms.Clear();
 
-        int oppositeDir2 = (int)currentDoor.doorDirection;
-        int oppositeDir = (oppositeDir2 == 0 || oppositeDir2 == 2) ? oppositeDir2 + 1 : oppositeDir2 - 1;
+        int doorDir = (int)currentDoor.doorDirection;
+        int oppositeDir = (doorDir == 0 || doorDir == 2) ? doorDir + 1 : doorDir - 1;
         Direction typeDir = (Direction)oppositeDir;
 
         for (int i = 0; i < closeRooms.Length; i++)
@@ -1055,8 +1055,8 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
     {
         posibleSpecificRooms.Clear();
 
-        int oppositeDir2 = (int)currentDoor.doorDirection;
-        int oppositeDir = (oppositeDir2 == 0 || oppositeDir2 == 2) ? oppositeDir2 + 1 : oppositeDir2 - 1;
+        int doorDir = (int)currentDoor.doorDirection;
+        int oppositeDir = (doorDir == 0 || doorDir == 2) ? doorDir + 1 : doorDir - 1;
         Direction typeDir = (Direction)oppositeDir;
 
         for (int i = 0; i < littleCloseRooms.Length; i++)

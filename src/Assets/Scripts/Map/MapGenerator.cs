@@ -664,16 +664,16 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
         while (!correct)
         {
-            int node = Random.Range(0, usedNodes.Count);
+            int nodeIndex = Random.Range(0, usedNodes.Count);
 
             for (int i = 0; i < 4; i++)
             {
-                if (usedNodes[node].neighbours[i] == null) continue;
+                if (usedNodes[nodeIndex].neighbours[i] == null) continue;
 
-                if (usedNodes[node].doors[i] == DoorStates.ForforbiddenHaveDoor && !usedNodes[node].neighbours[i].used)
+                if (usedNodes[nodeIndex].doors[i] == DoorStates.ForforbiddenHaveDoor && !usedNodes[nodeIndex].neighbours[i].used)
                 {
                     Door newDoor = new Door();
-                    newDoor.pos = usedNodes[node].position;
+                    newDoor.pos = usedNodes[nodeIndex].position;
                     newDoor.doorDirection = (Direction)i;
 
                     posibleDoors.Add(newDoor);
@@ -718,13 +718,13 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             return;
         }
 
-        int num = Random.Range(0, posibleSpecificRooms.Count);
+        int roomIndex = Random.Range(0, posibleSpecificRooms.Count);
         int emergencyLoop = 0;
         bool correct = false;
 
         while (!correct && emergencyLoop < posibleSpecificRooms.Count)
         {
-            Room room = posibleSpecificRooms[num];
+            Room room = posibleSpecificRooms[roomIndex];
             List<MapNode> newCurrNodes = new List<MapNode>();
             Direction typeDir = (Direction)(((int)currentDoor.doorDirection == 0 || (int)currentDoor.doorDirection == 2) ? (int)currentDoor.doorDirection + 1 : (int)currentDoor.doorDirection - 1);
 
@@ -742,27 +742,27 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             {
                 newCurrNodes.Clear();
 
-                int number = Random.Range(0, posibleStartDoors.Count);
+                int startDoorIndex = Random.Range(0, posibleStartDoors.Count);
                 int roomMinX = 0;
                 int roomMinY = 0;
 
                 switch (typeDir)
                 {
                     case Direction.Top:
-                        roomMinX = posibleStartDoors[number];
+                        roomMinX = posibleStartDoors[startDoorIndex];
                         roomMinY = room.height - 1;
                         break;
                     case Direction.Bottom:
-                        roomMinX = posibleStartDoors[number] - room.width;
+                        roomMinX = posibleStartDoors[startDoorIndex] - room.width;
                         roomMinY = 0;
                         break;
                     case Direction.Left:
                         roomMinX = 0;
-                        roomMinY = posibleStartDoors[number] - 2 * room.width;
+                        roomMinY = posibleStartDoors[startDoorIndex] - 2 * room.width;
                         break;
                     case Direction.Right:
                         roomMinX = room.width - 1;
-                        roomMinY = posibleStartDoors[number] - 2 * room.width - room.height;
+                        roomMinY = posibleStartDoors[startDoorIndex] - 2 * room.width - room.height;
                         break;
                     default:
                         break;
@@ -875,7 +875,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                 if (!correctType)
                 {
-                    posibleStartDoors.RemoveAt(number);
+                    posibleStartDoors.RemoveAt(startDoorIndex);
                 }
                 else
                 {
@@ -974,9 +974,9 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             if (!correct)
             {
                 emergencyLoop++;
-                num++;
-                if (num >= posibleSpecificRooms.Count)
-                    num = 0;
+                roomIndex++;
+                if (roomIndex >= posibleSpecificRooms.Count)
+                    roomIndex = 0;
             }
 
         }
@@ -1370,7 +1370,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
         int maxY = -1;
 
         int[] roomDoors = new int[4];
-        for (int w = 0; w < id; w++)
+        for (int roomId = 0; roomId < id; roomId++)
         {
             minX = -1;
             minY = -1;
@@ -1384,7 +1384,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             nodesToSpawn.Clear();
             for (int j = 0; j < usedNodes.Count; j++)
             {
-                if (usedNodes[j].roomId == w)
+                if (usedNodes[j].roomId == roomId)
                 {
                     nodesToSpawn.Add(usedNodes[j]);
                 }
@@ -1497,7 +1497,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             GameObject room = null;
             Room currentRoom = null;
 
-            if (w == 0)
+            if (roomId == 0)
             {
                 //Init room
                 room = Instantiate(initRoom.gameObject, transform);
@@ -1557,53 +1557,53 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                     if (!currentRoom.doors[i].active)
                         continue;
 
-                    GameObject current = Instantiate(doorSprite, minimapRoom.transform);
+                    GameObject minimapDoor = Instantiate(doorSprite, minimapRoom.transform);
 
 
                     float posX = 0;
                     float posY = 0;
 
-                    int aux;
+                    int sideIndex;
 
                     if (i < currentRoom.width)
                     {
-                        current.transform.localScale = new Vector3(2, 1, 1);
+                        minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                        aux = i;
-                        posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                        sideIndex = i;
+                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                         posY = currentRoom.height / 2f - 0.05f;
                     }
                     else if (i < currentRoom.width * 2)
                     {
-                        current.transform.localScale = new Vector3(2, 1, 1);
+                        minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                        aux = i - currentRoom.width;
-                        posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                        sideIndex = i - currentRoom.width;
+                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                         posY = -(currentRoom.height / 2f - 0.05f);
                     }
                     else if (i < currentRoom.width * 2 + currentRoom.height)
                     {
-                        current.transform.localScale = new Vector3(1, 2, 1);
+                        minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                        aux = i - currentRoom.width * 2;
+                        sideIndex = i - currentRoom.width * 2;
                         posX = -(currentRoom.width / 2f - 0.05f);
-                        posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                     }
                     else
                     {
-                        current.transform.localScale = new Vector3(1, 2, 1);
+                        minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                        aux = i - (currentRoom.width * 2 + currentRoom.height);
+                        sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                         posX = currentRoom.width / 2f - 0.05f;
-                        posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                     }
 
-                    current.transform.localPosition = new Vector3(posX, posY, 0);
+                    minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
                 }
 
                 Camera.main.GetComponent<CameraController>().SetActualRoom(currentRoom);
             }
-            else if (w == finalRoomId)
+            else if (roomId == finalRoomId)
             {
                 if (nodesToSpawn.Count != 1)
                 {
@@ -1671,48 +1671,48 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                     if (!currentRoom.doors[i].active)
                         continue;
 
-                    GameObject current = Instantiate(doorSprite, minimapRoom.transform);
+                    GameObject minimapDoor = Instantiate(doorSprite, minimapRoom.transform);
 
 
                     float posX = 0;
                     float posY = 0;
 
-                    int aux;
+                    int sideIndex;
 
                     if (i < currentRoom.width)
                     {
-                        current.transform.localScale = new Vector3(2, 1, 1);
+                        minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                        aux = i;
-                        posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                        sideIndex = i;
+                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                         posY = currentRoom.height / 2f - 0.05f;
                     }
                     else if (i < currentRoom.width * 2)
                     {
-                        current.transform.localScale = new Vector3(2, 1, 1);
+                        minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                        aux = i - currentRoom.width;
-                        posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                        sideIndex = i - currentRoom.width;
+                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                         posY = -(currentRoom.height / 2f - 0.05f);
                     }
                     else if (i < currentRoom.width * 2 + currentRoom.height)
                     {
-                        current.transform.localScale = new Vector3(1, 2, 1);
+                        minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                        aux = i - currentRoom.width * 2;
+                        sideIndex = i - currentRoom.width * 2;
                         posX = -(currentRoom.width / 2f - 0.05f);
-                        posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                     }
                     else
                     {
-                        current.transform.localScale = new Vector3(1, 2, 1);
+                        minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                        aux = i - (currentRoom.width * 2 + currentRoom.height);
+                        sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                         posX = currentRoom.width / 2f - 0.05f;
-                        posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                     }
 
-                    current.transform.localPosition = new Vector3(posX, posY, 0);
+                    minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
                 }
 
                 room.SetActive(false);
@@ -1720,25 +1720,25 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             else
             {
                 Room[] origin = normalRooms;
-                int num = FindSpecificRoom(maxX - minX + 1, maxY - minY + 1, act);
+                int roomIndex = FindSpecificRoom(maxX - minX + 1, maxY - minY + 1, act);
 
-                if (num == -1)
+                if (roomIndex == -1)
                 {
-                    num = FindCloseRoom(maxX - minX + 1, maxY - minY + 1, act);
+                    roomIndex = FindCloseRoom(maxX - minX + 1, maxY - minY + 1, act);
 
                     origin = closeRooms;
                 }
 
-                if (num == -1)
+                if (roomIndex == -1)
                 {
-                    num = FindLittleRoom(maxX - minX + 1, maxY - minY + 1, act);
+                    roomIndex = FindLittleRoom(maxX - minX + 1, maxY - minY + 1, act);
 
                     origin = littleCloseRooms;
                 }
 
                 Singleton<RoomStatistics>.Instance.Add(maxX - minX + 1, maxY - minY + 1, act);
 
-                if (num == -1)
+                if (roomIndex == -1)
                 {
                     room = Instantiate(generalRooms[((maxX - minX + 1) - 1) * 3 + ((maxY - minY + 1) - 1)], transform);
 
@@ -1753,7 +1753,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                 }
                 else
                 {
-                    room = Instantiate(origin[num].gameObject, transform);
+                    room = Instantiate(origin[roomIndex].gameObject, transform);
 
                     currentRoom = room.GetComponent<Room>();
 
@@ -1799,48 +1799,48 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         if (!currentRoom.doors[i].active)
                             continue;
 
-                        GameObject current = Instantiate(doorSprite, minimapRoom.transform);
+                        GameObject minimapDoor = Instantiate(doorSprite, minimapRoom.transform);
 
 
                         float posX = 0;
                         float posY = 0;
 
-                        int aux;
+                        int sideIndex;
 
                         if (i < currentRoom.width)
                         {
-                            current.transform.localScale = new Vector3(2, 1, 1);
+                            minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                            aux = i;
-                            posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                            sideIndex = i;
+                            posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                             posY = currentRoom.height / 2f - 0.05f;
                         }
                         else if (i < currentRoom.width * 2)
                         {
-                            current.transform.localScale = new Vector3(2, 1, 1);
+                            minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
-                            aux = i - currentRoom.width;
-                            posX = -currentRoom.width / 2f + aux * 1f + 0.5f;
+                            sideIndex = i - currentRoom.width;
+                            posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
                             posY = -(currentRoom.height / 2f - 0.05f);
                         }
                         else if (i < currentRoom.width * 2 + currentRoom.height)
                         {
-                            current.transform.localScale = new Vector3(1, 2, 1);
+                            minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                            aux = i - currentRoom.width * 2;
+                            sideIndex = i - currentRoom.width * 2;
                             posX = -(currentRoom.width / 2f - 0.05f);
-                            posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                            posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                         }
                         else
                         {
-                            current.transform.localScale = new Vector3(1, 2, 1);
+                            minimapDoor.transform.localScale = new Vector3(1, 2, 1);
 
-                            aux = i - (currentRoom.width * 2 + currentRoom.height);
+                            sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                             posX = currentRoom.width / 2f - 0.05f;
-                            posY = -currentRoom.height / 2f + aux * 1f + 0.5f - 0.23f;
+                            posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
                         }
 
-                        current.transform.localPosition = new Vector3(posX, posY, 0);
+                        minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
                     }
 
                     room.SetActive(false);

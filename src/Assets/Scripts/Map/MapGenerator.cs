@@ -1447,7 +1447,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         act[nodesToSpawn[i].position.x - minX] = false;
                     }
 
-                    nodesToSpawn[i].roomPosition[(int)Direction.Top] = nodesToSpawn[i].position.x - minX;
+                    nodesToSpawn[i].doorSlot[(int)Direction.Top] = nodesToSpawn[i].position.x - minX;
                 }
 
                 if (nodesToSpawn[i].position.y == minY)
@@ -1462,7 +1462,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         act[intWidth + (nodesToSpawn[i].position.x - minX)] = false;
                     }
 
-                    nodesToSpawn[i].roomPosition[(int)Direction.Bottom] = intWidth + (nodesToSpawn[i].position.x - minX);
+                    nodesToSpawn[i].doorSlot[(int)Direction.Bottom] = intWidth + (nodesToSpawn[i].position.x - minX);
                 }
 
                 if (nodesToSpawn[i].position.x == minX)
@@ -1476,7 +1476,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         act[2 * intWidth + (nodesToSpawn[i].position.y - minY)] = false;
                     }
 
-                    nodesToSpawn[i].roomPosition[(int)Direction.Left] = 2 * intWidth + (nodesToSpawn[i].position.y - minY);
+                    nodesToSpawn[i].doorSlot[(int)Direction.Left] = 2 * intWidth + (nodesToSpawn[i].position.y - minY);
                 }
 
                 if (nodesToSpawn[i].position.x == maxX)
@@ -1490,7 +1490,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         act[2 * intWidth + intHeight + (nodesToSpawn[i].position.y - minY)] = false;
                     }
 
-                    nodesToSpawn[i].roomPosition[(int)Direction.Right] = 2 * intWidth + intHeight + (nodesToSpawn[i].position.y - minY);
+                    nodesToSpawn[i].doorSlot[(int)Direction.Right] = 2 * intWidth + intHeight + (nodesToSpawn[i].position.y - minY);
                 }
             }
 
@@ -1980,8 +1980,8 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                 if (usedNodes[i].doors[j] == DoorStates.UsedDoor)
                 {
-                    usedNodes[i].room.doors[usedNodes[i].roomPosition[j]].room = usedNodes[i].neighbours[j].room;
-                    usedNodes[i].room.doors[usedNodes[i].roomPosition[j]].otherRoomDoor = usedNodes[i].neighbours[j].room.doors[usedNodes[i].neighbours[j].roomPosition[oppositeDir]];
+                    usedNodes[i].room.doors[usedNodes[i].doorSlot[j]].room = usedNodes[i].neighbours[j].room;
+                    usedNodes[i].room.doors[usedNodes[i].doorSlot[j]].otherRoomDoor = usedNodes[i].neighbours[j].room.doors[usedNodes[i].neighbours[j].doorSlot[oppositeDir]];
                 }
             }
         }

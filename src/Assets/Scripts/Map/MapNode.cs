@@ -7,7 +7,7 @@ public class MapNode
     public MapNode[] neighbours;
     public DoorStates[] doors;
     // Index in room.doors of this cell's door on each side
-    public int[] roomPosition;
+    public int[] doorSlot;
 
     public bool used;
     public int roomId;
@@ -21,7 +21,7 @@ public class MapNode
         position = new MapPos(x, y);
         neighbours = new MapNode[4];
         doors = new DoorStates[4];
-        roomPosition = new int[4];
+        doorSlot = new int[4];
         distance = -1;
         color = Color.black;
     }

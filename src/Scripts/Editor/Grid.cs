@@ -251,9 +251,9 @@ public class Grid : MonoBehaviour
             }
         }
 
-        int count = 0;
-        int count2 = 0;
-        while (cells.Count > 0 && count < 5000)
+        int pieceCount = 0;
+        int growSteps = 0;
+        while (cells.Count > 0 && pieceCount < 5000)
         {
             cellsOptimized.Clear();
             cellsOptimized.Add(cells[0]);
@@ -261,8 +261,8 @@ public class Grid : MonoBehaviour
             bool puedeSeguir = true;
             posInitialX = cells[0].x;
             posInitialY = cells[0].y;
-            count2 = 0;
-            while (puedeSeguir && count2 < 5000)
+            growSteps = 0;
+            while (puedeSeguir && growSteps < 5000)
             {
                 for (int j = 0; j < 4; j++)
                 {
@@ -286,12 +286,12 @@ public class Grid : MonoBehaviour
                         break;
                     }
                 }
-                count2++;
+                growSteps++;
             }
-            int posNoInitialX = -1;
-            int posNoInitialX2 = -1;
-            int posNoInitialY = -1;
-            int posNoInitialY2 = -1;
+            int minCellX = -1;
+            int maxCellX = -1;
+            int minCellY = -1;
+            int maxCellY = -1;
             Vector2 posCenterInitial = new Vector2();
             Vector2 posCenterFinal = new Vector2();
             for (int i = 0; i < cellsOptimized.Count; i++)
@@ -305,33 +305,33 @@ public class Grid : MonoBehaviour
                     }
                 }
 
-                if (posNoInitialX == -1 || cellsOptimized[i].x < posNoInitialX)
+                if (minCellX == -1 || cellsOptimized[i].x < minCellX)
                 {
-                    posNoInitialX = (int)cellsOptimized[i].x;
+                    minCellX = (int)cellsOptimized[i].x;
                     posCenterInitial.x = cellsOptimized[i].obj.transform.position.x;
                 }
 
-                if (posNoInitialY == -1 || cellsOptimized[i].y < posNoInitialY)
+                if (minCellY == -1 || cellsOptimized[i].y < minCellY)
                 {
-                    posNoInitialY = (int)cellsOptimized[i].y;
+                    minCellY = (int)cellsOptimized[i].y;
                     posCenterInitial.y = cellsOptimized[i].obj.transform.position.y;
                 }
 
-                if (posNoInitialX2 == -1 || cellsOptimized[i].x > posNoInitialX2)
+                if (maxCellX == -1 || cellsOptimized[i].x > maxCellX)
                 {
-                    posNoInitialX2 = (int)cellsOptimized[i].x;
+                    maxCellX = (int)cellsOptimized[i].x;
                     posCenterFinal.x = cellsOptimized[i].obj.transform.position.x;
                 }
 
-                if (posNoInitialY2 == -1 || cellsOptimized[i].y > posNoInitialY2)
+                if (maxCellY == -1 || cellsOptimized[i].y > maxCellY)
                 {
-                    posNoInitialY2 = (int)cellsOptimized[i].y;
+                    maxCellY = (int)cellsOptimized[i].y;
                     posCenterFinal.y = cellsOptimized[i].obj.transform.position.y;
                 }
             }
 
-            float sizeX = (int)posNoInitialX2 - (int)posNoInitialX + 1;
-            float sizeY = (int)posNoInitialY2 - (int)posNoInitialY + 1;
+            float sizeX = (int)maxCellX - (int)minCellX + 1;
+            float sizeY = (int)maxCellY - (int)minCellY + 1;
             GameObject obj = Instantiate(cellsOptimized[0].obj, parent);
             obj.name = cellsOptimized[0].obj.name;
             Vector3 pos = (posCenterFinal + posCenterInitial) / 2f;
@@ -370,7 +370,7 @@ public class Grid : MonoBehaviour
                                         cellsOptimized[0].variantId);
             variantsInstances.Add(variant);
 
-            count++;
+            pieceCount++;
         }
         return variantsInstances;
     }
@@ -421,17 +421,17 @@ public class Grid : MonoBehaviour
                 }
             }
         }
-        int count = 0;
-        int count2 = 0;
-        while (cells.Count > 0 && count < 5000)
+        int pieceCount = 0;
+        int growSteps = 0;
+        while (cells.Count > 0 && pieceCount < 5000)
         {
             string id = cells[0].objID;
 
             cellsOptimized.Clear();
             cellsOptimized.Add(cells[0]);
             bool puedeSeguir = true;
-            count2 = 0;
-            while (puedeSeguir && count2 < 5000)
+            growSteps = 0;
+            while (puedeSeguir && growSteps < 5000)
             {
                 for (int j = 0; j < 4; j++)
                 {
@@ -456,12 +456,12 @@ public class Grid : MonoBehaviour
                         break;
                     }
                 }
-                count2++;
+                growSteps++;
             }
-            int posNoInitialX = -1;
-            int posNoInitialX2 = -1;
-            int posNoInitialY = -1;
-            int posNoInitialY2 = -1;
+            int minCellX = -1;
+            int maxCellX = -1;
+            int minCellY = -1;
+            int maxCellY = -1;
             Vector2 posCenterInitial = new Vector2();
             Vector2 posCenterFinal = new Vector2();
             for (int i = 0; i < cellsOptimized.Count; i++)
@@ -475,33 +475,33 @@ public class Grid : MonoBehaviour
                     }
                 }
 
-                if (posNoInitialX == -1 || cellsOptimized[i].x < posNoInitialX)
+                if (minCellX == -1 || cellsOptimized[i].x < minCellX)
                 {
-                    posNoInitialX = cellsOptimized[i].x;
+                    minCellX = cellsOptimized[i].x;
                     posCenterInitial.x = cellsOptimized[i].obj.transform.position.x;
                 }
 
-                if (posNoInitialY == -1 || cellsOptimized[i].y < posNoInitialY)
+                if (minCellY == -1 || cellsOptimized[i].y < minCellY)
                 {
-                    posNoInitialY = cellsOptimized[i].y;
+                    minCellY = cellsOptimized[i].y;
                     posCenterInitial.y = cellsOptimized[i].obj.transform.position.y;
                 }
 
-                if (posNoInitialX2 == -1 || cellsOptimized[i].x > posNoInitialX2)
+                if (maxCellX == -1 || cellsOptimized[i].x > maxCellX)
                 {
-                    posNoInitialX2 = cellsOptimized[i].x;
+                    maxCellX = cellsOptimized[i].x;
                     posCenterFinal.x = cellsOptimized[i].obj.transform.position.x;
                 }
 
-                if (posNoInitialY2 == -1 || cellsOptimized[i].y > posNoInitialY2)
+                if (maxCellY == -1 || cellsOptimized[i].y > maxCellY)
                 {
-                    posNoInitialY2 = cellsOptimized[i].y;
+                    maxCellY = cellsOptimized[i].y;
                     posCenterFinal.y = cellsOptimized[i].obj.transform.position.y;
                 }
             }
 
-            float sizeX = posNoInitialX2 - posNoInitialX + 1;
-            float sizeY = posNoInitialY2 - posNoInitialY + 1;
+            float sizeX = maxCellX - minCellX + 1;
+            float sizeY = maxCellY - minCellY + 1;
             GameObject obj = Instantiate(cellsOptimized[0].obj, parent);
             obj.name = cellsOptimized[0].obj.name;
             Vector3 pos = (posCenterInitial + posCenterFinal) / 2f;
@@ -537,7 +537,7 @@ public class Grid : MonoBehaviour
                 obj.GetComponent<EdgeCollider2D>().points = points;
             }
 
-            count++;
+            pieceCount++;
         }
     }
 }

@@ -330,12 +330,11 @@ public class Grid : MonoBehaviour
                 }
             }
 
-            float sizeX = (int)maxCellX - (int)minCellX + 1;
-            float sizeY = (int)maxCellY - (int)minCellY + 1;
+            float sizeX = maxCellX - minCellX + 1;
+            float sizeY = maxCellY - minCellY + 1;
             GameObject obj = Instantiate(cellsOptimized[0].obj, parent);
             obj.name = cellsOptimized[0].obj.name;
-            Vector3 pos = (posCenterFinal + posCenterInitial) / 2f;
-            obj.transform.position = pos;
+            obj.transform.position = (posCenterFinal + posCenterInitial) / 2f;
 
             if (obj.GetComponent<SpriteRenderer>() != null)
             {
@@ -504,8 +503,7 @@ public class Grid : MonoBehaviour
             float sizeY = maxCellY - minCellY + 1;
             GameObject obj = Instantiate(cellsOptimized[0].obj, parent);
             obj.name = cellsOptimized[0].obj.name;
-            Vector3 pos = (posCenterInitial + posCenterFinal) / 2f;
-            obj.transform.position = pos;
+            obj.transform.position = (posCenterInitial + posCenterFinal) / 2f;
 
             if (obj.GetComponent<SpriteRenderer>() != null)
             {

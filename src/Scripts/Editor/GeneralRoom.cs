@@ -7,13 +7,13 @@ public class GeneralRoom : MonoBehaviour
 
     public void ActivateWalls()
     {
-        Room r = GetComponent<Room>();
-        if (r != null && doorWalls.Length == r.doors.Length)
+        Room room = GetComponent<Room>();
+        if (room != null && doorWalls.Length == room.doors.Length)
         {
-            for (int i = 0; i < r.doors.Length; i++)
+            for (int i = 0; i < room.doors.Length; i++)
             {
-                doorWalls[i].SetActive(!r.doors[i].active);
-                doorTriggers[i].SetActive(r.doors[i].active);
+                doorWalls[i].SetActive(!room.doors[i].active);
+                doorTriggers[i].SetActive(room.doors[i].active);
             }
         }
     }

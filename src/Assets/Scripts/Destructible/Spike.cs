@@ -91,8 +91,7 @@ public class Spike : Parseable
 
     public override void SetInfoVector(Vector3 infoVector)
     {
-        Quaternion rotation = Quaternion.Euler(infoVector);
-        transform.rotation = rotation;
+        transform.rotation = Quaternion.Euler(infoVector);
 
     }
 

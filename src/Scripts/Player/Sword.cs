@@ -66,9 +66,9 @@ public class Sword : MonoBehaviour
             attackSpeedStat.Start();
 
         float actualLevel = attackSpeedStat.GetActualLevel();
-        float var = (attackSpeedMax - attackSpeedMin) / attackSpeedStat.maxLevels;
+        float speedPerLevel = (attackSpeedMax - attackSpeedMin) / attackSpeedStat.maxLevels;
 
-        _realAttackSpeed = attackSpeedMax - (actualLevel * var);
+        _realAttackSpeed = attackSpeedMax - (actualLevel * speedPerLevel);
         _timeAttack = _realAttackSpeed * (atackPercentaje / 100.0f);
         _timeToActivate = _realAttackSpeed * (activatePercentaje / 100.0f);
     }

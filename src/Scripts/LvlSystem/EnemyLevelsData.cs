@@ -21,9 +21,9 @@ public class EnemyLevelsData : ScriptableObject {
         int level = SemiSingleton<GamePlayManager>.Instance.GetLvl();
         int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
 
-        int state = Mathf.Min(level + 3 * (stage - 1), 9);
+        int overallLevel = Mathf.Min(level + 3 * (stage - 1), 9);
         float damageFloat = damage;
-        switch (state) {
+        switch (overallLevel) {
             case 1:
                 damageApplied = Mathf.RoundToInt(damageFloat * level_1_1);
                 break;

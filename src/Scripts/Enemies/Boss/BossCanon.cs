@@ -43,8 +43,8 @@ public class BossCanon : MonoBehaviour {
             if (_currentNumberOfShoots >= numberOfShoots)
                 this.gameObject.SetActive(false);
             else {
-                float velocity = 1f - ((float)_currentNumberOfShoots / (float)numberOfShoots);
-                transform.localScale = new Vector3(velocity, velocity, 1);
+                float scale = 1f - ((float)_currentNumberOfShoots / (float)numberOfShoots);
+                transform.localScale = new Vector3(scale, scale, 1);
             }
         }
     }

@@ -133,10 +133,10 @@ public class MouthSpawner : MonoBehaviour
             _currentTime = 0;
 
             float angle = _currentShoot * _angleBetweenShoots;
-            Quaternion q = Quaternion.Euler(0, 0, angle);
-            Quaternion q2 = Quaternion.Euler(0, 0, angle + 90);
-            Vector3 direction = q * new Vector3(0, 1);
-            GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, q2);
+            Quaternion bulletRotation = Quaternion.Euler(0, 0, angle);
+            Quaternion spriteRotation = Quaternion.Euler(0, 0, angle + 90);
+            Vector3 direction = bulletRotation * new Vector3(0, 1);
+            GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, spriteRotation);
             mouthProj.GetComponent<FireProjectile>().Init(direction, projectileSpeed, damageMouthProjectile, spawnPoint.position);
 
             _currentShoot++;
@@ -188,25 +188,25 @@ public class MouthSpawner : MonoBehaviour
         for (int i=0; i<shootsInCircle; i++)
         {
             float angle = i * _angleBetweenShoots;
-            Quaternion q = Quaternion.Euler(0, 0, angle);
-            Quaternion q2 = Quaternion.Euler(0, 0, angle + 90);
-            Vector3 direction = q * new Vector3(0, 1);
-            GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, q2);
+            Quaternion bulletRotation = Quaternion.Euler(0, 0, angle);
+            Quaternion spriteRotation = Quaternion.Euler(0, 0, angle + 90);
+            Vector3 direction = bulletRotation * new Vector3(0, 1);
+            GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, spriteRotation);
             mouthProj.GetComponent<FireProjectile>().Init(direction, projectileSpeed, damageMouthProjectile, spawnPoint.position);
         }
     }
 
-    private void SpawnCircleInverse(int value)
+    private void SpawnCircleInverse(int parity)
     {
         for (int i=0; i<shootsInCircle; i++)
         {
-            if(i%2 == value)
+            if(i%2 == parity)
             {
                 float angle = i * _angleBetweenShoots;
-                Quaternion q = Quaternion.Euler(0, 0, angle);
-                Quaternion q2 = Quaternion.Euler(0, 0, angle + 90);
-                Vector3 direction = q * new Vector3(0, 1);
-                GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, q2);
+                Quaternion bulletRotation = Quaternion.Euler(0, 0, angle);
+                Quaternion spriteRotation = Quaternion.Euler(0, 0, angle + 90);
+                Vector3 direction = bulletRotation * new Vector3(0, 1);
+                GameObject mouthProj = SemiSingleton<ObjectPoolManager>.Instance.ActivateFireBallBoss(spawnPoint.position, spriteRotation);
                 mouthProj.GetComponent<FireProjectile>().Init(direction, projectileSpeed, damageMouthProjectile, spawnPoint.position);
             }
         }

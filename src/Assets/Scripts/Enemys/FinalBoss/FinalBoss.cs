@@ -45,7 +45,7 @@ public class FinalBoss : EnemyManager {
 
     // Random values variables
     int _mayLaughAcumulative;
-    float _tempWaitTime;
+    float _waitTime;
     // amount of hands created
     int contHands;
 
@@ -94,7 +94,7 @@ public class FinalBoss : EnemyManager {
         _currentPhaseWeight = _firstPhaseWeight;
         _phaseData = firstPhaseData;
         _mayLaughAcumulative = _phaseData.percentajeLaugh;
-        _tempWaitTime = 0f;
+        _waitTime = 0f;
         LoadData();
 
         LeanTween.alpha(glow, 0.8f, 0.2f).setLoopType(LeanTweenType.pingPong);
@@ -244,8 +244,8 @@ public class FinalBoss : EnemyManager {
     public void EndLaugh() {
         mouthFree = true;
 
-        if (_tempWaitTime > 0) {
-            StartWaiting(_tempWaitTime);
+        if (_waitTime > 0) {
+            StartWaiting(_waitTime);
         } else {
             StartAttacking();
         }
@@ -329,10 +329,10 @@ public class FinalBoss : EnemyManager {
         int randomValue = Random.Range(0, max);
         if (randomValue <= _mayLaughAcumulative) {
             _mayLaughAcumulative = _phaseData.percentajeLaugh;
-            _tempWaitTime = (_phaseData.waitTime - _phaseData.timeLaughing);
+            _waitTime = (_phaseData.waitTime - _phaseData.timeLaughing);
 
-            if (_tempWaitTime < 0) {
-                _tempWaitTime = 0;
+            if (_waitTime < 0) {
+                _waitTime = 0;
             }
 
             StartLaugh(_phaseData.timeLaughing);
@@ -345,7 +345,7 @@ public class FinalBoss : EnemyManager {
     void StartWaiting(float time) {
         _state = BossState.Waiting;
         _currentTime = 0f;
-        _tempWaitTime = time;
+        _waitTime = time;
 
         if (_initPhaseTwo) {
             _initPhaseTwo = false;
@@ -354,7 +354,7 @@ public class FinalBoss : EnemyManager {
     }
     void WaitingUpdate() {
         _currentTime += Time.deltaTime;
-        if (_currentTime > _tempWaitTime) {
+        if (_currentTime > _waitTime) {
             EndWait();
             return;
         }

@@ -56,7 +56,7 @@ public class HandManager : EnemyManager
 
     [Header("Ground Fire Attack")]
     public GameObject[] fires;
-    private List<GameObject> _tempFires;
+    private List<GameObject> _firesToLight;
     public float speedGroundAttack;
     private float _timeGroundAttack;
 
@@ -107,7 +107,7 @@ public class HandManager : EnemyManager
         _player = SemiSingleton<PlayerManager>.Instance.transform;
         _animator = GetComponent<Animator>();
         _renderer = GetComponent<SpriteRenderer>();
-        _tempFires = new List<GameObject>();
+        _firesToLight = new List<GameObject>();
         _normalTimeLaughing = timeLaughing;
         StartIdle();
     }
@@ -399,7 +399,7 @@ public class HandManager : EnemyManager
 
         for (int i = 0; i < fires.Length; i++)
         {
-            _tempFires.Add(fires[i]);
+            _firesToLight.Add(fires[i]);
         }
         _currentTime = 0;
         _renderer.sprite = handSprites[3];
@@ -412,22 +412,22 @@ public class HandManager : EnemyManager
         {
             transform.localPosition = Vector3.LerpUnclamped(_currentPos, _finalPos, _currentTime / _timeGroundAttack);
 
-            for (int i = _tempFires.Count - 1; i >= 0; i--)
+            for (int i = _firesToLight.Count - 1; i >= 0; i--)
             {
                 if (handSide == Hand.LEFT)
                 {
-                    if (_tempFires[i].transform.position.x < transform.position.x)
+                    if (_firesToLight[i].transform.position.x < transform.position.x)
                     {
-                        _tempFires[i].SetActive(true);
-                        _tempFires.RemoveAt(i);
+                        _firesToLight[i].SetActive(true);
+                        _firesToLight.RemoveAt(i);
                     }
                 }
                 else
                 {
-                    if (_tempFires[i].transform.position.x > transform.position.x)
+                    if (_firesToLight[i].transform.position.x > transform.position.x)
                     {
-                        _tempFires[i].SetActive(true);
-                        _tempFires.RemoveAt(i);
+                        _firesToLight[i].SetActive(true);
+                        _firesToLight.RemoveAt(i);
                     }
                 }
             }

@@ -43,7 +43,7 @@ public class BossCanon : MonoBehaviour {
             if (_currentNumberOfShoots >= numberOfShoots)
                 this.gameObject.SetActive(false);
             else {
-                float scale = 1f - ((float)_currentNumberOfShoots / (float)numberOfShoots);
+                float scale = 1f - ((float)_currentNumberOfShoots / numberOfShoots);
                 transform.localScale = new Vector3(scale, scale, 1);
             }
         }

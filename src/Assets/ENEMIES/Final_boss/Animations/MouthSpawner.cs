@@ -83,7 +83,7 @@ public class MouthSpawner : MonoBehaviour
             }
             else
             {
-                float scale = (float)_currentRound / (float)_numberOfRounds;
+                float scale = (float)_currentRound / _numberOfRounds;
                 scale = 1 - scale;
                 spawnPoint.localScale = new Vector3(scale, scale, 1);
             }
@@ -118,7 +118,7 @@ public class MouthSpawner : MonoBehaviour
             }
             else
             {
-                float scale = (float)_currentRound / (float)_numberOfRounds;
+                float scale = (float)_currentRound / _numberOfRounds;
                 scale = 1 - scale;
                 spawnPoint.localScale = new Vector3(scale, scale, 1);
             }
@@ -149,7 +149,7 @@ public class MouthSpawner : MonoBehaviour
             }
             else
             {
-                float scale = (float)_currentShoot / (float)_numberOfShoots;
+                float scale = (float)_currentShoot / _numberOfShoots;
                 scale = 1 - scale;
                 spawnPoint.localScale = new Vector3(scale, scale, 1);
             }

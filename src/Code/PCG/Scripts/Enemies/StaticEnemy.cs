@@ -445,7 +445,7 @@ public class StaticEnemy : EnemyManager
         }
         else
         {
-            return new Vector3(initWaitingTime, reloadTime, (float)burstLenght);
+            return new Vector3(initWaitingTime, reloadTime, burstLenght);
         }
     }
 }

@@ -100,8 +100,7 @@ public class FinalBoss : EnemyManager {
         LeanTween.alpha(glow, 0.8f, 0.2f).setLoopType(LeanTweenType.pingPong);
         LeanTween.alphaCanvas(cnvBoss, 1f, 1f).setDelay(1f);
         // Setup Shader For initial state
-        int _hitShaderValue = Shader.PropertyToID("_Hit");
-        material.SetFloat(_hitShaderValue, 0);
+        material.SetFloat(Shader.PropertyToID("_Hit"), 0);
 
         StartLaugh(5f);
     }

@@ -23,7 +23,7 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
     public Vector2 InputDirection { set; get; }
     private bool _pressed;
     private bool _isJustpressed;
-    private bool _inActive = true;
+    private bool _isActive = true;
     private Coroutine _activateAnimation;
 
     // Use this for initialization
@@ -220,13 +220,13 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
 
     public void ActivateAllControls()
     {
-        _inActive = true;
+        _isActive = true;
         _activateAnimation = StartCoroutine(ActivateAllAnimation());
     }
 
     public void DeactivateAllControls()
     {
-        _inActive = false;
+        _isActive = false;
         if (_activateAnimation != null)
             StopCoroutine(_activateAnimation);
         if (actualAction != Action.Right)
@@ -255,7 +255,7 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
         float startAlpha = alphaFaded;
         float endAlpha = alphaNormal;
         float tempAlpha = 0;
-        while (_inActive && time < duration)
+        while (_isActive && time < duration)
         {
             tempAlpha = Mathf.Lerp(startAlpha, endAlpha, time / duration);
             imgRight.alpha = tempAlpha;
@@ -269,7 +269,7 @@ public class ActionControl : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
             time += Time.deltaTime;
             yield return null;
         }
-        if (_inActive)
+        if (_isActive)
         {
             imgRight.alpha = alphaNormal;
             imgLeft.alpha = alphaNormal;

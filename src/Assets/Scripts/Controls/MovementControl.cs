@@ -8,7 +8,7 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 {
     private Color colorNormal = new Color(1f, 1f, 1f, 1f);
 
-    private Color colorhaFaded = new Color(1f, 1f, 1f, 0.23f);
+    private Color colorFaded = new Color(1f, 1f, 1f, 0.23f);
 
 
     private RectTransform imgMovement;
@@ -26,7 +26,7 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
     private RectTransform imgActions;
 
     List<PointerEventData> _pointerList;
-    private bool _inActive = true;
+    private bool _isActive = true;
     private Coroutine _activateAnimation;
 
     // Use this for initialization
@@ -124,13 +124,13 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
                 {
                     actualDirection = Direction.Right;
                     imgRight.color = colorNormal;
-                    imgLeft.color = colorhaFaded;
+                    imgLeft.color = colorFaded;
                 }
                 else
                 {
                     actualDirection = Direction.Left;
                     imgLeft.color = colorNormal;
-                    imgRight.color = colorhaFaded;
+                    imgRight.color = colorFaded;
                 }
             }                      
         }
@@ -161,11 +161,11 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
             InputDirection = Vector2.zero;
             actualDirection = Direction.None;
 
-            imgLeft.color = colorhaFaded;
-            imgRight.color = colorhaFaded;
+            imgLeft.color = colorFaded;
+            imgRight.color = colorFaded;
             if (imgDown)
             {
-                imgDown.color = colorhaFaded;
+                imgDown.color = colorFaded;
             }
         }
     }
@@ -178,33 +178,33 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 
     public void ActivateAllControls()
     {
-        _inActive = true;
+        _isActive = true;
         _activateAnimation = StartCoroutine(ActivateAllAnimation());
     }
 
     public void DeactivateAllControls()
     {
-        _inActive = false;
+        _isActive = false;
         if (_activateAnimation != null)
             StopCoroutine(_activateAnimation);
         if (actualDirection != Direction.Right)
         {
-            imgRight.color = colorhaFaded;
+            imgRight.color = colorFaded;
         }
         if (actualDirection != Direction.Left)
         {
-            imgLeft.color = colorhaFaded;
+            imgLeft.color = colorFaded;
         }
 
         if (actualDirection == Direction.None)
         {
-            imgRight.color = colorhaFaded;
-            imgLeft.color = colorhaFaded;
+            imgRight.color = colorFaded;
+            imgLeft.color = colorFaded;
         }
 
         if (imgDown && (actualDirection != Direction.Bottom))
         {
-            imgDown.color = colorhaFaded;
+            imgDown.color = colorFaded;
         }
     }
 
@@ -212,10 +212,10 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
     {
         float duration = 0.5f;
         float time = 0;
-        Color startColor = colorhaFaded;
+        Color startColor = colorFaded;
         Color endColor = colorNormal;
         Color tempCol = startColor;
-        while (_inActive && time < duration)
+        while (_isActive && time < duration)
         {
             tempCol = Color.Lerp(startColor, endColor, time / duration);
             imgRight.color = tempCol;
@@ -228,7 +228,7 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
             time += Time.deltaTime;
             yield return null;
         }
-        if (_inActive)
+        if (_isActive)
         {
             imgRight.color = colorNormal;
             imgLeft.color = colorNormal;
@@ -241,11 +241,11 @@ public class MovementControl : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 
     void CheckPolygonButton(Vector2 vector)
     {
-        imgLeft.color = colorhaFaded;
-        imgRight.color = colorhaFaded;
+        imgLeft.color = colorFaded;
+        imgRight.color = colorFaded;
         if (imgDown)
         {
-            imgDown.color = colorhaFaded;
+            imgDown.color = colorFaded;
         }
         actualDirection = Direction.None;
 

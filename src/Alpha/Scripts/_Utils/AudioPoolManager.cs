@@ -28,8 +28,8 @@ public class AudioPoolManager : Singleton<AudioPoolManager>
             pools[p].pool = new AudioSource[pools[p].poolSize];
             for (int i = 0; i < pools[p].poolSize; i++)
             {
-                GameObject tmp = Instantiate(pools[p].prefab, transform);
-                pools[p].pool[i] = tmp.GetComponent<AudioSource>();
+                GameObject sourceObject = Instantiate(pools[p].prefab, transform);
+                pools[p].pool[i] = sourceObject.GetComponent<AudioSource>();
             }
         }
     }

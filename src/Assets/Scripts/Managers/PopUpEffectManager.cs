@@ -105,13 +105,13 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
         }
     }
 
-    public void PopUpEffect(int effect, Vector3 pos, int heal)
+    public void PopUpEffect(int effect, Vector3 pos, int amount)
     {
         float random = Random.Range(-0.5f, 0.5f);
         pools[effect].pool[pools[effect].cont].transform.localPosition = pos + (new Vector3(random, 1.2f + random, 0));
-        StringBuilder newHealValue = new StringBuilder(5);
-        newHealValue.Append(heal);
-        pools[effect].pool[pools[effect].cont].text = newHealValue.ToString();
+        StringBuilder amountText = new StringBuilder(5);
+        amountText.Append(amount);
+        pools[effect].pool[pools[effect].cont].text = amountText.ToString();
         pools[effect].pool[pools[effect].cont].gameObject.SetActive(true);
         pools[effect].cont++;
         if (pools[effect].cont >= pools[effect].poolSize)

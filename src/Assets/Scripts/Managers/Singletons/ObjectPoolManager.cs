@@ -128,18 +128,18 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateObject(string objID, Vector3 pos, Vector3 info)
     {
-        int finalID = -1;
+        int poolIndex = -1;
 
         for (int i = 0; i < pools.Length; i++)
         {
             if (pools[i].name.Equals(objID))
             {
-                finalID = i;
+                poolIndex = i;
                 break;
             }
         }
 
-        if (finalID == -1)
+        if (poolIndex == -1)
         {
             Debug.LogWarning("Could NOT load object with ID: " + objID);
 
@@ -147,24 +147,24 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
         }
         else
         {
-            GameObject objectToActivate = pools[finalID].pool[pools[finalID].cont];
+            GameObject objectToActivate = pools[poolIndex].pool[pools[poolIndex].cont];
 
             objectToActivate.SetActive(false);
             objectToActivate.transform.localPosition = pos;
 
-            Parseable auxParseable = objectToActivate.GetComponentInChildren<Parseable>();
+            Parseable parseable = objectToActivate.GetComponentInChildren<Parseable>();
 
-            if (auxParseable != null)
+            if (parseable != null)
             {
-                auxParseable.SetInfoVector(info);
+                parseable.SetInfoVector(info);
             }
 
             objectToActivate.SetActive(true);
-            pools[finalID].cont++;
+            pools[poolIndex].cont++;
 
-            if (pools[finalID].cont >= pools[finalID].poolSize)
+            if (pools[poolIndex].cont >= pools[poolIndex].poolSize)
             {
-                pools[finalID].cont = 0;
+                pools[poolIndex].cont = 0;
             }
 
             return objectToActivate;
@@ -173,8 +173,8 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateCanonShot(Vector3 pos, Quaternion rot)
     {
-        int auxCont = pools[CANON_SHOOT].cont;
-        GameObject objectToActivate = pools[CANON_SHOOT].pool[auxCont];
+        int next = pools[CANON_SHOOT].cont;
+        GameObject objectToActivate = pools[CANON_SHOOT].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.transform.localPosition = pos;
@@ -193,8 +193,8 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateGhostCanonShot(Vector3 pos, Quaternion rot)
     {
-        int auxCont = pools[GHOST_CANON_SHOOT].cont;
-        GameObject objectToActivate = pools[GHOST_CANON_SHOOT].pool[auxCont];
+        int next = pools[GHOST_CANON_SHOOT].cont;
+        GameObject objectToActivate = pools[GHOST_CANON_SHOOT].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.transform.localPosition = pos;
@@ -213,8 +213,8 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateFireBallBoss(Vector3 pos, Quaternion rot)
     {
-        int auxCont = pools[BOSS_FIREBALL].cont;
-        GameObject objectToActivate = pools[BOSS_FIREBALL].pool[auxCont];
+        int next = pools[BOSS_FIREBALL].cont;
+        GameObject objectToActivate = pools[BOSS_FIREBALL].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.transform.localPosition = pos;
@@ -233,8 +233,8 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivatePlayerFireBall()
     {
-        int auxCont = pools[PLAYER_FIREBALL].cont;
-        GameObject objectToActivate = pools[PLAYER_FIREBALL].pool[auxCont];
+        int next = pools[PLAYER_FIREBALL].cont;
+        GameObject objectToActivate = pools[PLAYER_FIREBALL].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.SetActive(true);
@@ -251,19 +251,19 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateArrow(int level = 0)
     {
-        int auxArrow = ARROW + (level);
+        int arrowPool = ARROW + (level);
 
-        int auxCont = pools[auxArrow].cont;
-        GameObject objectToActivate = pools[auxArrow].pool[auxCont];
+        int next = pools[arrowPool].cont;
+        GameObject objectToActivate = pools[arrowPool].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.SetActive(true);
 
-        pools[auxArrow].cont++;
+        pools[arrowPool].cont++;
 
-        if (pools[auxArrow].cont >= pools[auxArrow].poolSize)
+        if (pools[arrowPool].cont >= pools[arrowPool].poolSize)
         {
-            pools[auxArrow].cont = 0;
+            pools[arrowPool].cont = 0;
         }
 
         return objectToActivate;
@@ -271,36 +271,36 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public GameObject ActivateCollectable(CollectableType type, Vector3 pos)
     {
-        int auxType = COIN;
+        int collectablePool = COIN;
 
         switch (type)
         {
             case CollectableType.Coin:
-                auxType = COIN;
+                collectablePool = COIN;
                 break;
             case CollectableType.CoinBag:
-                auxType = COIN_BAG;
+                collectablePool = COIN_BAG;
                 break;
             case CollectableType.HealthPotion:
-                auxType = HEALTH_POTION;
+                collectablePool = HEALTH_POTION;
                 break;
             case CollectableType.ManaPotion:
-                auxType = MANA_POTION;
+                collectablePool = MANA_POTION;
                 break;
         }
 
-        int auxCont = pools[auxType].cont;
-        GameObject objectToActivate = pools[auxType].pool[auxCont];
+        int next = pools[collectablePool].cont;
+        GameObject objectToActivate = pools[collectablePool].pool[next];
 
         objectToActivate.SetActive(false);
         objectToActivate.transform.localPosition = pos;
         objectToActivate.SetActive(true);
 
-        pools[auxType].cont++;
+        pools[collectablePool].cont++;
 
-        if (pools[auxType].cont >= pools[auxType].poolSize)
+        if (pools[collectablePool].cont >= pools[collectablePool].poolSize)
         {
-            pools[auxType].cont = 0;
+            pools[collectablePool].cont = 0;
         }
 
         return objectToActivate;

@@ -115,14 +115,14 @@ public class PlayerManager : SemiSingleton<PlayerManager>
 
         //Calculamos la resistencia real que hay. Depende de las estadísticas de Resistencia
         float lvl = resistanceStat.GetActualLevel();
-        float div = ((resistanceMax - resistanceMin) / resistanceStat.maxLevels);
-        realResistance = resistanceMin + (lvl * div);
+        float gainPerLevel = ((resistanceMax - resistanceMin) / resistanceStat.maxLevels);
+        realResistance = resistanceMin + (lvl * gainPerLevel);
         realResistance = realResistance / 100;
 
         //Calculamos la velocidad de movimiento real que hay
         lvl = movementSpeedStat.GetActualLevel();
-        div = ((movementSpeedMax - movementSpeedMin) / movementSpeedStat.maxLevels);
-        realMovementSpeed = movementSpeedMin + (lvl * div);
+        gainPerLevel = ((movementSpeedMax - movementSpeedMin) / movementSpeedStat.maxLevels);
+        realMovementSpeed = movementSpeedMin + (lvl * gainPerLevel);
     }
 
     public void OnDestroy()
@@ -261,8 +261,8 @@ public class PlayerManager : SemiSingleton<PlayerManager>
             if (_keyS || TouchScreen.Instance.IsSwipingDown() || actionControl.actualAction == Action.Down || movementControl.actualDirection == Direction.Bottom)
             {
                 Collider2D[] cols = new Collider2D[3];
-                int num = _collider.GetContacts(cols);
-                for (int i = 0; i < num; i++)
+                int contactCount = _collider.GetContacts(cols);
+                for (int i = 0; i < contactCount; i++)
                 {
                     if(cols[i].gameObject.layer==LayerMask.NameToLayer("ParedAtravesable"))
                     {
@@ -444,9 +444,9 @@ public class PlayerManager : SemiSingleton<PlayerManager>
                     numCoins=sangreal.maxCoinsToSpawn;
                 else
                 {
-                    float yPlus = sangreal.maxCoinsToSpawn-sangreal.minCoinsToSpawn;
-                    yPlus = yPlus/(sangreal.maxDamageToSpawn-sangreal.minDamageToSpawn);
-                    numCoins= sangreal.minCoinsToSpawn + Mathf.CeilToInt((damage-sangreal.minDamageToSpawn)*yPlus);
+                    float coinsPerDamage = sangreal.maxCoinsToSpawn-sangreal.minCoinsToSpawn;
+                    coinsPerDamage = coinsPerDamage/(sangreal.maxDamageToSpawn-sangreal.minDamageToSpawn);
+                    numCoins= sangreal.minCoinsToSpawn + Mathf.CeilToInt((damage-sangreal.minDamageToSpawn)*coinsPerDamage);
                 }
 
                 Vector3 point = new Vector3(transform.position.x, transform.position.y+SemiSingleton<InventoryManager>.Instance.GetSangreal().heightToSpawn, 0);
@@ -494,14 +494,14 @@ public class PlayerManager : SemiSingleton<PlayerManager>
     {
         if (_pushForce.GetIsInGodMode()==false && inTutorial == false && substract > 0 && _actualLife>0)
         {
-            bool ret = false;
+            bool died = false;
             SemiSingleton<PopUpEffectManager>.Instance.PopUpEffect(PopUpEffectManager.DAMAGE_EFFECT, transform.position, substract);
             _actualLife -= substract;
             if (_actualLife <= 0)
             {
                 _actualLife = 0;
                 Die();
-                ret = true;
+                died = true;
             }
             else
             {
@@ -514,7 +514,7 @@ public class PlayerManager : SemiSingleton<PlayerManager>
 
             Singleton<EventManager>.Instance.OnStatsChanged();
 
-            return ret;
+            return died;
         }
         return false;
     }

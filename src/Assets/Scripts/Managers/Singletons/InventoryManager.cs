@@ -81,9 +81,9 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
             if (timeToRegenerateLife >= _advancedMedicine.secondsForRegeneration)
             {
-                int auxLife = Mathf.CeilToInt(_player.statsTemp.maxLife * _advancedMedicine.lifeIncreasePerc);
+                int lifeToAdd = Mathf.CeilToInt(_player.statsTemp.maxLife * _advancedMedicine.lifeIncreasePerc);
 
-                _player.AddLife(auxLife);
+                _player.AddLife(lifeToAdd);
                 timeToRegenerateLife = 0;
             }
         }
@@ -94,9 +94,9 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
             if (timeToRegenerateMana >= _arcaneRecovery.secondsForRegeneration)
             {
-                int aux = Mathf.CeilToInt(_player.statsTemp.maxMana * _arcaneRecovery.manaIncreasePerc);
+                int manaToAdd = Mathf.CeilToInt(_player.statsTemp.maxMana * _arcaneRecovery.manaIncreasePerc);
 
-                _player.AddMana(aux);
+                _player.AddMana(manaToAdd);
                 timeToRegenerateMana = 0;
             }
         }
@@ -107,9 +107,9 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
             if (timeToLoseLife >= _vampirism.secondsForLifeLoss)
             {
-                int aux2 = Mathf.FloorToInt(_player.statsTemp.maxLife * _vampirism.lifeDecreasePerc);
+                int lifeToLose = Mathf.FloorToInt(_player.statsTemp.maxLife * _vampirism.lifeDecreasePerc);
 
-                _player.SubstractLife(aux2, false);
+                _player.SubstractLife(lifeToLose, false);
                 timeToLoseLife = 0;
             }
         }
@@ -119,40 +119,40 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
     public void AddPower(Power power)
     {
-        Power[] auxArray = new Power[_powers.Length + 1];
+        Power[] powers = new Power[_powers.Length + 1];
 
-        for (int i = 0; i < auxArray.Length; i++)
+        for (int i = 0; i < powers.Length; i++)
         {
             if (i < _powers.Length)
             {
-                auxArray[i] = _powers[i];
+                powers[i] = _powers[i];
             }
             else
             {
-                auxArray[i] = power;
+                powers[i] = power;
             }
         }
 
-        _powers = auxArray;
+        _powers = powers;
     }
 
     public void AddSpell(Spell newSpell)
     {
-        Spell[] auxArray = new Spell[acquiredSpells.Length + 1];
+        Spell[] spells = new Spell[acquiredSpells.Length + 1];
 
-        for (int i = 0; i < auxArray.Length; i++)
+        for (int i = 0; i < spells.Length; i++)
         {
             if (i < acquiredSpells.Length)
             {
-                auxArray[i] = acquiredSpells[i];
+                spells[i] = acquiredSpells[i];
             }
             else
             {
-                auxArray[i] = newSpell;
+                spells[i] = newSpell;
             }
         }
 
-        acquiredSpells = auxArray;
+        acquiredSpells = spells;
 
         ChangeSpell(newSpell);
         AddPower(newSpell);
@@ -165,21 +165,21 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
     public void AddTalent(Talent newTalent)
     {
-        Talent[] auxArray = new Talent[acquiredTalents.Length + 1];
+        Talent[] talents = new Talent[acquiredTalents.Length + 1];
 
-        for (int i = 0; i < auxArray.Length; i++)
+        for (int i = 0; i < talents.Length; i++)
         {
             if (i < acquiredTalents.Length)
             {
-                auxArray[i] = acquiredTalents[i];
+                talents[i] = acquiredTalents[i];
             }
             else
             {
-                auxArray[i] = newTalent;
+                talents[i] = newTalent;
             }
         }
 
-        acquiredTalents = auxArray;
+        acquiredTalents = talents;
 
         newTalent.ActivateTalent();
         AddPower(newTalent);
@@ -215,8 +215,8 @@ public class InventoryManager : SemiSingleton<InventoryManager>
 
         if (acquiredPowers.Length > 0)
         {
-            int aux = possiblePowers.Length - acquiredPowers.Length;
-            filteredPowers = new Power[aux];
+            int notAcquiredCount = possiblePowers.Length - acquiredPowers.Length;
+            filteredPowers = new Power[notAcquiredCount];
 
             int cont = 0;
             bool found = false;
@@ -241,7 +241,7 @@ public class InventoryManager : SemiSingleton<InventoryManager>
                 found = false;
             }
 
-            if (cont < aux)
+            if (cont < notAcquiredCount)
             {
                 Debug.LogWarning("Algun poder no se ha pasado. Huecos vacios en el array. Puede fallar");
             }

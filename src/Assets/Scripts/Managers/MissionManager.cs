@@ -64,11 +64,11 @@ public class MissionManager : Singleton<MissionManager>
 
     public void RefreshMissions()
     {
-        int[] id = missionPool.Get3RandomMissions();
+        int[] missionIndexes = missionPool.Get3RandomMissions();
 
         for (int i = 0; i < 3; i++)
         {
-            mission[i] = missionPool.missions[id[i]];
+            mission[i] = missionPool.missions[missionIndexes[i]];
         }
 
         missionData = new MissionSaveData[3];
@@ -98,14 +98,14 @@ public class MissionManager : Singleton<MissionManager>
             {
                 missionData[i].currentValue += value;
 
-                float cur = (float)missionData[i].currentValue;
-                float obj = (float)mission[i].objective;
+                float current = (float)missionData[i].currentValue;
+                float objective = (float)mission[i].objective;
                 
-                if (cur - value < obj && cur >= obj) {
+                if (current - value < objective && current >= objective) {
                     OnMissionCompleted();
                     if(onHalfMissionCallback != null)
                         onHalfMissionCallback(i);
-                } else if(cur - value < obj/2 && cur >= obj/2) {
+                } else if(current - value < objective/2 && current >= objective/2) {
                     if (onHalfMissionCallback != null)
                         onHalfMissionCallback(i);
                 }

@@ -9,24 +9,24 @@ public class MissionPool : ScriptableObject
         int[] ids = new int[3];
         if(missions.Length > 2)
         {
-            int m = Random.Range(0, missions.Length);
-            ids[0] = m;
+            int index = Random.Range(0, missions.Length);
+            ids[0] = index;
 
             do
             {
-                m = Random.Range(0, missions.Length);
-                if (m != ids[0])
-                    ids[1] = m;
+                index = Random.Range(0, missions.Length);
+                if (index != ids[0])
+                    ids[1] = index;
 
-            } while (m == ids[0]);
+            } while (index == ids[0]);
 
             do {
-                m = Random.Range(0, missions.Length);
+                index = Random.Range(0, missions.Length);
 
-                if (m != ids[0] && m != ids[1])
-                    ids[2] = m;
+                if (index != ids[0] && index != ids[1])
+                    ids[2] = index;
 
-            } while (m == ids[0] || m == ids[1]);
+            } while (index == ids[0] || index == ids[1]);
         }
 
         return ids;

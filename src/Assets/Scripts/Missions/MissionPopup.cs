@@ -61,16 +61,16 @@ public class MissionPopup : MonoBehaviour
         }
     }
 
-    public void AddShowPopup(int num)
+    public void AddShowPopup(int missionIndex)
     {
-        popupsList.Add(num);
+        popupsList.Add(missionIndex);
         if (!_showing)
         {
-            ShowPopup(num);
+            ShowPopup(missionIndex);
         }
     }
 
-    public void ShowPopup(int num)
+    public void ShowPopup(int missionIndex)
     {
         if(hidePos == showPos)
         {
@@ -80,26 +80,26 @@ public class MissionPopup : MonoBehaviour
 
         _showing = true;
 
-        int cur = SaveManager.Instance.saveData.missionData[num].currentValue;
-        int obj = MissionManager.Instance.mission[num].objective;
+        int current = SaveManager.Instance.saveData.missionData[missionIndex].currentValue;
+        int objective = MissionManager.Instance.mission[missionIndex].objective;
 
-        if (cur >= obj)
+        if (current >= objective)
         {
             back.sprite = backCompleted;
-            image.sprite = MissionManager.Instance.mission[num].image;
-            descriptions.text = MissionManager.Instance.mission[num].description;
+            image.sprite = MissionManager.Instance.mission[missionIndex].image;
+            descriptions.text = MissionManager.Instance.mission[missionIndex].description;
             sliders.value = 1;
             backgroundSlider.color = completeBackgroundSlider;
-            textSlider.text = obj + "/" + obj;
+            textSlider.text = objective + "/" + objective;
         }
         else
         {
             back.sprite = backIncompleted;
-            image.sprite = MissionManager.Instance.mission[num].image;
-            descriptions.text = MissionManager.Instance.mission[num].description;
-            sliders.value = (float)cur / (float)obj;
+            image.sprite = MissionManager.Instance.mission[missionIndex].image;
+            descriptions.text = MissionManager.Instance.mission[missionIndex].description;
+            sliders.value = (float)current / (float)objective;
             backgroundSlider.color = incompleteBackgroundSlider;
-            textSlider.text = cur + "/" + obj;
+            textSlider.text = current + "/" + objective;
         }
 
         gameObject.SetActive(true);

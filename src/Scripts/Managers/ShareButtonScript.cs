@@ -50,14 +50,14 @@ public class ShareButtonScript : MonoBehaviour
                 objectToShow.SetActive(true);
                 RoyalTittleData royalTitlesData = transform.parent.GetComponent<MyHeroUI>().data;
                 int royalTitleIndex = transform.parent.GetComponent<MyHeroUI>().GetIndexFromLvl(Singleton<SaveManager>.Instance.saveData.statsPermanents.level);
-                Color32 c = (Color32)royalTitlesData.color[royalTitleIndex];
-                string col = c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+                Color32 titleColor = (Color32)royalTitlesData.color[royalTitleIndex];
+                string hexColor = titleColor.r.ToString("X2") + titleColor.g.ToString("X2") + titleColor.b.ToString("X2");
 
                 string tittle = string.Empty;
                 if (Singleton<SaveManager>.Instance.saveData.isSir)
                 {
                     tittle = Singleton<LocalizationManager>.Instance.GetLocalizedValue(royalTitlesData.tittle[royalTitleIndex]);
-                    txtName.text = "SIR " + Singleton<SaveManager>.Instance.saveData.HeroName + "\n<color=#" + col + ">" + tittle + "</color>";
+                    txtName.text = "SIR " + Singleton<SaveManager>.Instance.saveData.HeroName + "\n<color=#" + hexColor + ">" + tittle + "</color>";
                 }
                 else
                 {
@@ -70,7 +70,7 @@ public class ShareButtonScript : MonoBehaviour
                     {
                         tittle = Singleton<LocalizationManager>.Instance.GetLocalizedValue(royalTitlesData.tittle[royalTitleIndex]);
                     }
-                    txtName.text = "LADY " + Singleton<SaveManager>.Instance.saveData.HeroName + "\n<color=#" + col + ">" + tittle + "</color>";
+                    txtName.text = "LADY " + Singleton<SaveManager>.Instance.saveData.HeroName + "\n<color=#" + hexColor + ">" + tittle + "</color>";
                 }
                 txtLevel.text = string.Empty + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + Singleton<SaveManager>.Instance.saveData.statsPermanents.level;
                 StartCoroutine(CaptureScreenshot(_message));

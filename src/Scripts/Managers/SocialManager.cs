@@ -9,7 +9,7 @@ public class SocialManager : Singleton<SocialManager>
 {
     private ILeaderboard _leaderboard;
 
-    private string leaderboard = "ResourcesLeaderboardID";
+    private string leaderboardId = "ResourcesLeaderboardID";
 
     void Start()
     {
@@ -65,7 +65,7 @@ public class SocialManager : Singleton<SocialManager>
     {
         if (Social.localUser.authenticated)
         {
-            Social.ReportScore(value, leaderboard, (bool success) =>
+            Social.ReportScore(value, leaderboardId, (bool success) =>
             {
             });
         }
@@ -75,7 +75,7 @@ public class SocialManager : Singleton<SocialManager>
     {
         if (Social.localUser.authenticated)
         {
-            PlayGamesPlatform.Instance.LoadScores(leaderboard, LeaderboardStart.PlayerCentered, 1, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, (data) =>
+            PlayGamesPlatform.Instance.LoadScores(leaderboardId, LeaderboardStart.PlayerCentered, 1, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, (data) =>
             {
                 if (data.PlayerScore == null)
                 {
@@ -100,7 +100,7 @@ public class SocialManager : Singleton<SocialManager>
     {
         if (Social.localUser.authenticated)
         {
-            ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI(leaderboard);
+            ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI(leaderboardId);
         }
         else
         {

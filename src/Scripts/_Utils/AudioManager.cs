@@ -14,9 +14,9 @@ public class AudioManager : Singleton<AudioManager>
     {
         get
         {
-            float tmp;
-            mixer.GetFloat(paramMusic, out tmp);
-            return tmp;
+            float volume;
+            mixer.GetFloat(paramMusic, out volume);
+            return volume;
         }
         set
         {
@@ -28,9 +28,9 @@ public class AudioManager : Singleton<AudioManager>
     {
         get
         {
-            float tmp;
-            mixer.GetFloat(paramSound, out tmp);
-            return tmp;
+            float volume;
+            mixer.GetFloat(paramSound, out volume);
+            return volume;
         }
         set
         {

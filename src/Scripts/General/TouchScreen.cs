@@ -76,8 +76,7 @@ public class TouchScreen : SemiSingleton<TouchScreen>
         if (!_active)
             return false;
 
-        bool whatsup = (SwipeDirection.Down & direction) != 0;
-        return whatsup;
+        return (SwipeDirection.Down & direction) != 0;
     }
 
     public bool IsSwipingUp()
@@ -85,8 +84,7 @@ public class TouchScreen : SemiSingleton<TouchScreen>
         if (!_active)
             return false;
 
-        bool whatsup = (SwipeDirection.Up & direction) != 0;
-        return whatsup;
+        return (SwipeDirection.Up & direction) != 0;
     }
 
     public bool GetActive()

@@ -546,11 +546,10 @@ public class SaveManager : Singleton<SaveManager>
 
     private SaveData GetDataFromJSON(string json, FunctionSaveData functionSaveData = null)
     {
-        string newjson = json;
         SaveData data = new SaveData();
         try
         {
-            JsonUtility.FromJsonOverwrite(newjson, data);
+            JsonUtility.FromJsonOverwrite(json, data);
         }
         catch (Exception)
         {
@@ -566,8 +565,7 @@ public class SaveManager : Singleton<SaveManager>
 
     private string GetJSONFromData(SaveData saveData)
     {
-        string json = JsonUtility.ToJson(saveData);
-        return json;
+        return JsonUtility.ToJson(saveData);
     }
 
     SaveData CompareSaves(SaveData saveDataOnline, SaveData saveDataLocal)

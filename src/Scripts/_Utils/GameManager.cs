@@ -189,7 +189,7 @@ public class GameManager : Singleton<GameManager>
         if (!_warningAlphaHasShown)
         {
             _warningAlphaHasShown = true;
-            GameObject modal = Instantiate(warningPanelAlpha, parent);
+            Instantiate(warningPanelAlpha, parent);
         }
     }
     

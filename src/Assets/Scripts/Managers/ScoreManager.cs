@@ -111,9 +111,7 @@ public class ScoreManager : SemiSingleton<ScoreManager>
         int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
 
         int ajustedLvl = lvl + 3 * (stage - 1)-1;
-        float mult = 1 + ((float)ajustedLvl * 0.3f);
-
-        return mult;
+        return 1 + ((float)ajustedLvl * 0.3f);
     }
 
     public LevelMedal[] GetLevelMedals()

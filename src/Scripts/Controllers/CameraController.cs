@@ -102,7 +102,7 @@ public class CameraController : MonoBehaviour
 
         // Camera limits
         float ortoSize = gameObject.GetComponent<Camera>().orthographicSize;
-        float sizeCameraWidth = ortoSize * ((float)Screen.width / (float)Screen.height);
+        float sizeCameraWidth = ortoSize * ((float)Screen.width / Screen.height);
 
         float minX;
         float maxX;
@@ -169,7 +169,7 @@ public class CameraController : MonoBehaviour
 
         // Camera limits
         float ortoSize = gameObject.GetComponent<Camera>().orthographicSize;
-        float sizeCameraWidth = ortoSize * ((float)Screen.width / (float)Screen.height);
+        float sizeCameraWidth = ortoSize * ((float)Screen.width / Screen.height);
 
         float spaceRectangles = 4;
 

@@ -50,7 +50,7 @@ public class ShareButtonScript : MonoBehaviour
                 objectToShow.SetActive(true);
                 RoyalTittleData royalTitlesData = transform.parent.GetComponent<MyHeroUI>().data;
                 int royalTitleIndex = transform.parent.GetComponent<MyHeroUI>().GetIndexFromLvl(Singleton<SaveManager>.Instance.saveData.statsPermanents.level);
-                Color32 titleColor = (Color32)royalTitlesData.color[royalTitleIndex];
+                Color32 titleColor = royalTitlesData.color[royalTitleIndex];
                 string hexColor = titleColor.r.ToString("X2") + titleColor.g.ToString("X2") + titleColor.b.ToString("X2");
 
                 string tittle = string.Empty;

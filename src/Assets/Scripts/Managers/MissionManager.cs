@@ -98,8 +98,8 @@ public class MissionManager : Singleton<MissionManager>
             {
                 missionData[i].currentValue += value;
 
-                float current = (float)missionData[i].currentValue;
-                float objective = (float)mission[i].objective;
+                float current = missionData[i].currentValue;
+                float objective = mission[i].objective;
                 
                 if (current - value < objective && current >= objective) {
                     OnMissionCompleted();

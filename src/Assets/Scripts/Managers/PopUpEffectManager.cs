@@ -50,7 +50,7 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
             pools[i].pool = new TextMeshPro[pools[i].poolSize];
             for (int j = 0; j < pools[i].poolSize; j++)
             {
-                GameObject go=GameObject.Instantiate(pools[i].prefab,this.transform) as GameObject;
+                GameObject go=GameObject.Instantiate(pools[i].prefab,this.transform);
                 pools[i].pool[j] = go.GetComponent<TextMeshPro>();
                 go.SetActive(false);
             }
@@ -62,7 +62,7 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
             ps_pools[i].pool = new ParticleSystem[ps_pools[i].poolSize];
 				for (int j = 0; j < ps_pools[i].poolSize; j++)
 				{
-                    GameObject go = GameObject.Instantiate(ps_pools[i].prefab,new Vector3(-100,-100,0),Quaternion.identity, this.transform) as GameObject;
+                    GameObject go = GameObject.Instantiate(ps_pools[i].prefab,new Vector3(-100,-100,0),Quaternion.identity, this.transform);
                     ps_pools[i].pool[j] = go.GetComponent<ParticleSystem>();
                     go.SetActive(false);
                 }

@@ -77,7 +77,7 @@ public class ScoreManager : SemiSingleton<ScoreManager>
         int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
 
         int ajustedLvl = lvl + 3*(stage-1)-1;
-        float multLvl = 1 + ((float)ajustedLvl * 0.3f);
+        float multLvl = 1 + (ajustedLvl * 0.3f);
 
         int bossScore=0;
         if (SemiSingleton<GamePlayManager>.Instance.GetIsBossLvl() && SemiSingleton<PlayerManager>.Instance.GetIsDead()==false)
@@ -111,7 +111,7 @@ public class ScoreManager : SemiSingleton<ScoreManager>
         int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
 
         int ajustedLvl = lvl + 3 * (stage - 1)-1;
-        return 1 + ((float)ajustedLvl * 0.3f);
+        return 1 + (ajustedLvl * 0.3f);
     }
 
     public LevelMedal[] GetLevelMedals()

@@ -97,7 +97,7 @@ public class MissionPopup : MonoBehaviour
             back.sprite = backIncompleted;
             image.sprite = MissionManager.Instance.mission[missionIndex].image;
             descriptions.text = MissionManager.Instance.mission[missionIndex].description;
-            sliders.value = (float)current / (float)objective;
+            sliders.value = (float)current / objective;
             backgroundSlider.color = incompleteBackgroundSlider;
             textSlider.text = current + "/" + objective;
         }

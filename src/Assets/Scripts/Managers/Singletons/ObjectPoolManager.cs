@@ -335,7 +335,7 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
 
     public bool GetIsPoolLoaded() { return _isPoolLoaded; }
 
-    public List<Transform> GetNumberOfCoins()
+    public List<Transform> GetActiveCoins()
     {
         List<Transform> coins = new List<Transform>();
 
@@ -350,7 +350,7 @@ public class ObjectPoolManager : SemiSingleton<ObjectPoolManager>
         return coins;
     }
 
-    public List<Transform> GetNumberOfBags()
+    public List<Transform> GetActiveBags()
     {
         List<Transform> coinsBag = new List<Transform>();
 

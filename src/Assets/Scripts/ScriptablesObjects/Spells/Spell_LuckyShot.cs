@@ -19,8 +19,8 @@ public class Spell_LuckyShot : Spell
 
         if(randomNumber <= chanceToPerform)
         {
-            List<Transform> newCoins = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfCoins();
-            List<Transform> newBags = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfBags();
+            List<Transform> newCoins = SemiSingleton<ObjectPoolManager>.Instance.GetActiveCoins();
+            List<Transform> newBags = SemiSingleton<ObjectPoolManager>.Instance.GetActiveBags();
 
             for (int i = 0; i < newCoins.Count; i++)
                 SemiSingleton<ObjectPoolManager>.Instance.ActivateCollectable(CollectableType.Coin, newCoins[i].position);

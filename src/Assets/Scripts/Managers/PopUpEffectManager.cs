@@ -50,7 +50,7 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
             pools[i].pool = new TextMeshPro[pools[i].poolSize];
             for (int j = 0; j < pools[i].poolSize; j++)
             {
-                GameObject go=GameObject.Instantiate(pools[i].prefab,this.transform) as GameObject;
+                GameObject go=GameObject.Instantiate(pools[i].prefab,this.transform);
                 pools[i].pool[j] = go.GetComponent<TextMeshPro>();
                 go.SetActive(false);
             }
@@ -62,7 +62,7 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
             ps_pools[i].pool = new ParticleSystem[ps_pools[i].poolSize];
 				for (int j = 0; j < ps_pools[i].poolSize; j++)
 				{
-                    GameObject go = GameObject.Instantiate(ps_pools[i].prefab,new Vector3(-100,-100,0),Quaternion.identity, this.transform) as GameObject;
+                    GameObject go = GameObject.Instantiate(ps_pools[i].prefab,new Vector3(-100,-100,0),Quaternion.identity, this.transform);
                     ps_pools[i].pool[j] = go.GetComponent<ParticleSystem>();
                     go.SetActive(false);
                 }
@@ -105,13 +105,13 @@ public class PopUpEffectManager : SemiSingleton<PopUpEffectManager>
         }
     }
 
-    public void PopUpEffect(int effect, Vector3 pos, int heal)
+    public void PopUpEffect(int effect, Vector3 pos, int amount)
     {
         float random = Random.Range(-0.5f, 0.5f);
         pools[effect].pool[pools[effect].cont].transform.localPosition = pos + (new Vector3(random, 1.2f + random, 0));
-        StringBuilder newHealValue = new StringBuilder(5);
-        newHealValue.Append(heal);
-        pools[effect].pool[pools[effect].cont].text = newHealValue.ToString();
+        StringBuilder amountText = new StringBuilder(5);
+        amountText.Append(amount);
+        pools[effect].pool[pools[effect].cont].text = amountText.ToString();
         pools[effect].pool[pools[effect].cont].gameObject.SetActive(true);
         pools[effect].cont++;
         if (pools[effect].cont >= pools[effect].poolSize)

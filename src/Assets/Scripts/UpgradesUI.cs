@@ -147,7 +147,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.spellPower = (float)Math.Round(_saveManager.saveData.statsPermanents.spellPower, 2);
                     if (_saveManager.saveData.statsPermanents.spellPower > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.spellPower = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.spellPower = stat.maxStat;
                     }
                     break;
                 case StatType.AttackDamage:
@@ -162,7 +162,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.attackSpeed = (float)Math.Round(_saveManager.saveData.statsPermanents.attackSpeed, 2);
                     if (_saveManager.saveData.statsPermanents.attackSpeed > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.attackSpeed = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.attackSpeed = stat.maxStat;
                     }
                     break;
                 case StatType.CriticalChance:
@@ -170,7 +170,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.criticalChance = (float)Math.Round(_saveManager.saveData.statsPermanents.criticalChance, 2);
                     if (_saveManager.saveData.statsPermanents.criticalChance > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.criticalChance = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.criticalChance = stat.maxStat;
                     }
                     break;
                 case StatType.CriticalDamage:
@@ -178,7 +178,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.criticalDamage = (float)Math.Round(_saveManager.saveData.statsPermanents.criticalDamage, 2);
                     if (_saveManager.saveData.statsPermanents.criticalDamage > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.criticalDamage = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.criticalDamage = stat.maxStat;
                     }
                     break;
                 case StatType.GoldEarnings:
@@ -186,7 +186,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.goldEarnings = (float)Math.Round(_saveManager.saveData.statsPermanents.goldEarnings, 2);
                     if (_saveManager.saveData.statsPermanents.goldEarnings > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.goldEarnings = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.goldEarnings = stat.maxStat;
                     }
                     break;
                 case StatType.PotionsUpgrade:
@@ -194,7 +194,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.potionsUpgrade = (float)Math.Round(_saveManager.saveData.statsPermanents.potionsUpgrade, 2);
                     if (_saveManager.saveData.statsPermanents.potionsUpgrade > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.potionsUpgrade = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.potionsUpgrade = stat.maxStat;
                     }
                     break;
                 case StatType.InvulnerabilityTime:
@@ -202,7 +202,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.invulnerabilityTime = (float)Math.Round(_saveManager.saveData.statsPermanents.invulnerabilityTime, 2);
                     if (_saveManager.saveData.statsPermanents.invulnerabilityTime > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.invulnerabilityTime = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.invulnerabilityTime = stat.maxStat;
                     }
                     break;
                 case StatType.ManaCost:
@@ -210,7 +210,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.manaCost = (float)Math.Round(_saveManager.saveData.statsPermanents.manaCost, 3);
                     if (_saveManager.saveData.statsPermanents.manaCost < stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.manaCost = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.manaCost = stat.maxStat;
                     }
                     break;
                 case StatType.EntryCost:
@@ -218,7 +218,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.entryCost = (float)Math.Round(_saveManager.saveData.statsPermanents.entryCost, 2);
                     if (_saveManager.saveData.statsPermanents.entryCost < stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.entryCost = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.entryCost = stat.maxStat;
                     }
                     break;
                 case StatType.ResurrectionChance:
@@ -226,7 +226,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.resurrectionChance = (float)Math.Round(_saveManager.saveData.statsPermanents.resurrectionChance, 2);
                     if (_saveManager.saveData.statsPermanents.resurrectionChance > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.resurrectionChance = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.resurrectionChance = stat.maxStat;
                     }
                     break;
                 case StatType.DropChance:
@@ -234,7 +234,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.dropChance = (float)Math.Round(_saveManager.saveData.statsPermanents.dropChance, 2);
                     if (_saveManager.saveData.statsPermanents.dropChance > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.dropChance = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.dropChance = stat.maxStat;
                     }
                     break;
                 case StatType.MovementSpeed:
@@ -242,7 +242,7 @@ public class UpgradesUI : MonoBehaviour
                     _saveManager.saveData.statsPermanents.movementSpeed = (float)Math.Round(_saveManager.saveData.statsPermanents.movementSpeed, 2);
                     if (_saveManager.saveData.statsPermanents.movementSpeed > stat.maxStat)
                     {
-                        _saveManager.saveData.statsPermanents.movementSpeed = (float)stat.maxStat;
+                        _saveManager.saveData.statsPermanents.movementSpeed = stat.maxStat;
                     }
                     break;
             }

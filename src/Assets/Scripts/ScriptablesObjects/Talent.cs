@@ -199,7 +199,7 @@ public class Talent_LightSword : Talent
 	{
 		PlayerManager pm = SemiSingleton<PlayerManager>.Instance;
 
-		float attackSpeedToIncrease = (float)(pm.statsTemp.attackSpeed * (attackSpeedPercToIncrease));
+		float attackSpeedToIncrease = pm.statsTemp.attackSpeed * (attackSpeedPercToIncrease);
 		int attackDamageToDecrease = Mathf.CeilToInt(pm.statsTemp.attackDamage * attackDamagePercToDecrease);
 
 		pm.statsTemp.attackSpeed += attackSpeedToIncrease;
@@ -219,7 +219,7 @@ public class Talent_PatiencesVirtue : Talent
 	{
 		PlayerManager pm = SemiSingleton<PlayerManager>.Instance;
 
-		float speedToDecrease = (float)(pm.statsTemp.movementSpeed * speedPercToDecrease);
+		float speedToDecrease = pm.statsTemp.movementSpeed * speedPercToDecrease;
 		int lifeToIncrease = Mathf.CeilToInt(pm.statsTemp.maxLife * (lifePercToIncrease));
 
 		pm.statsTemp.movementSpeed -= speedToDecrease;
@@ -283,7 +283,7 @@ public class Talent_TheRunner : Talent
 	public override void ActivateTalent()
 	{
 		PlayerManager pm = SemiSingleton<PlayerManager>.Instance;
-		float speedToIncrease = (float)(pm.statsTemp.movementSpeed * speedPercToIncrease);
+		float speedToIncrease = pm.statsTemp.movementSpeed * speedPercToIncrease;
 
 		pm.statsTemp.movementSpeed += speedToIncrease;
 	}
@@ -301,7 +301,7 @@ public class Talent_TwoHandedSword : Talent
 	{
 		PlayerManager pm = SemiSingleton<PlayerManager>.Instance;
 
-		float attackSpeedToDecrease = (float)(pm.statsTemp.attackSpeed * attackSpeedPercToDecrease);
+		float attackSpeedToDecrease = pm.statsTemp.attackSpeed * attackSpeedPercToDecrease;
 		int attackDamageToIncrease = Mathf.CeilToInt(pm.statsTemp.attackDamage * attackDamagePercToIncrease);
 
 		pm.statsTemp.attackSpeed -= attackSpeedToDecrease;

@@ -133,43 +133,43 @@ public class Stat : ScriptableObject
 				_saveManager.saveData.statsPermanents.resistance = (int)initialStat; //Resistance sera un porcentaje que se restara al daño recibido
 				break;
 			case StatType.SpellPower:
-				_saveManager.saveData.statsPermanents.spellPower = (float)initialStat;
+				_saveManager.saveData.statsPermanents.spellPower = initialStat;
 				break;
 			case StatType.AttackDamage:
 				_saveManager.saveData.statsPermanents.attackDamage = (int)initialStat;
 				break;
 			case StatType.AttackSpeed:
-				_saveManager.saveData.statsPermanents.attackSpeed = (float)initialStat;
+				_saveManager.saveData.statsPermanents.attackSpeed = initialStat;
 				break;
 			case StatType.CriticalChance:
-				_saveManager.saveData.statsPermanents.criticalChance = (float)initialStat;
+				_saveManager.saveData.statsPermanents.criticalChance = initialStat;
 				break;
 			case StatType.CriticalDamage:
-				_saveManager.saveData.statsPermanents.criticalDamage = (float)initialStat;
+				_saveManager.saveData.statsPermanents.criticalDamage = initialStat;
 				break;
 			case StatType.GoldEarnings:
-				_saveManager.saveData.statsPermanents.goldEarnings = (float)initialStat;
+				_saveManager.saveData.statsPermanents.goldEarnings = initialStat;
 				break;
 			case StatType.PotionsUpgrade:
-				_saveManager.saveData.statsPermanents.potionsUpgrade = (float)initialStat;
+				_saveManager.saveData.statsPermanents.potionsUpgrade = initialStat;
 				break;
 			case StatType.InvulnerabilityTime:
-				_saveManager.saveData.statsPermanents.invulnerabilityTime = (float)initialStat;
+				_saveManager.saveData.statsPermanents.invulnerabilityTime = initialStat;
 				break;
 			case StatType.ManaCost:
-				_saveManager.saveData.statsPermanents.manaCost = (float)initialStat;
+				_saveManager.saveData.statsPermanents.manaCost = initialStat;
 				break;
 			case StatType.EntryCost:
-				_saveManager.saveData.statsPermanents.entryCost = (float)initialStat;
+				_saveManager.saveData.statsPermanents.entryCost = initialStat;
 				break;
 			case StatType.ResurrectionChance:
-				_saveManager.saveData.statsPermanents.resurrectionChance = (float)initialStat;
+				_saveManager.saveData.statsPermanents.resurrectionChance = initialStat;
 				break;
 			case StatType.DropChance:
-				_saveManager.saveData.statsPermanents.dropChance = (float)initialStat;
+				_saveManager.saveData.statsPermanents.dropChance = initialStat;
 				break;
 			case StatType.MovementSpeed:
-				_saveManager.saveData.statsPermanents.movementSpeed = (float)initialStat;
+				_saveManager.saveData.statsPermanents.movementSpeed = initialStat;
 				break;
 			default:
 				break;
@@ -238,7 +238,7 @@ public class Stat : ScriptableObject
 					break;
 				case StatType.SpellPower:
 
-					_saveManager.saveData.statsPermanents.spellPower += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.spellPower += skillUpgrade;
 					_saveManager.saveData.statsPermanents.spellPower = (float)Math.Round(_saveManager.saveData.statsPermanents.spellPower, 2);
 
 					//Control por si pasa del maximo
@@ -255,7 +255,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.AttackSpeed:
-					_saveManager.saveData.statsPermanents.attackSpeed += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.attackSpeed += skillUpgrade;
 					_saveManager.saveData.statsPermanents.attackSpeed = (float)Math.Round(_saveManager.saveData.statsPermanents.attackSpeed, 2);
 
 					//Control por si pasa del maximo
@@ -264,7 +264,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.CriticalChance:
-					_saveManager.saveData.statsPermanents.criticalChance += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.criticalChance += skillUpgrade;
 					_saveManager.saveData.statsPermanents.criticalChance = (float)Math.Round(_saveManager.saveData.statsPermanents.criticalChance, 2);
 
 					//Control por si pasa del maximo
@@ -273,7 +273,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.CriticalDamage:
-					_saveManager.saveData.statsPermanents.criticalDamage += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.criticalDamage += skillUpgrade;
 					_saveManager.saveData.statsPermanents.criticalDamage = (float)Math.Round(_saveManager.saveData.statsPermanents.criticalDamage, 2);
 
 					//Control por si pasa del maximo
@@ -282,7 +282,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.GoldEarnings:
-					_saveManager.saveData.statsPermanents.goldEarnings += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.goldEarnings += skillUpgrade;
 					_saveManager.saveData.statsPermanents.goldEarnings = (float)Math.Round( _saveManager.saveData.statsPermanents.goldEarnings , 2);
 
 					//Control por si pasa del maximo
@@ -291,7 +291,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.PotionsUpgrade:
-					_saveManager.saveData.statsPermanents.potionsUpgrade += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.potionsUpgrade += skillUpgrade;
 					_saveManager.saveData.statsPermanents.potionsUpgrade = (float)Math.Round(_saveManager.saveData.statsPermanents.potionsUpgrade, 2);
 
 					//Control por si pasa del maximo
@@ -300,7 +300,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.InvulnerabilityTime:
-					_saveManager.saveData.statsPermanents.invulnerabilityTime += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.invulnerabilityTime += skillUpgrade;
 					_saveManager.saveData.statsPermanents.invulnerabilityTime = (float)Math.Round(_saveManager.saveData.statsPermanents.invulnerabilityTime, 2);
 
 					//Control por si pasa del maximo
@@ -309,7 +309,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.ManaCost:
-					_saveManager.saveData.statsPermanents.manaCost += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.manaCost += skillUpgrade;
 
 					//OJO HACE FALTA DECIMALES PARA BAJAR EL COSTE A 0.5
 					_saveManager.saveData.statsPermanents.manaCost = (float)Math.Round(_saveManager.saveData.statsPermanents.manaCost, 3);
@@ -320,7 +320,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.EntryCost:
-					_saveManager.saveData.statsPermanents.entryCost += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.entryCost += skillUpgrade;
 					_saveManager.saveData.statsPermanents.entryCost = (float)Math.Round(_saveManager.saveData.statsPermanents.entryCost, 2);
 
 					//Control por si pasa del minimo
@@ -329,7 +329,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.ResurrectionChance:
-					_saveManager.saveData.statsPermanents.resurrectionChance += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.resurrectionChance += skillUpgrade;
 					_saveManager.saveData.statsPermanents.resurrectionChance = (float)Math.Round(_saveManager.saveData.statsPermanents.resurrectionChance, 2);
 
 					//Control por si pasa del maximo
@@ -338,7 +338,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.DropChance:
-					_saveManager.saveData.statsPermanents.dropChance += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.dropChance += skillUpgrade;
 					_saveManager.saveData.statsPermanents.dropChance = (float)Math.Round(_saveManager.saveData.statsPermanents.dropChance, 2);
 
 					//Control por si pasa del maximo
@@ -347,7 +347,7 @@ public class Stat : ScriptableObject
 
 					break;
 				case StatType.MovementSpeed:
-					_saveManager.saveData.statsPermanents.movementSpeed += (float)skillUpgrade;
+					_saveManager.saveData.statsPermanents.movementSpeed += skillUpgrade;
 					_saveManager.saveData.statsPermanents.movementSpeed = (float)Math.Round(_saveManager.saveData.statsPermanents.movementSpeed, 2);
 
 					//Control por si pasa del maximo

@@ -125,8 +125,8 @@ public class TutorialManager : MonoBehaviour
         {
             if(_currentTutorial == 2) // My Hero
             {
-                string t = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
-                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue(sections[_currentTutorial].textKey) + t + Singleton<SaveManager>.Instance.saveData.HeroName;
+                string title = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
+                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue(sections[_currentTutorial].textKey) + title + Singleton<SaveManager>.Instance.saveData.HeroName;
             }
             else
             {
@@ -149,8 +149,8 @@ public class TutorialManager : MonoBehaviour
         {
             if(_currentTutorial == 0)
             {
-                string t = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
-                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_camp_0_A") + t + Singleton<SaveManager>.Instance.saveData.HeroName + Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_camp_0_B");
+                string title = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
+                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_camp_0_A") + title + Singleton<SaveManager>.Instance.saveData.HeroName + Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_camp_0_B");
             }
             else
             {
@@ -161,8 +161,8 @@ public class TutorialManager : MonoBehaviour
         {
             if(_currentTutorial == 0)
             {
-                string t = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
-                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_second_0_A") + t + Singleton<SaveManager>.Instance.saveData.HeroName + Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_second_0_B");
+                string title = Singleton<SaveManager>.Instance.saveData.isSir == true ? "Sir " : "Lady ";
+                sections[_currentTutorial].textObject.text = Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_second_0_A") + title + Singleton<SaveManager>.Instance.saveData.HeroName + Singleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_second_0_B");
             }
             else
             {

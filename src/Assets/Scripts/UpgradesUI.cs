@@ -255,7 +255,7 @@ public class UpgradesUI : MonoBehaviour
         for (int i = 0; i < statsButtons.Length; i++)
         {
             Stat stat = statsButtons[i].statData;
-            TextMeshProUGUI costTxt = statsButtons[i].text;
+            TextMeshProUGUI levelTxt = statsButtons[i].text;
             Image frame = statsButtons[i].frame;
             Image icon = statsButtons[i].icon;
             GameObject imgGems = statsButtons[i].front;
@@ -267,7 +267,7 @@ public class UpgradesUI : MonoBehaviour
                     statsButtons[i].transform.localScale = Vector3.zero;
                 }
                 statsButtons[i].gameObject.SetActive(true);
-                costTxt.gameObject.SetActive(true);
+                levelTxt.gameObject.SetActive(true);
                 frame.gameObject.SetActive(true);
                 icon.gameObject.SetActive(true);
                 imgGems.SetActive(true);
@@ -279,11 +279,11 @@ public class UpgradesUI : MonoBehaviour
 
                 if (stat.GetActualLevel() == stat.maxLevels)
                 {
-                    costTxt.text = LocalizationManager.Instance.GetLocalizedValue("max");
+                    levelTxt.text = LocalizationManager.Instance.GetLocalizedValue("max");
                     frame.color = new Color(246f / 255f, 208f / 255f, 86f / 255f, 1);
                     icon.color = new Color(1, 1, 1, 1);
                     icon.overrideSprite = stat.iconColor;
-                    costTxt.color = new Color(117f / 255f, 71f / 255f, 21f / 255f, 1);
+                    levelTxt.color = new Color(117f / 255f, 71f / 255f, 21f / 255f, 1);
                     imgGems.SetActive(false);
                 }
                 else
@@ -293,7 +293,7 @@ public class UpgradesUI : MonoBehaviour
                         frame.color = new Color(1, 1, 1, 1);
                         icon.color = new Color(1, 1, 1, 1);
                         icon.overrideSprite = stat.iconColor;
-                        costTxt.color = new Color(10f / 255f, 18f / 255f, 25f / 255f, 1);
+                        levelTxt.color = new Color(10f / 255f, 18f / 255f, 25f / 255f, 1);
                         imgGems.SetActive(false);
                     }
                     else
@@ -301,19 +301,19 @@ public class UpgradesUI : MonoBehaviour
                         frame.color = new Color(114f / 255f, 114f / 255f, 114f / 255f, 1);
                         icon.color = new Color(91f / 255f, 91f / 255f, 116f / 255f, 1);
                         icon.overrideSprite = stat.iconColor;
-                        costTxt.color = Color.white;
+                        levelTxt.color = Color.white;
                         imgGems.SetActive(true);
                     }
 
                     if (stat.GetActualLevel() == 0)
                     {
-                        costTxt.text = LocalizationManager.Instance.GetLocalizedValue("unlock");
+                        levelTxt.text = LocalizationManager.Instance.GetLocalizedValue("unlock");
                         icon.color = new Color(1, 1, 1, 1);
                         icon.overrideSprite = stat.iconGray;
                     }
                     else
                     {
-                        costTxt.text = "" + stat.GetActualLevel() + "/" + stat.maxLevels;
+                        levelTxt.text = "" + stat.GetActualLevel() + "/" + stat.maxLevels;
                     }
                 }
             }

@@ -19,13 +19,13 @@ public class Spell_LuckyShot : Spell
 
         if(randomNumber <= chanceToPerform)
         {
-            List<Transform> newCoins = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfCoins();
-            List<Transform> newBags = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfBags();
+            List<Transform> droppedCoins = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfCoins();
+            List<Transform> droppedBags = SemiSingleton<ObjectPoolManager>.Instance.GetNumberOfBags();
 
-            for (int i = 0; i < newCoins.Count; i++)
-                SemiSingleton<ObjectPoolManager>.Instance.ActivateCollectable(CollectableType.Coin, newCoins[i].position);
-            for (int i = 0; i < newBags.Count; i++)
-                SemiSingleton<ObjectPoolManager>.Instance.ActivateCollectable(CollectableType.CoinBag, newBags[i].position);
+            for (int i = 0; i < droppedCoins.Count; i++)
+                SemiSingleton<ObjectPoolManager>.Instance.ActivateCollectable(CollectableType.Coin, droppedCoins[i].position);
+            for (int i = 0; i < droppedBags.Count; i++)
+                SemiSingleton<ObjectPoolManager>.Instance.ActivateCollectable(CollectableType.CoinBag, droppedBags[i].position);
         }
     }
 }

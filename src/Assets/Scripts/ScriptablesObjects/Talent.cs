@@ -320,9 +320,7 @@ public class Talent_Vampirism : Talent
 
 	public override void ActivateTalent()
 	{
-		InventoryManager im = SemiSingleton<InventoryManager>.Instance;
-
-		im.SetVampirismActive(true, this);
+		SemiSingleton<InventoryManager>.Instance.SetVampirismActive(true, this);
 
 	}
 }

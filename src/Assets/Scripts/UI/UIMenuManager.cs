@@ -233,11 +233,11 @@ public class UIMenuManager : SemiSingleton<UIMenuManager>
         cnvCamp.SetActive(true);
         cnvCampBack.SetActive(true);
 
-        bool value = true;
+        bool openedFromUpgrades = true;
         if (menuState == MenuState.Store)
-            value = false;
+            openedFromUpgrades = false;
 
-        cnvCamp.GetComponent<MyHeroUI>().SetOpenedFrom(value);
+        cnvCamp.GetComponent<MyHeroUI>().SetOpenedFrom(openedFromUpgrades);
 
         menuState = MenuState.MyHero;
 
@@ -370,8 +370,8 @@ public class UIMenuManager : SemiSingleton<UIMenuManager>
         cnvLoading.SetActive(true);
         LeanTween.cancelAll();
 
-        int loaded = Preloader.Instance.IsScenePreloaded("02_Game");
-        if (loaded == -1)
+        int loadingIndex = Preloader.Instance.IsScenePreloaded("02_Game");
+        if (loadingIndex == -1)
         {
             Preloader.Instance.LoadOneScene("02_Game");
         }

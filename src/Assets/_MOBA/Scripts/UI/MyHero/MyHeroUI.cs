@@ -67,38 +67,38 @@ public class MyHeroUI : MonoBehaviour
     {
         int index = GetIndexFromLvl(Singleton<SaveManager>.Instance.saveData.statsPermanents.level);
 
-        Color32 color = (Color32)data.color[index];
+        Color32 color = data.color[index];
         string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        string value = string.Empty;
+        string title = string.Empty;
 
         if (Singleton<SaveManager>.Instance.saveData.isSir)
         {
-            value = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index]);
-            txtName.text = "SIR " + Singleton<SaveManager>.Instance.saveData.HeroName + " <color=#" + hex + ">" + value + "</color>";
+            title = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index]);
+            txtName.text = "SIR " + Singleton<SaveManager>.Instance.saveData.HeroName + " <color=#" + hex + ">" + title + "</color>";
         }
 
         else
         {
             if (Application.systemLanguage.ToString().Equals("Spanish"))
             {
-                value = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index] + "_lady");
+                title = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index] + "_lady");
             }
 
             else
             {
-                value = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index]);
+                title = Singleton<LocalizationManager>.Instance.GetLocalizedValue(data.tittle[index]);
             }
 
-            txtName.text = "LADY " + Singleton<SaveManager>.Instance.saveData.HeroName + " <color=#" + hex + ">" + value + "</color>";
+            txtName.text = "LADY " + Singleton<SaveManager>.Instance.saveData.HeroName + " <color=#" + hex + ">" + title + "</color>";
         }
         txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + Singleton<SaveManager>.Instance.saveData.statsPermanents.level;
 
         var texts = parentTextToFill.GetComponentsInChildren<TextMeshProUGUI>();
-        int _count = texts.Length;
+        int count = texts.Length;
 
         if (Singleton<GameManager>.Instance.GetState() == State.Game)
         {
-            for (int i = 0; i < _count; i++)
+            for (int i = 0; i < count; i++)
             {
                 switch (i)
                 {
@@ -134,7 +134,7 @@ public class MyHeroUI : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < _count; i++)
+            for (int i = 0; i < count; i++)
             {
                 switch (i)
                 {
@@ -180,9 +180,9 @@ public class MyHeroUI : MonoBehaviour
         LeanTween.alphaCanvas(pnlData.GetComponent<CanvasGroup>(), 1, entryTime);
     }
 
-    public void SetOpenedFrom(bool m_openedFromUpgrades)
+    public void SetOpenedFrom(bool fromUpgrades)
     {
-        openedFromUpgrades = m_openedFromUpgrades;
+        openedFromUpgrades = fromUpgrades;
     }
 
     public void OpenEditName()

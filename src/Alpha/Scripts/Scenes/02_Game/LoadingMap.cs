@@ -12,7 +12,7 @@ public class LoadingMap : MonoBehaviour
     public Camera mainCamera;
     public Image knightImage;
 
-    LocalizedTextMeshProUGUI localizedKey;
+    LocalizedTextMeshProUGUI localizedAdvice;
 
     private Material _material;
     private int _hitId;
@@ -20,7 +20,7 @@ public class LoadingMap : MonoBehaviour
     void Awake()
     {
         GameManager.Instance.AddOnLoadingMapFunction(new ListenerFunction(InitLoad));
-        localizedKey = txtAdvice.GetComponent<LocalizedTextMeshProUGUI>();
+        localizedAdvice = txtAdvice.GetComponent<LocalizedTextMeshProUGUI>();
         _material = knightImage.material;
         _hitId = Shader.PropertyToID("_Hit");
     }
@@ -40,9 +40,9 @@ public class LoadingMap : MonoBehaviour
         _material.SetFloat(_hitId, 1);
         
         int randomValue = Random.Range(1, maxNumAdvice);
-        localizedKey.key = "advice" + randomValue;
+        localizedAdvice.key = "advice" + randomValue;
 
-        txtAdvice.text = LocalizationManager.Instance.GetLocalizedValue(localizedKey.key);
+        txtAdvice.text = LocalizationManager.Instance.GetLocalizedValue(localizedAdvice.key);
 
         FadeOut();
     }
@@ -69,16 +69,16 @@ public class LoadingMap : MonoBehaviour
         {
             SemiSingleton<GamePlayManager>.Instance.SetNeedToChangeSprites(false);
             
-            var level = SemiSingleton<GamePlayManager>.Instance.GetStage();
-            if (level == 1)
+            var stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
+            if (stage == 1)
             {
                 mainCamera.backgroundColor = new Color32(23, 26, 31, 255);
             }
-            else if (level == 2)
+            else if (stage == 2)
             {
                 mainCamera.backgroundColor = new Color32(30, 24, 28, 255);
             }
-            else if (level == 3)
+            else if (stage == 3)
             {
                 mainCamera.backgroundColor = new Color32(31, 7, 3, 255);
             }

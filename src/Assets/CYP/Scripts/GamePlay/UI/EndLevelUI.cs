@@ -178,16 +178,16 @@ public class EndLevelUI : MonoBehaviour
     {
         GetComponent<CanvasGroup>().alpha = 1.0f;
         int lvl = SemiSingleton<GamePlayManager>.Instance.GetLvl() - 1;
-        int f = SemiSingleton<GamePlayManager>.Instance.GetStage();
+        int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
         if (lvl < 1)
         {
             lvl = 3;
-            f--;
+            stage--;
         }
         float hours = Mathf.Floor(_stats.GetTimeSinceLevelStarted() / 3600);
         float minutes = Mathf.Floor((_stats.GetTimeSinceLevelStarted() - (hours * 3600f)) / 60);
         float seconds = Mathf.Floor(_stats.GetTimeSinceLevelStarted() % 60);
-        txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + f + "-" + lvl;
+        txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + stage + "-" + lvl;
         txtTimeValue.text = string.Format("{0}:{1}:{2}", hours.ToString("00"), minutes.ToString("00"), seconds.ToString("00"));
         txtEnemiesValue.text = string.Format("{0}/{1}", _stats.GetLevelEnemiesKilled(), _stats.GetLevelEnemiesFound());
         txtRoomsValue.text = string.Format("{0}/{1}", _stats.GetLevelRoomsExplored(), _stats.GetLevelRoomsAvailable());
@@ -287,15 +287,15 @@ public class EndLevelUI : MonoBehaviour
         {
             imgLvlMedal.SetActive(true);
             imgLvlMedalMask.SetActive(false);
-            int numlvl = lvl + 3 * (f - 1);
+            int numlvl = lvl + 3 * (stage - 1);
             _stats.AddLevelMedal(numlvl);
         }
         else
         {
             imgLvlMedal.SetActive(false);
             imgLvlMedalMask.SetActive(true);
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount = fillAmt;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal); ;
@@ -310,8 +310,8 @@ public class EndLevelUI : MonoBehaviour
      */
     public void UpdatePowersContent()
     {
-        Power[] pow = SemiSingleton<InventoryManager>.Instance.GetAllPowers();
-        numPowers = pow.Length;
+        Power[] powers = SemiSingleton<InventoryManager>.Instance.GetAllPowers();
+        numPowers = powers.Length;
         bool iconNeeded = false;
 
         // If there are new powers, we add more icons in UI
@@ -320,9 +320,9 @@ public class EndLevelUI : MonoBehaviour
             // If there is a new power, we add an icon
             if (!iconNeeded)
             {
-                GameObject pw = Instantiate(imgPowerPrefab);
-                pw.transform.SetParent(powersContent, false);
-                pw.GetComponent<Image>().overrideSprite = pow[i].iconSprite;
+                GameObject powerIcon = Instantiate(imgPowerPrefab);
+                powerIcon.transform.SetParent(powersContent, false);
+                powerIcon.GetComponent<Image>().overrideSprite = powers[i].iconSprite;
             }
         }
 
@@ -340,9 +340,9 @@ public class EndLevelUI : MonoBehaviour
             for (int i = previousNumPowers; i < numPowers; i++)
             {
                 // If number of powers changed, add them all
-                GameObject pw = Instantiate(imgPowerPrefab);
-                pw.transform.SetParent(powersContent, false);
-                pw.GetComponent<Image>().overrideSprite = pow[i].iconSprite;
+                GameObject powerIcon = Instantiate(imgPowerPrefab);
+                powerIcon.transform.SetParent(powersContent, false);
+                powerIcon.GetComponent<Image>().overrideSprite = powers[i].iconSprite;
             }
         }
 
@@ -359,13 +359,13 @@ public class EndLevelUI : MonoBehaviour
     {
         GetComponent<CanvasGroup>().alpha = 0.0f;
         int lvl = SemiSingleton<GamePlayManager>.Instance.GetLvl() - 1;
-        int f = SemiSingleton<GamePlayManager>.Instance.GetStage();
+        int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
         if (lvl < 1)
         {
             lvl = 3;
-            f--;
+            stage--;
         }
-        txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + f + "-" + lvl;
+        txtLevel.text = "" + Singleton<LocalizationManager>.Instance.GetLocalizedValue("level") + " " + stage + "-" + lvl;
 
         txtTimeValue.text = "00:00:00";
         float time = _stats.GetTimeSinceLevelStarted();
@@ -526,8 +526,8 @@ public class EndLevelUI : MonoBehaviour
         if(medal == MedalType.Gold)
         {
             numGolds++;
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal);
             LeanTween.value(imgLvlMedalMask.transform.GetChild(0).gameObject, UpdateMedalValue, imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount, fillAmt, numbersAnimTime);
@@ -543,8 +543,8 @@ public class EndLevelUI : MonoBehaviour
         if (medal == MedalType.Gold)
         {
             numGolds++;
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal);
             LeanTween.value(imgLvlMedalMask.transform.GetChild(0).gameObject, UpdateMedalValue, imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount, fillAmt, numbersAnimTime);
@@ -560,8 +560,8 @@ public class EndLevelUI : MonoBehaviour
         if (medal == MedalType.Gold)
         {
             numGolds++;
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal);
             LeanTween.value(imgLvlMedalMask.transform.GetChild(0).gameObject, UpdateMedalValue, imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount, fillAmt, numbersAnimTime);
@@ -577,8 +577,8 @@ public class EndLevelUI : MonoBehaviour
         if (medal == MedalType.Gold)
         {
             numGolds++;
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal);
             LeanTween.value(imgLvlMedalMask.transform.GetChild(0).gameObject, UpdateMedalValue, imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount, fillAmt, numbersAnimTime);
@@ -594,8 +594,8 @@ public class EndLevelUI : MonoBehaviour
         if (medal == MedalType.Gold)
         {
             numGolds++;
-            float fNumGolds = (float)numGolds;
-            float fTotalMedals = (float)_score.GetScoreData().medalsForLevelMedal;
+            float fNumGolds = numGolds;
+            float fTotalMedals = _score.GetScoreData().medalsForLevelMedal;
             float fillAmt = fNumGolds / fTotalMedals;
             imgLvlMedalMask.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = string.Format("{0}/{1}", numGolds, _score.GetScoreData().medalsForLevelMedal);
             LeanTween.value(imgLvlMedalMask.transform.GetChild(0).gameObject, UpdateMedalValue, imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount, fillAmt, numbersAnimTime);
@@ -613,13 +613,13 @@ public class EndLevelUI : MonoBehaviour
             LeanTween.alpha(imgLvlMedal.GetComponent<RectTransform>(), 1.0f, medalAnimTime);
 
             int lvl = SemiSingleton<GamePlayManager>.Instance.GetLvl() - 1;
-            int f = SemiSingleton<GamePlayManager>.Instance.GetStage();
+            int stage = SemiSingleton<GamePlayManager>.Instance.GetStage();
             if (lvl < 1)
             {
                 lvl = 3;
-                f--;
+                stage--;
             }
-            int numlvl = lvl + 3 * (f - 1);
+            int numlvl = lvl + 3 * (stage - 1);
             _stats.AddLevelMedal(numlvl);
         }
 
@@ -629,7 +629,6 @@ public class EndLevelUI : MonoBehaviour
 
     public void UpdateMedalValue (float num)
     {
-        int number = (int)num;
         imgLvlMedalMask.transform.GetChild(0).GetComponent<Image>().fillAmount = num;
     }
 

@@ -317,8 +317,7 @@ public class RunStatsUI : MonoBehaviour
 
         txtPlusScore[pos].text = "+" + score;
 
-        Vector3 v = new Vector3(position.x, position.y + plusScoreYInit, position.z);
-        txtPlusScore[pos].transform.position = v;
+        txtPlusScore[pos].transform.position = new Vector3(position.x, position.y + plusScoreYInit, position.z);
         txtPlusScore[pos].color = new Color(txtPlusScore[pos].color.r, txtPlusScore[pos].color.g, txtPlusScore[pos].color.b, 1f);
         yield return new WaitForSeconds(plusScoreStartTime);
 
@@ -360,20 +359,20 @@ public class RunStatsUI : MonoBehaviour
 
     public void UpdateEnemiesValue(float num)
     {
-        int num2 = (int)num;
-        txtEnemiesValue.text = "" + num2 + "/" + _stats.GetEnemiesFound();
+        int enemiesKilled = (int)num;
+        txtEnemiesValue.text = "" + enemiesKilled + "/" + _stats.GetEnemiesFound();
     }
 
     public void UpdateGoldValue(float num)
     {
-        int num2 = (int)num;
-        txtGold.text = "" + num2 + "<sprite=0>";
+        int gold = (int)num;
+        txtGold.text = "" + gold + "<sprite=0>";
     }
 
     public void UpdateFinalScoreValue(float num)
     {
-        int num2 = (int)num;
-        txtFinalScoreValue.text = "" + num2;
+        int score = (int)num;
+        txtFinalScoreValue.text = "" + score;
     }
 
     #endregion

@@ -23,8 +23,8 @@ public class MissionPanel : MonoBehaviour
 	public TextMeshProUGUI[] rewards;
 	public TextMeshProUGUI[] getRewards;
 
-    private DateTime init;
-    private DateTime final;
+    private DateTime serverTime;
+    private DateTime missionsEnd;
     private int day;
     private int month;
     private int year;
@@ -57,21 +57,21 @@ public class MissionPanel : MonoBehaviour
             else
             {
                 TimeSpan diff = DateTime.Now - now;
-                init += diff;
+                serverTime += diff;
                 now = DateTime.Now;
 
-                day = init.Day;
-                month = init.Month;
-                year = init.Year;
-                hour = init.Hour;
-                min = init.Minute;
-                second = (float)init.Second;
+                day = serverTime.Day;
+                month = serverTime.Month;
+                year = serverTime.Year;
+                hour = serverTime.Hour;
+                min = serverTime.Minute;
+                second = serverTime.Second;
 
-                final = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
+                missionsEnd = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
 
                 if (textRemaining != null)
                 {
-                    TimeSpan remaining = final - init;
+                    TimeSpan remaining = missionsEnd - serverTime;
                     textRemaining.text = "Time remaining: " + remaining.Hours + "h " + remaining.Minutes + "min";
                 }
 
@@ -112,22 +112,22 @@ public class MissionPanel : MonoBehaviour
         }
         else
         {
-            string[] hours = www.text.Split('/');
-            if (hours.Length == 6)
+            string[] timeParts = www.text.Split('/');
+            if (timeParts.Length == 6)
             {
-                day = int.Parse(hours[0]);
-                month = int.Parse(hours[1]);
-                year = int.Parse(hours[2]);
-                hour = int.Parse(hours[3]);
-                min = int.Parse(hours[4]);
-                second = float.Parse(hours[5]);
+                day = int.Parse(timeParts[0]);
+                month = int.Parse(timeParts[1]);
+                year = int.Parse(timeParts[2]);
+                hour = int.Parse(timeParts[3]);
+                min = int.Parse(timeParts[4]);
+                second = float.Parse(timeParts[5]);
 
-                string d = day.ToString("00") + month.ToString("00") + year;
+                string today = day.ToString("00") + month.ToString("00") + year;
 
-                if (!d.Equals(SaveManager.Instance.saveData.missionsDay))
+                if (!today.Equals(SaveManager.Instance.saveData.missionsDay))
                 {
                     MissionManager.Instance.RefreshMissions();
-                    SaveManager.Instance.saveData.missionsDay = d;
+                    SaveManager.Instance.saveData.missionsDay = today;
                     SaveManager.Instance.SaveLocal();
                 }
                 else
@@ -137,12 +137,12 @@ public class MissionPanel : MonoBehaviour
 
                 now = DateTime.Now;
 
-                init = new DateTime(year, month, day, hour, min, (int)second);
-                final = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
+                serverTime = new DateTime(year, month, day, hour, min, (int)second);
+                missionsEnd = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
 
                 if (textRemaining != null)
                 {
-                    TimeSpan remaining = final - init;
+                    TimeSpan remaining = missionsEnd - serverTime;
                     textRemaining.text = "Time remaining: " + remaining.Hours + "h " + remaining.Minutes + "min";
                 }
 
@@ -186,7 +186,7 @@ public class MissionPanel : MonoBehaviour
                         month = nextDay.Month;
                         day = nextDay.Day;
 
-                        final = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
+                        missionsEnd = new DateTime(year, month, day, 0, 0, 0).AddDays(1);
 
                         SaveManager.Instance.saveData.missionsDay = day.ToString("00") + month.ToString("00") + year;
                         MissionManager.Instance.RefreshMissions();
@@ -194,9 +194,9 @@ public class MissionPanel : MonoBehaviour
                     }
                 }
 
-                init = new DateTime(year, month, day, hour, min, (int)second).AddSeconds(1);
+                serverTime = new DateTime(year, month, day, hour, min, (int)second).AddSeconds(1);
 
-                TimeSpan remaining = final - init;
+                TimeSpan remaining = missionsEnd - serverTime;
 
                 if (textRemaining != null)
                     textRemaining.text = "Time remaining: " + remaining.Hours + "h " + remaining.Minutes + "min";
@@ -213,10 +213,10 @@ public class MissionPanel : MonoBehaviour
         {
 			backgrounds[i].gameObject.SetActive(true);
 
-			int cur = SaveManager.Instance.saveData.missionData[i].currentValue;
-			int obj = MissionManager.Instance.mission[i].objective;
+			int current = SaveManager.Instance.saveData.missionData[i].currentValue;
+			int objective = MissionManager.Instance.mission[i].objective;
 
-			if (cur >= obj)
+			if (current >= objective)
 			{
                 if (location == MissionPanelLocation.Menu && !SaveManager.Instance.saveData.missionData[i].reward)
                 {
@@ -230,7 +230,7 @@ public class MissionPanel : MonoBehaviour
                     descriptions[i].text = MissionManager.Instance.mission[i].description;
                     sliders[i].value = 1;
                     backgroundSlider[i].color = completeBackgroundSlider;
-                    textSlider[i].text = obj + "/" + obj;
+                    textSlider[i].text = objective + "/" + objective;
                     rewards[i].text = "COMPLETED";
                 }
 			}
@@ -239,47 +239,47 @@ public class MissionPanel : MonoBehaviour
 				backgrounds[i].sprite = uncompleteBackground;
 				images[i].sprite = MissionManager.Instance.mission[i].image;
 				descriptions[i].text = MissionManager.Instance.mission[i].description;
-				sliders[i].value = (float)cur / (float)obj;
+				sliders[i].value = (float)current / (float)objective;
 				backgroundSlider[i].color = uncompleteBackgroundSlider;
-				textSlider[i].text = cur + "/" + obj;
+				textSlider[i].text = current + "/" + objective;
 				rewards[i].text = MissionManager.Instance.mission[i].reward + " " + (MissionManager.Instance.mission[i].rewardType == RewardType.Gold ? "<sprite=0>" : "<sprite=1>");
 			}
 		}
 	}
 
-    private void InitRewardAnimation(int num)
+    private void InitRewardAnimation(int index)
     {
         Debug.Log("initAnimation");
-        backgrounds[num].sprite = uncompleteBackground;
-        backgroundSlider[num].color = uncompleteBackgroundSlider;
-        images[num].sprite = MissionManager.Instance.mission[num].image;
-        descriptions[num].text = MissionManager.Instance.mission[num].description;
-        rewards[num].text = MissionManager.Instance.mission[num].reward + " " + (MissionManager.Instance.mission[num].rewardType == RewardType.Gold ? "<sprite=0>" : "<sprite=1>");
-        sliders[num].value = 0;
-        textSlider[num].text = "0/" + MissionManager.Instance.mission[num].objective;
+        backgrounds[index].sprite = uncompleteBackground;
+        backgroundSlider[index].color = uncompleteBackgroundSlider;
+        images[index].sprite = MissionManager.Instance.mission[index].image;
+        descriptions[index].text = MissionManager.Instance.mission[index].description;
+        rewards[index].text = MissionManager.Instance.mission[index].reward + " " + (MissionManager.Instance.mission[index].rewardType == RewardType.Gold ? "<sprite=0>" : "<sprite=1>");
+        sliders[index].value = 0;
+        textSlider[index].text = "0/" + MissionManager.Instance.mission[index].objective;
 
-        StartCoroutine(RewardAnim(num));
+        StartCoroutine(RewardAnim(index));
     }
 
-    private IEnumerator RewardAnim(int num)
+    private IEnumerator RewardAnim(int index)
     {
         float totalTime = 1;
         float currentTime = 0;
 
-        int obj = MissionManager.Instance.mission[num].objective;
+        int objective = MissionManager.Instance.mission[index].objective;
         while (currentTime < totalTime)
         {
             float perc = currentTime / totalTime;
-            int val = (int)(perc * obj);
+            int val = (int)(perc * objective);
 
-            if (val >= obj)
+            if (val >= objective)
             {
                 break;
             }
             else
             {
-                sliders[num].value = perc;
-                textSlider[num].text = val + "/" + obj;
+                sliders[index].value = perc;
+                textSlider[index].text = val + "/" + objective;
             }
 
             currentTime += Time.unscaledDeltaTime;
@@ -287,25 +287,25 @@ public class MissionPanel : MonoBehaviour
             yield return null;
         }
 
-        backgrounds[num].sprite = completeBackground;
-        sliders[num].value = 1;
-        backgroundSlider[num].color = completeBackgroundSlider;
-        textSlider[num].text = obj + "/" + obj;
-        rewards[num].text = "COMPLETED";
+        backgrounds[index].sprite = completeBackground;
+        sliders[index].value = 1;
+        backgroundSlider[index].color = completeBackgroundSlider;
+        textSlider[index].text = objective + "/" + objective;
+        rewards[index].text = "COMPLETED";
 
-        MissionManager.Instance.missionData[num].reward = true;
-        if (MissionManager.Instance.mission[num].rewardType == RewardType.Gold)
-            SaveManager.Instance.saveData.Gold += MissionManager.Instance.mission[num].reward;
+        MissionManager.Instance.missionData[index].reward = true;
+        if (MissionManager.Instance.mission[index].rewardType == RewardType.Gold)
+            SaveManager.Instance.saveData.Gold += MissionManager.Instance.mission[index].reward;
         else
-            SaveManager.Instance.saveData.Gems += MissionManager.Instance.mission[num].reward;
+            SaveManager.Instance.saveData.Gems += MissionManager.Instance.mission[index].reward;
 
         SaveManager.Instance.SaveLocal();
 
-        getRewards[num].gameObject.SetActive(true);
-        getRewards[num].text = "+ " + MissionManager.Instance.mission[num].reward + " " + (MissionManager.Instance.mission[num].rewardType == RewardType.Gold ? "<sprite=0>" : "<sprite=1>");
+        getRewards[index].gameObject.SetActive(true);
+        getRewards[index].text = "+ " + MissionManager.Instance.mission[index].reward + " " + (MissionManager.Instance.mission[index].rewardType == RewardType.Gold ? "<sprite=0>" : "<sprite=1>");
 
-        LeanTween.moveLocalY(getRewards[num].gameObject, getRewards[num].transform.localPosition.y + 150, 1.5f);
-        LeanTween.alphaCanvas(getRewards[num].GetComponent<CanvasGroup>(), 0, 1.5f);
+        LeanTween.moveLocalY(getRewards[index].gameObject, getRewards[index].transform.localPosition.y + 150, 1.5f);
+        LeanTween.alphaCanvas(getRewards[index].GetComponent<CanvasGroup>(), 0, 1.5f);
 
         doneButton.interactable = true;
 

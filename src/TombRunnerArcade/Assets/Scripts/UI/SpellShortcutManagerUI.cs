@@ -71,16 +71,16 @@ public class SpellShortcutManagerUI : MonoBehaviour
     {
         //Gestionamos el ancho y altura del panel
         numPowers = SemiSingleton<InventoryManager>.Instance.acquiredSpells.Length;
-        float posX = (float)numPowers;
-        float posY = (float)((numPowers - 1) / maxNumColums) + 1;
+        float columns = numPowers;
+        float rows = ((numPowers - 1) / maxNumColums) + 1;
         if (numPowers > maxNumColums)
         {
             //Si tiene columnas todas rellenas la anchura se reincia a la maxima
-            posX = maxNumColums;
+            columns = maxNumColums;
         }
         //Calculamos el alto y el ancho del panel
-        float tamX = tamCellX * posX;
-        float tamY = tamCellY * posY;
+        float tamX = tamCellX * columns;
+        float tamY = tamCellY * rows;
 
         //Colocamos el tamaño del panel
         RectTransform panelRectTrans = GetComponent<RectTransform>();
@@ -91,17 +91,17 @@ public class SpellShortcutManagerUI : MonoBehaviour
 
         GameObject row = transform.GetChild(0).gameObject;
         //Creamos las files
-        for (int i = previousNumRows; i < posY; i++)
+        for (int i = previousNumRows; i < rows; i++)
         {
-            var auxPanel = Instantiate(row, transform);
-            auxPanel.name = "Row" + i;
+            var newRow = Instantiate(row, transform);
+            newRow.name = "Row" + i;
             //La fila nueva empieza sin las celdas de la primera
-            for (int j = 0; j < auxPanel.transform.childCount; j++)
+            for (int j = 0; j < newRow.transform.childCount; j++)
             {
-                Destroy(auxPanel.transform.GetChild(j).gameObject);
+                Destroy(newRow.transform.GetChild(j).gameObject);
             }
         }
-        previousNumRows = (int)posY;
+        previousNumRows = (int)rows;
 
         //Empezamos a colocar las celdas. Recorremos los spells
         var spellsArray = SemiSingleton<InventoryManager>.Instance.acquiredSpells;
@@ -144,11 +144,11 @@ public class SpellShortcutManagerUI : MonoBehaviour
         //Protecciones
         if (pos >= 0 && pos < numPowers)
         {
-            var auxSpell = SemiSingleton<InventoryManager>.Instance.acquiredSpells[pos];
+            var spell = SemiSingleton<InventoryManager>.Instance.acquiredSpells[pos];
             //Antes de llamar a changeSpell, comprobamos que el spell pulsado no sea el equippedSpell.
-            if (auxSpell != SemiSingleton<InventoryManager>.Instance.equippedSpell)
+            if (spell != SemiSingleton<InventoryManager>.Instance.equippedSpell)
             {
-                SemiSingleton<InventoryManager>.Instance.ChangeSpell(auxSpell);
+                SemiSingleton<InventoryManager>.Instance.ChangeSpell(spell);
             }
 
             ClosePanel();

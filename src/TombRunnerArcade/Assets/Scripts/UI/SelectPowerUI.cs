@@ -587,15 +587,15 @@ public class SelectPowerUI : MonoBehaviour
                 if (!powers[_btPowerSelected].isSpell)
                 {
                     //Si es un talento
-                    Talent t = ((Talent)powers[_btPowerSelected]);
-                    string[] values = Singleton<LocalizationManager>.Instance.GetLocalizedValue(t.valuesKey).Split('\n');
+                    Talent talent = ((Talent)powers[_btPowerSelected]);
+                    string[] values = Singleton<LocalizationManager>.Instance.GetLocalizedValue(talent.valuesKey).Split('\n');
 
                     string hexColor = colorMoreValue.r.ToString("X2") + colorMoreValue.g.ToString("X2") + colorMoreValue.b.ToString("X2");
                     int textColor = 0;
                     txtValues.text = "";
-                    for (int i = 0; i < t.valuesIcons.Length; i++)
+                    for (int i = 0; i < talent.valuesIcons.Length; i++)
                     {
-                        foreach (char c in t.valuesIcons[i].ToCharArray())
+                        foreach (char c in talent.valuesIcons[i].ToCharArray())
                         {
                             //Segun el icono asignaremos un color
                             if (c == '+')
@@ -622,22 +622,22 @@ public class SelectPowerUI : MonoBehaviour
                 else
                 {
                     //Si es un hechizo
-                    Spell s = ((Spell)powers[_btPowerSelected]);
+                    Spell spell = ((Spell)powers[_btPowerSelected]);
                     //Veremos cuanto mana y cuanta vida cuesta el hechizo
                     txtValues.text = string.Empty;
-                    if (s.manaCost > 0)
+                    if (spell.manaCost > 0)
                     {
-                        txtValues.text = "<sprite=3><color=#3CA3B6FF>" + s.manaCost + "</color>";
+                        txtValues.text = "<sprite=3><color=#3CA3B6FF>" + spell.manaCost + "</color>";
                     }
 
-                    if (s.lifeCost > 0)
+                    if (spell.lifeCost > 0)
                     {
                         if (txtValues.text != string.Empty)
                         {
                             txtValues.text += "\n";
                         }
 
-                        txtValues.text += "<sprite=4><color=#FF5252FF>" + s.lifeCost + "</color>";
+                        txtValues.text += "<sprite=4><color=#FF5252FF>" + spell.lifeCost + "</color>";
                     }
 
                 }
@@ -691,15 +691,15 @@ public class SelectPowerUI : MonoBehaviour
                 if (!powers[_btPowerSelected].isSpell)
                 {
                     //Si es un talento
-                    Talent t = ((Talent)powers[_btPowerSelected]);
-                    string[] values = Singleton<LocalizationManager>.Instance.GetLocalizedValue(t.valuesKey).Split('\n');
+                    Talent talent = ((Talent)powers[_btPowerSelected]);
+                    string[] values = Singleton<LocalizationManager>.Instance.GetLocalizedValue(talent.valuesKey).Split('\n');
 
                     string hexColor = colorMoreValue.r.ToString("X2") + colorMoreValue.g.ToString("X2") + colorMoreValue.b.ToString("X2");
                     int textColor = 0;
                     txtValues.text = "";
-                    for (int i = 0; i < t.valuesIcons.Length; i++)
+                    for (int i = 0; i < talent.valuesIcons.Length; i++)
                     {
-                        foreach (char c in t.valuesIcons[i].ToCharArray())
+                        foreach (char c in talent.valuesIcons[i].ToCharArray())
                         {
                             //Segun el icon asignamos un color
                             if (c == '+')
@@ -726,22 +726,22 @@ public class SelectPowerUI : MonoBehaviour
                 else
                 {
                     //Si es un hechizo
-                    Spell s = ((Spell)powers[_btPowerSelected]);
+                    Spell spell = ((Spell)powers[_btPowerSelected]);
                     //Evaluaremos cuanto mana y cuanta vida cuesta el hechizo
                     txtValues.text = string.Empty;
-                    if (s.manaCost > 0)
+                    if (spell.manaCost > 0)
                     {
-                        txtValues.text = "<sprite=3><color=#3CA3B6FF>" + s.manaCost + "</color>";
+                        txtValues.text = "<sprite=3><color=#3CA3B6FF>" + spell.manaCost + "</color>";
                     }
 
-                    if (s.lifeCost > 0)
+                    if (spell.lifeCost > 0)
                     {
                         if (txtValues.text != string.Empty)
                         {
                             txtValues.text += "\n";
                         }
 
-                        txtValues.text += "<sprite=4><color=#FF5252FF>" + s.lifeCost + "</color>";
+                        txtValues.text += "<sprite=4><color=#FF5252FF>" + spell.lifeCost + "</color>";
                     }
 
                 }

@@ -79,11 +79,11 @@ public class InGameUI : SemiSingleton<InGameUI>
 
         //Player Controls
         int pos = selectedControls.GetPosById(Singleton<SaveManager>.Instance.saveData.controlsSelectedID);
-        MovementControl tempMovementControl = Instantiate(selectedControls.controls[pos].movementControls,cnvGame.transform.GetChild(4));
-        ActionControl tempActionControl = Instantiate(selectedControls.controls[pos].actionControls,cnvGame.transform.GetChild(4));
+        MovementControl movementControl = Instantiate(selectedControls.controls[pos].movementControls,cnvGame.transform.GetChild(4));
+        ActionControl actionControl = Instantiate(selectedControls.controls[pos].actionControls,cnvGame.transform.GetChild(4));
 
-        _player.movementControl = tempMovementControl;
-        _player.actionControl = tempActionControl;
+        _player.movementControl = movementControl;
+        _player.actionControl = actionControl;
 
         //Init first values
         UpdateStats();

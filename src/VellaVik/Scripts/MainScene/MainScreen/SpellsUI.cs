@@ -85,7 +85,7 @@ public class SpellsUI : MonoBehaviour
 
             for (int i = 1; i < _inventory.acquiredSpells.Length; i++)
             {
-                GameObject spellFab = Instantiate(prefabButtonSpell) as GameObject;
+                GameObject spellFab = Instantiate(prefabButtonSpell);
                 spellFab.transform.SetParent(pnlGrid, false);
                 spellFab.transform.localScale = Vector3.zero;
 

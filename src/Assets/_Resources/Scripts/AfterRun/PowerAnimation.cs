@@ -80,8 +80,6 @@ public class PowerAnimation : MonoBehaviour {
         // FADE IN BACKGROUND
         background.GetComponent<Image>().color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
         icon.transform.localScale = Vector3.zero;
-        Vector3 iconFinalRotation = icon.transform.rotation.eulerAngles;
-        iconFinalRotation.z += 20.0f;
         for (int i = 0; i < elements.Length; i++) {
             elements[i].transform.localScale = Vector3.zero;
         }

@@ -9,7 +9,6 @@ public class RewardPowerUI : MonoBehaviour {
     private bool _isSpell = true;
 
     public void OnEnable() {
-        float timer = 1.1f;
     }
 
     public void FillData(Power power) {

@@ -15,7 +15,7 @@ public class RewardTitleUI : MonoBehaviour {
         this.gameObject.SetActive(false);
     }
 
-    public void FillData(Sprite icon, string name) {
+    public void FillData(Sprite icon, string level) {
 
         int index = titleData.GetIndexFromLvl(SaveManager.Instance.saveData.statsPermanents.level);
         Color32 color = titleData.color[index];
@@ -41,6 +41,6 @@ public class RewardTitleUI : MonoBehaviour {
         }
 
         imgIcon.overrideSprite = icon;
-        txtLevel.text = name;
+        txtLevel.text = level;
     }
 }

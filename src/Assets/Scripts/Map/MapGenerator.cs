@@ -1166,7 +1166,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
             }
 
             loopNum++;
-            chanceRoomExpansion *= 0.6666667f;
+            chanceRoomExpansion *= 2f / 3f;
             chanceNewDoor = Random.Range(0f, 1f);
         }
 
@@ -1246,7 +1246,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
         //Clean posible doors
         if (posibleDoors.Count > 6)
         {
-            int cleanNum = Mathf.CeilToInt(posibleDoors.Count * 0.33333334f);
+            int cleanNum = Mathf.CeilToInt(posibleDoors.Count * (1f / 3f));
 
             for (int i = 0; i < cleanNum; i++)
             {
@@ -1570,7 +1570,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                         sideIndex = i;
-                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                        posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                         posY = currentRoom.height / 2f - 0.05f;
                     }
                     else if (i < currentRoom.width * 2)
@@ -1578,7 +1578,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                         sideIndex = i - currentRoom.width;
-                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                        posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                         posY = -(currentRoom.height / 2f - 0.05f);
                     }
                     else if (i < currentRoom.width * 2 + currentRoom.height)
@@ -1587,7 +1587,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                         sideIndex = i - currentRoom.width * 2;
                         posX = -(currentRoom.width / 2f - 0.05f);
-                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                     }
                     else
                     {
@@ -1595,7 +1595,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                         sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                         posX = currentRoom.width / 2f - 0.05f;
-                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                     }
 
                     minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
@@ -1684,7 +1684,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                         sideIndex = i;
-                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                        posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                         posY = currentRoom.height / 2f - 0.05f;
                     }
                     else if (i < currentRoom.width * 2)
@@ -1692,7 +1692,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                         minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                         sideIndex = i - currentRoom.width;
-                        posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                        posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                         posY = -(currentRoom.height / 2f - 0.05f);
                     }
                     else if (i < currentRoom.width * 2 + currentRoom.height)
@@ -1701,7 +1701,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                         sideIndex = i - currentRoom.width * 2;
                         posX = -(currentRoom.width / 2f - 0.05f);
-                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                     }
                     else
                     {
@@ -1709,7 +1709,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                         sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                         posX = currentRoom.width / 2f - 0.05f;
-                        posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                        posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                     }
 
                     minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
@@ -1812,7 +1812,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                             minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                             sideIndex = i;
-                            posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                            posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                             posY = currentRoom.height / 2f - 0.05f;
                         }
                         else if (i < currentRoom.width * 2)
@@ -1820,7 +1820,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
                             minimapDoor.transform.localScale = new Vector3(2, 1, 1);
 
                             sideIndex = i - currentRoom.width;
-                            posX = -currentRoom.width / 2f + sideIndex * 1f + 0.5f;
+                            posX = -currentRoom.width / 2f + sideIndex + 0.5f;
                             posY = -(currentRoom.height / 2f - 0.05f);
                         }
                         else if (i < currentRoom.width * 2 + currentRoom.height)
@@ -1829,7 +1829,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                             sideIndex = i - currentRoom.width * 2;
                             posX = -(currentRoom.width / 2f - 0.05f);
-                            posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                            posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                         }
                         else
                         {
@@ -1837,7 +1837,7 @@ public class MapGenerator : SemiSingleton<MapGenerator> {
 
                             sideIndex = i - (currentRoom.width * 2 + currentRoom.height);
                             posX = currentRoom.width / 2f - 0.05f;
-                            posY = -currentRoom.height / 2f + sideIndex * 1f + 0.5f - 0.23f;
+                            posY = -currentRoom.height / 2f + sideIndex + 0.5f - 0.23f;
                         }
 
                         minimapDoor.transform.localPosition = new Vector3(posX, posY, 0);
